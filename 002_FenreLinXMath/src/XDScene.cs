@@ -1,0 +1,25 @@
+using System;
+using FenreLin.XMath;
+using OzLogging2;
+using OzStreamLogger;
+
+namespace FenreLin.XMath {
+    public class XDScene : OzItemManager<XDObject> {
+
+        public event EventHandler<OzObjectTransformationArgs> OnItemTransformed;
+        public void CallOnTransform(OzObjectTransformationArgs args) {
+            // The handler is copied to a local so that an unsubscribe between the null check and
+            // the call cannot cause a NullReferenceException.
+            var host = OnItemTransformed;
+            if (host != null)
+                host(this, args);
+        }
+
+        /// <summary>
+        /// This only raises OnItemTransformed; the object itself is not transformed here.
+        /// </summary>
+        public void TransformPart(XDObject obj, XDMatrix<double> TransformationMatrix, XDMatrix<double> TransformationMatrixEredo) {
+            CallOnTransform(new OzObjectTransformationArgs(obj, TransformationMatrix, TransformationMatrixEredo));
+        }
+    }
+}

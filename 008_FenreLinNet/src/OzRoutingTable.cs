@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Management;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+
+namespace FenreLin.Net
+{
+    /// <summary>
+    /// Object for OS routing table.
+    /// </summary>
+    public class OzRoutingTable
+    {
+        /// <summary>
+        /// List of routing table entries.
+        /// </summary>
+        public List<OzRoutingEntry> Routes { get; private set; }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="OzRoutingTable"/> class.
+        /// </summary>
+        public OzRoutingTable()
+        {
+            this.Routes = new List<OzRoutingEntry>();
+        }
+
+        /// <summary>
+        /// Loads the routing table.
+        /// </summary>
+        public void LoadRoutingTable()
+        {
+            try
+            {
+                Routes.Clear();
+
+                // Win32_IP4RouteTable holds IPv4 routes only; each row becomes one entry.
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher(@"root\CIMV2",
+                "SELECT * FROM Win32_IP4RouteTable");
+
+                OzRoutingEntry entry;
+                foreach(ManagementObject obj in searcher.Get())
+                {
+                    entry = new OzRoutingEntry();
+                    // A Win32 interface index, matched later against each adapter's IPv4 index.
+                    string interfaceIndex = obj["InterfaceIndex"].ToString();
+
+                    entry.NetworkDestination = obj["Destination"].ToString();
+                    entry.NetworkNetmask = obj["Mask"].ToString();
+                    entry.Gateway = obj["NextHop"].ToString();
+                    // Enumerates every adapter once for each route.
+                    entry.Interface = GetInterfaceAddress(interfaceIndex);
+                    // Metric1 is the primary route metric. A value that fails to parse ends the
+                    // load, keeping the routes read so far.
+                    entry.Metric = int.Parse(obj["Metric1"].ToString());
+                    if (entry.Gateway == "0.0.0.0")
+                    {
+                        entry.Forwarding = OzRoutingEntry.ForwardType.ToLink;
+                    }
+                    else
+                    {
+                        entry.Forwarding = OzRoutingEntry.ForwardType.ToRouter;
+                    }
+                    this.Routes.Add(entry);
+                }   
+            }
+            catch (Exception e)
+            {
+                OzLogger.Log(OzNetwork.logSource, LogLevel.Error, "Cannot load routing table. " + e.Message);
+            }
+        }
+
+        /// <summary>
+        /// Gets the interface address.
+        /// </summary>
+        /// <param name="interfaceIndex">Index of the interface.</param>
+        /// <returns></returns>
+        private string GetInterfaceAddress(string interfaceIndex)
+        {
+            UnicastIPAddressInformation address = null;
+
+            // An adapter whose IPv4 properties throw is logged and skipped, and the search
+            // continues.
+            foreach (NetworkInterface adapter in NetworkInterface.GetAllNetworkInterfaces())
+            {
+                try
+                {
+                    IPInterfaceProperties ipProps = adapter.GetIPProperties();
+                    IPv4InterfaceProperties ipv4Props = ipProps.GetIPv4Properties();
+
+                    if (ipv4Props.Index.ToString() == interfaceIndex)
+                    {
+                        // Only the first IPv4 unicast address of the matching adapter is used.
+                        address = ipProps.UnicastAddresses.FirstOrDefault(item => item.Address.AddressFamily == AddressFamily.InterNetwork);
+                        break;
+                    }
+                }
+                catch (Exception e)
+                {
+                    OzLogger.Log(OzNetwork.logSource, LogLevel.Error, "Cannot load interface address: " + adapter.Name +
+                        e.Message);
+                }
+            }
+
+            // Also reached when the matching adapter has no IPv4 address.
+            if (address == null)
+            {
+                // If interface of entry is 0, "Microsoft Loopback Interface 1"
+                // does not return network status. In this case set local host address.
+                return "127.0.0.1";
+            }
+            else
+            {
+                return address.Address.ToString();
+            }
+        }
+
+        /// <summary>
+        /// Get default route entry
+        /// </summary>
+        /// <returns><c>null</c> when no default route available.</returns>
+        public OzRoutingEntry GetDefaltRoute()
+        {
+            try
+            {
+                var defaultGateway =
+                    Routes.OrderBy(s => s.NetworkDestination).ThenBy(x => x.Metric).FirstOrDefault();
+                return defaultGateway;
+            }
+            catch (Exception e)
+            {
+                OzLogger.Log(OzNetwork.logSource, LogLevel.Error, "Cannot get default route. " +
+                    e.Message);
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Gets the default IP address.
+        /// </summary>
+        /// <returns><c>null</c> if there is no default IP address.</returns>
+        public string GetDefaultIPAddress()
+        {
+            var defaltRoute = GetDefaltRoute();
+            if (defaltRoute == null)
+                return null;
+
+            // This is the local IPv4 address of the route's interface, not the gateway.
+            var defaultIP = defaltRoute.Interface;
+            return defaultIP;
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Web.Services;
+using System.Xml.Schema;
+using System.Xml.Serialization;
+
+
+[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.17929")]
+[System.SerializableAttribute()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
+[System.ComponentModel.DesignerCategoryAttribute("code")]
+[System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.lornetia.com/schemas/emx/v10_2")]
+[System.Xml.Serialization.XmlRootAttribute("sendSmsResponse", Namespace="http://www.lornetia.com/schemas/emx/v10_2", IsNullable=false)]
+public class EmxSendSmsResponse : EmxResponseMessage {
+
+    private EmxTxSmsMessageResult[] txSmsMessageResultField;
+
+    [System.Xml.Serialization.XmlElementAttribute("txSmsMessageResult")]
+    public EmxTxSmsMessageResult[] txSmsMessageResult {
+        get {
+            return this.txSmsMessageResultField;
+        }
+        set {
+            this.txSmsMessageResultField = value;
+        }
+    }
+}

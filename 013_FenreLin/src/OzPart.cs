@@ -1,0 +1,10 @@
+using System.Runtime.Serialization;
+
+namespace FenreLin
+{
+    [DataContract]
+    public class OzPart : ManagedItem
+    {
+        public OzPart(string name) : base(name) { }
+    }
+}
