@@ -58,12 +58,12 @@ namespace OzCommon
             ret = ret.Replace(">", "&gt;");
             ret = ret.Replace("'", "&apos;");
             ret = ret.Replace("\"", "&quot;");
-            ret = ret.Replace("ć", "&aelig;");
-            ret = ret.Replace("Ć", "&AElig;");
-            ret = ret.Replace("ř", "&oslash;");
-            ret = ret.Replace("Ř", "&Oslash;");
-            ret = ret.Replace("ĺ", "&aring;");
-            ret = ret.Replace("Ĺ", "&Aring;");
+            ret = ret.Replace("æ", "&aelig;");
+            ret = ret.Replace("Æ", "&AElig;");
+            ret = ret.Replace("ø", "&oslash;");
+            ret = ret.Replace("Ø", "&Oslash;");
+            ret = ret.Replace("å", "&aring;");
+            ret = ret.Replace("Å", "&Aring;");
             return ret;         
         }
 
