@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.IO;
 
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters;
 using System.Runtime.Serialization.Formatters.Binary;
 
@@ -215,6 +216,12 @@ namespace ozForm {
 			configErrorString = "";
 
 			tr = new translatorFunction(trdefault);
+		}
+
+		[OnDeserialized()]
+		private void recreateConverters(StreamingContext context) {
+			fc   = new System.Drawing.FontConverter();
+			cc   = new System.Drawing.ColorConverter();
 		}
 	#endregion
 
@@ -623,8 +630,8 @@ namespace ozForm {
 				if (ucname.EndsWith("_ON")) { ucname = ucname.Substring(0, ucname.Length-3); }
 				else if (ucname.EndsWith("_OFF")) { ucname = ucname.Substring(0, ucname.Length-4); }
 				else if (ucname.EndsWith("_LABEL")) { ucname = ucname.Substring(0, ucname.Length-6); }
-				else if ((currGUI.Typestr == "System.Windows.Forms.RadioButton") && (settings.ContainsKey(currGUI.ParentName + "_PROPERTIES"))) {
-					ucname = currGUI.ParentName;
+				else if ((currGUI.Typestr == "System.Windows.Forms.RadioButton") && (settings.ContainsKey(currGUI.ParentName.ToUpper(CultureInfo.InvariantCulture) + "_PROPERTIES"))) {
+					ucname = currGUI.ParentName.ToUpper(CultureInfo.InvariantCulture);
 				}
 
 				if (autocheck == true) {

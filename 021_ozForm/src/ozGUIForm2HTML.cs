@@ -224,6 +224,7 @@ namespace ozForm
                     tempGUIForm.OptionalProp.Add(prop);
                     tempGUIForm.Text = configErrorString.ToString();
                     tempGUIForm.Name = "ERROR_TEXT";
+                    tempGUIForm.Font = errorForm.Font;
                     tempGUIForm.ForeColor = Color.Red;
                     // Color.FromName("Window") gives the system window colour when that name
                     // resolves; otherwise it gives an empty colour.
