@@ -62,6 +62,7 @@ namespace SmsCenter
 		{
 			switch (name)
 			{
+				case "http": return new HttpProvider();
 				default: return null;
 			}
 		}
