@@ -421,10 +421,6 @@ namespace dordeTia
                 }
 
 
-                // This overwrites the timeout set above, so the server-wide SubmitTimeout, in
-                // seconds, is the one in effect for the request.
-                zstrHTTPWebRequest.Timeout = SmsServer.SubmitTimeout * 1000;
-
                 // The 'User-Agent:' header of HTTP request will be initalized with:
                 // COM-Server product name + version + website
                 zstrHTTPWebRequest.UserAgent = UserAgent;
@@ -616,6 +612,7 @@ namespace dordeTia
                 {
                     errorMessage = MyError.Report(4601, "MSG", clickEx.Message);
                     errorCode = 4601;
+                    result = 1;
                 }
             }
 
