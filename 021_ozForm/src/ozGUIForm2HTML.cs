@@ -231,7 +231,6 @@ namespace ozForm
                     tempGUIForm.BackColor = Color.FromName("Window");
                     tempGUIForm.Size = errorForm.Size;
                     tempGUIForm.Location = errorForm.Location;
-                    tempGUIForm.Font = errorForm.Font;
                     Size tempSize = new Size();
                     tempSize = tempGUIForm.Size;
                     tempSize.Width -= 10;
