@@ -321,6 +321,7 @@ namespace GatewayHost
 				Report(r => r.OnEnvelopeAcceptedForDelivery(ToReporting(sms)));
 				string errorMessage = "no connected connection";
 				int result = conn == null ? 1 : conn.Submit(ToConnection(sms), sms, out errorMessage);
+				Print(app.Name, "message " + sms.MessageId + (result == 0 ? " delivered to network via " + conn.Name : " failed: " + errorMessage));
 				if (result == 0)
 				{
 					app.Plugin.OnMessageDeliveredToNetwork(sms);
