@@ -39,29 +39,12 @@ namespace GatewayHost
 		/// </summary>
 		public override string Configure(string parameters)
 		{
-			ozHashtable settings = LoadSettings();
-			foreach (DictionaryEntry entry in Host.ParseParams(parameters, true))
-				settings[entry.Key] = entry.Value;
+			ozHashtable settings = MergeSettings(parameters);
 			StringBuilder error = new StringBuilder();
 			Plugin.OnConfigure(settings, error);
 			LastSettings = settings;
-			ozHashtable keep = new ozHashtable();
-			foreach (DictionaryEntry entry in settings)
-				if (entry.Value is string)
-					keep[entry.Key] = entry.Value;
-			string saveError;
-			if (!keep.Save(SettingsFile, out saveError))
-				Log(saveError);
+			KeepSettings(settings);
 			return error.Length > 0 ? "config errors: " + error.ToString().Trim() : "configured " + Plugin.OnGetNiceName();
-		}
-
-		ozHashtable LoadSettings()
-		{
-			ozHashtable settings = new ozHashtable();
-			string error;
-			if (System.IO.File.Exists(SettingsFile) && !settings.Load(SettingsFile, out error))
-				Log(error);
-			return settings;
 		}
 
 		public override string ConfigMenu()

@@ -105,6 +105,32 @@ namespace GatewayHost
 			Logger.Log(entry);
 		}
 
+		#region Settings
+		/// <summary>The stored settings (hostdata/NAME/settings.txt) with the KEY=value&amp;... keys merged in.</summary>
+		protected ozHashtable MergeSettings(string parameters)
+		{
+			ozHashtable settings = new ozHashtable();
+			string error;
+			if (File.Exists(SettingsFile) && !settings.Load(SettingsFile, out error))
+				Log(error);
+			foreach (DictionaryEntry entry in Host.ParseParams(parameters, true))
+				settings[entry.Key] = entry.Value;
+			return settings;
+		}
+
+		/// <summary>Saves the text values of the settings (not the validator's results).</summary>
+		protected void KeepSettings(ozHashtable settings)
+		{
+			ozHashtable keep = new ozHashtable();
+			foreach (DictionaryEntry entry in settings)
+				if (entry.Value is string)
+					keep[entry.Key] = entry.Value;
+			string error;
+			if (!keep.Save(SettingsFile, out error))
+				Log(error);
+		}
+		#endregion
+
 		#region LoadForm / SaveForm
 		string FullPath(string fileName)
 		{
