@@ -133,22 +133,19 @@ namespace ozAddressbookAPI.ImportExport
                 // write datalines
                 foreach (ozContact contact in list)
                 {
-                    // The invariant culture is not set, so the date separators may follow the
-                    // current culture; the cell is typed DateTime with a fixed ".000" millisecond
-                    // suffix.
-                    string s_time = contact.CreateTime.ToString("yyyy-MM-ddTHH:mm:ss");
-                    // Values are concatenated without XML escaping, so a name containing "<" or
-                    // "&" yields a file that will not load. The cell order must match the header
-                    // titles in GetHeader and the column mapping in Import.
+                    // The cell is typed DateTime with a fixed ".000" millisecond suffix.
+                    string s_time = contact.CreateTime.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+                    // Values are XML-escaped. The cell order must match the header titles in
+                    // GetHeader and the column mapping in Import.
                     string row = "<Row>" +
-                        "\r\n    <Cell><Data ss:Type=\"String\">" + contact.Name + "</Data></Cell>" +
-                        "\r\n    <Cell><Data ss:Type=\"String\">" + contact.MobileStr + "</Data></Cell>" +
-                        "\r\n    <Cell><Data ss:Type=\"String\">" + contact.TelephoneStr + "</Data></Cell>" +
-                        "\r\n    <Cell><Data ss:Type=\"String\">" + contact.FaxStr + "</Data></Cell>" +
-                        "\r\n    <Cell><Data ss:Type=\"String\">" + contact.EmailStr + "</Data></Cell>" +
-                        "\r\n    <Cell><Data ss:Type=\"String\">" + contact.ImStr + "</Data></Cell>" +
-                        "\r\n    <Cell><Data ss:Type=\"String\">" + contact.OtherStr + "</Data></Cell>" +
-                        "\r\n    <Cell><Data ss:Type=\"String\">" + contact.Comment + "</Data></Cell>" +
+                        "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.Name) + "</Data></Cell>" +
+                        "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.MobileStr) + "</Data></Cell>" +
+                        "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.TelephoneStr) + "</Data></Cell>" +
+                        "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.FaxStr) + "</Data></Cell>" +
+                        "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.EmailStr) + "</Data></Cell>" +
+                        "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.ImStr) + "</Data></Cell>" +
+                        "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.OtherStr) + "</Data></Cell>" +
+                        "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.Comment) + "</Data></Cell>" +
                         "\r\n    <Cell ss:StyleID=\"s21\"><Data ss:Type=\"DateTime\">" + s_time + ".000</Data></Cell>" +
                         "\r\n    <Cell><Data ss:Type=\"String\"></Data></Cell>" +
                         "\r\n</Row>";
@@ -194,18 +191,18 @@ namespace ozAddressbookAPI.ImportExport
                         }
                     }
 
-                    string s_time = contact.CreateTime.ToString("yyyy-MM-ddTHH:mm:ss");
+                    string s_time = contact.CreateTime.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                     string row = "<Row>" +
-                        "\r\n    <Cell><Data ss:Type=\"String\">" + contact.Name + "</Data></Cell>" +
-                        "\r\n    <Cell><Data ss:Type=\"String\">" + contact.MobileStr + "</Data></Cell>" +
-                        "\r\n    <Cell><Data ss:Type=\"String\">" + contact.TelephoneStr + "</Data></Cell>" +
-                        "\r\n    <Cell><Data ss:Type=\"String\">" + contact.FaxStr + "</Data></Cell>" +
-                        "\r\n    <Cell><Data ss:Type=\"String\">" + contact.EmailStr + "</Data></Cell>  " +
-                        "\r\n    <Cell><Data ss:Type=\"String\">" + contact.ImStr + "</Data></Cell>" +
-                        "\r\n    <Cell><Data ss:Type=\"String\">" + contact.OtherStr + "</Data></Cell>" +
-                        "\r\n    <Cell><Data ss:Type=\"String\">" + contact.Comment + "</Data></Cell>" +
+                        "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.Name) + "</Data></Cell>" +
+                        "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.MobileStr) + "</Data></Cell>" +
+                        "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.TelephoneStr) + "</Data></Cell>" +
+                        "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.FaxStr) + "</Data></Cell>" +
+                        "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.EmailStr) + "</Data></Cell>  " +
+                        "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.ImStr) + "</Data></Cell>" +
+                        "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.OtherStr) + "</Data></Cell>" +
+                        "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.Comment) + "</Data></Cell>" +
                         "\r\n    <Cell ss:StyleID=\"s21\"><Data ss:Type=\"DateTime\">" + s_time + ".000</Data></Cell>" +
-                        "\r\n    <Cell><Data ss:Type=\"String\">" + groups + "</Data></Cell>" +
+                        "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(groups) + "</Data></Cell>" +
                         "\r\n</Row>";
                     byte[] b_row = System.Text.Encoding.UTF8.GetBytes(row);
                     ms.Write(b_row, 0, b_row.Length);
@@ -296,6 +293,11 @@ namespace ozAddressbookAPI.ImportExport
               "\r\n    <Cell><Data ss:Type=\"String\">Groups</Data></Cell>" +
               "\r\n   </Row>";
             return System.Text.Encoding.UTF8.GetBytes(header);
+        }
+
+        static string Escape(string text)
+        {
+            return System.Security.SecurityElement.Escape(text ?? "");
         }
 
         /// <summary>
