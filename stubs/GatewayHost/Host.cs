@@ -1,8 +1,9 @@
 // Stand-in for the gateway server: the host's part and no more.
 // Commands (one a line):
-//   load app|conn|rep NAME ASSEMBLY.dll    config NAME KEY=value&KEY=value (values URL-escaped)
+//   load app|conn|rep|book NAME ASSEMBLY.dll    config NAME KEY=value&KEY=value (values URL-escaped)
 //   connect|disconnect|enable|disable|shutdown NAME    send CONN RECEIVER TEXT...
 //   menu NAME [ITEM]    post NAME ITEM KEY=value&... (ITEM up to the first word with '=')    wait SECONDS    quit
+//   import BOOK FILE    export BOOK FILE [GROUP]    contacts BOOK    (address book, Excel files)
 // A kind of plug-in is added with a case in Load and an Instance subclass; a command with a line in
 // the Commands table.
 using System;
@@ -60,6 +61,9 @@ namespace GatewayHost
 				{ "send", a => Get<ConnInstance>(a[1]).Send(a[2], Rest(a, 3)) },
 				{ "menu", a => a.Length > 2 ? Get(a[1]).Menu(Rest(a, 2)) : Get(a[1]).ConfigMenu() },
 				{ "post", a => { int i = Array.FindIndex(a, 3, w => w.Contains("=")); i = i < 0 ? a.Length : i; return Get(a[1]).Post(string.Join(" ", a.Skip(2).Take(i - 2)), ParseParams(Rest(a, i), true)); } },
+				{ "import", a => Get<BookInstance>(a[1]).Import(Rest(a, 2)) },
+				{ "export", a => Get<BookInstance>(a[1]).Export(a[2], Rest(a, 3)) },
+				{ "contacts", a => Get<BookInstance>(a[1]).Contacts() },
 				{ "wait", a => { Thread.Sleep((int)(double.Parse(a[1], System.Globalization.CultureInfo.InvariantCulture) * 1000)); return ""; } },
 				{ "quit", a => Quit() },
 			};
@@ -137,6 +141,7 @@ namespace GatewayHost
 				case "app": instance = new AppInstance(); break;
 				case "conn": instance = new ConnInstance(); break;
 				case "rep": instance = new RepInstance(); break;
+				case "book": instance = new BookInstance(); break;
 				default: return "error: unknown kind " + kind;
 			}
 			Type[] types = assembly.GetExportedTypes().Where(t => t.IsClass && !t.IsAbstract && instance.PluginBase.IsAssignableFrom(t)).ToArray();
