@@ -47,7 +47,14 @@ namespace ozRepSounds
             // contains a slash.
             if (fileName.Contains("$MSG"))
             {
-                SpeakText(fileName.Replace("$MSG", msg.MessageData));
+                try
+                {
+                    SpeakText(fileName.Replace("$MSG", msg.MessageData));
+                }
+                catch (Exception e)
+                {
+                    Server.Log(ErrorCodes.report(ErrorCodes.OZERROR_CANNOTREADTEXT, "Param: '" + fileName + "'. " + e.Message));
+                }
                 return;
             }
 
