@@ -62,6 +62,8 @@ namespace SmsCenter
 		{
 			switch (name)
 			{
+				case "emx": return new EmxProvider();
+				case "madar": return new MadarProvider();
 				default: return null;
 			}
 		}

@@ -269,18 +269,15 @@ namespace ozDrvCybeRio
                 EmxSendSmsResponse response = ImplSmsSend.SendSmsText(request, this._sendUrl);
                 if (response != null)
                 {
-                    // This reports code 5685, the no-result message, but errorCode is set to the
-                    // negative-result code.
                     if (response.txSmsMessageResult == null)
                     {
                         errorMessage = this.Error.Report(5685);
-                        errorCode = OzError.OZDRVCYBERIO_ERROR_NEGATIVERESULT;
+                        errorCode = OzError.OZDRVCYBERIO_ERROR_NORESULT;
                         return 1;
                     }
                     
-                    // Only the first result is checked, so a multi-part text counts as sent when
-                    // its first part succeeded.
-                    EmxTxSmsMessageResult responseResult = response.txSmsMessageResult[0];
+                    // The first rejected part, else the first part, decides the result.
+                    EmxTxSmsMessageResult responseResult = Array.Find(response.txSmsMessageResult, r => r.status.value < 0) ?? response.txSmsMessageResult[0];
                     // A negative status value is treated as a rejection; zero and positive values
                     // count as success.
                     if (responseResult.status.value < 0)

@@ -32,6 +32,12 @@ namespace ozDrvCybeRio
 
             url = specUrl;
             int i = specUrl.LastIndexOf("/", StringComparison.Ordinal);
+            if (i <= specUrl.IndexOf("//", StringComparison.Ordinal) + 1)
+            {
+                // No path: the endpoint is the address itself.
+                specUrl += "/";
+                i = specUrl.Length - 1;
+            }
             string s1 = specUrl.Substring(0, i + 1);
             endpointname = specUrl.Substring(i + 1);
             baseAddress = new Uri(s1);
