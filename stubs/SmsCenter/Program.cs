@@ -64,6 +64,7 @@ namespace SmsCenter
 			{
 				case "emx": return new EmxProvider();
 				case "madar": return new MadarProvider();
+				case "http": return new HttpProvider();
 				default: return null;
 			}
 		}
