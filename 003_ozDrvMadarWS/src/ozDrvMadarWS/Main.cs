@@ -46,10 +46,8 @@ namespace ozDrvMadarWS
             Description.LicenceName = "MWS";
             Description.Order = 20;
                 
-            if (SmsServer != null)
-            {  
-                myError = new OzError(SmsServer.Logwriter);
-            }
+            // Without a server the messages are returned but not logged.
+            myError = new OzError(SmsServer != null ? SmsServer.Logwriter : null);
         }
 
 
@@ -94,8 +92,6 @@ namespace ozDrvMadarWS
                 // and Logoff depend on. Returns 1 when connected and 0 when not.
                 if (SMSService.Login(username, password, ref sk, ref fn, ref uid))
                 {
-                    // myError is created in OnInit only when SmsServer is set, so OnInit must have
-                    // run with a server before connecting.
                     myError.Report(4705, "SK", sk, "FN", fn, "UID", uid.ToString());
                     return 1;
                 }

@@ -41,10 +41,5 @@ namespace ozDrvMadarWS
         {
             return (errorCode >= INFO_BASE && errorCode < INFO_END);
         }
-
-        public override bool IsWarning(int errorCode)
-        {
-            return false;
-        }
     }
 }
