@@ -231,6 +231,7 @@ namespace ozForm
                     tempGUIForm.BackColor = Color.FromName("Window");
                     tempGUIForm.Size = errorForm.Size;
                     tempGUIForm.Location = errorForm.Location;
+                    tempGUIForm.Font = errorForm.Font;
                     Size tempSize = new Size();
                     tempSize = tempGUIForm.Size;
                     tempSize.Width -= 10;
