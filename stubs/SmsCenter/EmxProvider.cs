@@ -21,6 +21,8 @@ namespace SmsCenter
 		public const string ServiceId = "10";
 		const string Mt = "http://www.infracast.com/schemas/managedtext/v10_2";
 		const string Emx = "http://www.infracast.com/schemas/emx/v10_2";
+		/// <summary>The outbox lines of the accepted messages.</summary>
+		public readonly List<string> Accepted = new List<string>();
 
 		public override void Handle(HttpListenerContext context, string body)
 		{
@@ -52,7 +54,7 @@ namespace SmsCenter
 				{
 					id = NewId();
 					accepted.Add(new[] { id, to, Text(part, "custMessageId"), Text(part, "custMessageRef") });
-					Outbox("emx id=" + id + " from=" + (originator == null ? "" : Text(originator, "internationalPhoneNumber")) + " to=" + to
+					Store("emx id=" + id + " from=" + (originator == null ? "" : Text(originator, "internationalPhoneNumber")) + " to=" + to
 						+ " ref=" + Text(part, "custMessageRef") + " text=" + Text(part, "messageText"));
 				}
 				results.Append("<emx:txSmsMessageResult><mt:mtMessageId>" + id + "</mt:mtMessageId>" + status
@@ -129,6 +131,13 @@ namespace SmsCenter
 		public static string Escape(string text)
 		{
 			return SecurityElement.Escape(text);
+		}
+
+		void Store(string line)
+		{
+			lock (Accepted)
+				Accepted.Add(line);
+			Outbox(line);
 		}
 	}
 }

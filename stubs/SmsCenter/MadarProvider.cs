@@ -16,6 +16,8 @@ namespace SmsCenter
 		const string FullName = "Madar test account";
 		const int UserId = 7;
 		readonly Dictionary<string, string> sessions = new Dictionary<string, string>();
+		/// <summary>The outbox lines of the accepted messages.</summary>
+		public readonly List<string> Accepted = new List<string>();
 
 		public override void Handle(HttpListenerContext context, string body)
 		{
@@ -45,7 +47,7 @@ namespace SmsCenter
 						if (EmxProvider.IsNumber(phone.Trim()))
 						{
 							any = true;
-							Outbox("madar id=" + NewId() + " user=" + user + " from=" + EmxProvider.Text(call, "sender") + " to=" + phone.Trim() + " text=" + text);
+							Store("madar id=" + NewId() + " user=" + user + " from=" + EmxProvider.Text(call, "sender") + " to=" + phone.Trim() + " text=" + text);
 						}
 				if (user == null)
 					Console.WriteLine("send refused: no open session");
@@ -71,6 +73,13 @@ namespace SmsCenter
 		static string Value(string name, string type, string value)
 		{
 			return "<" + name + " xsi:type=\"xsd:" + type + "\">" + EmxProvider.Escape(value) + "</" + name + ">";
+		}
+
+		void Store(string line)
+		{
+			lock (Accepted)
+				Accepted.Add(line);
+			Outbox(line);
 		}
 	}
 }
