@@ -490,7 +490,7 @@ namespace garviNia
             string error;
             // Send the HTTP message and get a response
             string response = _httpSender.SendRequest(_sendUrl, GetHttpMethod(), contentType, _authenticationType, _userName, _password,
-            _proxy, _proxyPort.ToString(), _proxyPassword, _proxyPort, _certFile, _certPass, _customHeaders, message, _sessionId, out error);
+            _proxy, _proxyUsername, _proxyPassword, _proxyPort, _certFile, _certPass, _customHeaders, message, _sessionId, out error);
 
             if (!string.IsNullOrEmpty(error))
             {
@@ -505,7 +505,8 @@ namespace garviNia
             if (success)
             {
                 Error.Report(5623, "MSG", parsedMessage);
-                sms.CallbackId = parsedMessage.Substring(parsedMessage.IndexOf(", ") + 5);
+                int idIndex = parsedMessage.IndexOf(", ID=");
+                sms.CallbackId = idIndex < 0 ? sms.MessageId : parsedMessage.Substring(idIndex + 5);
                 Error.Report(5623, "MSG", sms.CallbackId);
                 return 0;
             }
@@ -882,7 +883,7 @@ namespace garviNia
                     // Create report
                     OzConnectionDeliveryReport dr = new OzConnectionDeliveryReport();
                     dr.ReferenceMessageId = messageId;
-                    dr.StatusCode = (status == "2") ? DeliveryStatus.Rejected : DeliveryStatus.NotDelivered;
+                    dr.StatusCode = (status == "1") ? DeliveryStatus.Delivered : (status == "2") ? DeliveryStatus.Rejected : DeliveryStatus.NotDelivered;
                     dr.StatusMessage = statusDescription;
                     dr.Receiver = "";
                     dr.Sender = "";
@@ -921,10 +922,9 @@ namespace garviNia
                         dr.ReferenceMessageId = vdr.id;
                         switch (vdr.state)
                         {
-                            case "1": dr.StatusCode = DeliveryStatus.Delivered; break;
+                            case "4": dr.StatusCode = DeliveryStatus.Delivered; break;
                             case "2": dr.StatusCode = DeliveryStatus.NotDeliveredExpired; break;
-                            case "3": dr.StatusCode = DeliveryStatus.NotDelivered; break;
-                            case "4": dr.StatusCode = DeliveryStatus.Rejected; break;
+                            case "0": case "3": dr.StatusCode = DeliveryStatus.NotDelivered; break;
                             default: dr.StatusCode = DeliveryStatus.Unknown; break;
                         }
                         dr.StatusMessage = "Delivery Report StatusMessage: " + message;
@@ -943,14 +943,14 @@ namespace garviNia
                     else if (VodafoneHu_IncomingSMS.IsVodafoneHuSMS(body))
                     {
                         // Parse
-                        VodafoneHu_IncomingSMS vis = new VodafoneHu_IncomingSMS(System.Web.HttpUtility.UrlDecode(body));
+                        VodafoneHu_IncomingSMS vis = new VodafoneHu_IncomingSMS(body);
 
                         // Create report
                         OzConnectionSMS sms = new OzConnectionSMS();
-                        sms.Sender = vis.src;
-                        sms.Receiver = vis.dst;
+                        sms.Sender = System.Web.HttpUtility.UrlDecode(vis.src);
+                        sms.Receiver = System.Web.HttpUtility.UrlDecode(vis.dst);
                         sms.SentTime = DateTime.ParseExact(vis.timestamp, "yyyyMMddHHmmss", null);
-                        sms.MessageData = vis.text;
+                        sms.MessageData = System.Web.HttpUtility.UrlDecode(vis.text);
                         sms.ReceivedTime = DateTime.Now;
                         sms.Username = vis.username;
                         sms.Userpassword = vis.password;
@@ -1002,7 +1002,7 @@ namespace garviNia
 
                     string response = _httpSender.SendRequest(_loginUrl, GetHttpMethod(),
                     "text/html", _authenticationType, _userName, _password,
-                    _proxy, _proxyPort.ToString(),
+                    _proxy, _proxyUsername,
                     _proxyPassword, _proxyPort, _certFile, _certPass, _customHeaders, message, null, out parseError);
 
                     if (!string.IsNullOrEmpty(response) && response.Contains("ok"))

@@ -62,6 +62,9 @@ namespace SmsCenter
 		{
 			switch (name)
 			{
+				case "infoblast": return new InfoblastProvider();
+				case "bezeq": return new BezeqProvider();
+				case "vodafonehu": return new VodafoneHuProvider();
 				default: return null;
 			}
 		}
