@@ -65,6 +65,7 @@ namespace SmsCenter
 				case "infoblast": return new InfoblastProvider();
 				case "bezeq": return new BezeqProvider();
 				case "vodafonehu": return new VodafoneHuProvider();
+				case "http": return new HttpProvider();
 				default: return null;
 			}
 		}
