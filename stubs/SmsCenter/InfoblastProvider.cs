@@ -15,6 +15,7 @@ namespace SmsCenter
 		public Dictionary<string, string> Accounts = new Dictionary<string, string> { { "ibuser", "ibpass" } };
 		public HashSet<string> Sessions = new HashSet<string>();
 		public Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
+		public List<string> Messages = new List<string>();
 
 		public static string Sha1(string text)
 		{
@@ -91,6 +92,7 @@ namespace SmsCenter
 				lock (Files) Files[form["filename"]] = data;
 				stored = " file=" + form["filename"] + " (" + data.Length + " bytes)";
 			}
+			lock (Messages) Messages.Add(form["message"]);
 			Outbox("infoblast " + msgtype + " to=" + to + " transcid=" + form["transcid"] + " message=" + form["message"] + stored);
 			Answer(context, 200, "text/xml", "<rsp status=\"ok\">1</rsp>");
 		}
