@@ -73,6 +73,7 @@ public class garviNiaTests : IDisposable
 		Assert.Equal(0, conn.Submit(new OzConnectionSMS { MessageId = id, MessageType = "MMS:XML", Receiver = "+3612345" }, null, out error));
 		Assert.Equal(image, center.Files["photo.png"]);
 		Assert.Contains("look at this", center.Messages);
+		Directory.Delete(dir, true);
 	}
 
 	[Fact]
