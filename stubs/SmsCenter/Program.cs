@@ -62,6 +62,11 @@ namespace SmsCenter
 		{
 			switch (name)
 			{
+				case "emx": return new EmxProvider();
+				case "madar": return new MadarProvider();
+				case "infoblast": return new InfoblastProvider();
+				case "bezeq": return new BezeqProvider();
+				case "vodafonehu": return new VodafoneHuProvider();
 				case "http": return new HttpProvider();
 				default: return null;
 			}
