@@ -99,6 +99,7 @@ namespace GatewayHost
 		/// </summary>
 		public int Submit(OzConnectionSMS sms, OzApplicationSMS appSms, out string errorMessage)
 		{
+			sms.Deliveryreportrequest = DeliveryReportRequest;
 			bool unicode = sms.MessageData.Any(c => c > 0xFF);
 			bool multipart = sms.MessageData.Length > (unicode ? 70 : 160);
 			if (sms.MessageType == "SMS:TEXT" && (unicode ? Plugin.SendUnicodeTextAsBinary() : multipart ? Plugin.SendMultipartTextAsBinary() : Plugin.SendTextAsBinary()))

@@ -5,17 +5,17 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using GatewayHost;
-using ozConnectionAPI;
 using SmsCenter;
 using Xunit;
 
-// The sound reporting plug-in run by the gateway host stand-in, with the forwarder and the HTTP
-// client driver (to the SmsCenter stand-in on 127.0.0.1) making the message events. ALSA's default
-// device appends to a file here, so what was played or spoken is measured in bytes.
+// The sound reporting plug-in run by the gateway host stand-in, with the forwarder and garviNia's
+// VodafoneHu template (to the SmsCenter stand-in on 127.0.0.1) making the message events. ALSA's
+// default device appends to a file here, so what was played or spoken is measured in bytes.
 public class ozRepSoundsTests : IDisposable
 {
 	readonly Host host = new Host(TextWriter.Null);
 	readonly HttpListener listener = new HttpListener();
+	readonly VodafoneHuProvider center = new VodafoneHuProvider();
 	readonly string dir = Path.Combine(Path.GetTempPath(), "ozRepSoundsTests" + Guid.NewGuid().ToString("N"));
 	readonly string wav;
 	static readonly string played = Path.Combine(Path.GetTempPath(), "ozRepSoundsTests" + Guid.NewGuid().ToString("N") + ".raw");
@@ -34,19 +34,26 @@ public class ozRepSoundsTests : IDisposable
 		before = Size();
 		wav = Path.Combine(dir, "tone.wav");
 		WriteWav(wav, 24000);
+		int port = FreePort();
+		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+		listener.Start();
+		center.CallbackUrl = "http://127.0.0.1:" + FreePort() + "/Receive/";
+		new Thread(() => SmsCenter.Program.Serve(listener, center)) { IsBackground = true }.Start();
+		host.DataDir = Path.Combine(dir, "hostdata");
+		Run("load rep snd " + typeof(ozRepSounds.Main).Assembly.Location);
+		Run("load app fwd " + typeof(ozAppForwarder.Main).Assembly.Location);
+		Run("load conn vf " + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "garviNia.dll"));
+		Run("config vf tSelectedTemplate=VodafoneHu&tSendUrl=http://127.0.0.1:" + port + "/send&tListenUrl=" + center.CallbackUrl + "&tHttpUsername=vfuser&PasswordHTTP=vfpass");
+		Run("connect vf");
+	}
+
+	static int FreePort()
+	{
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
-		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-		listener.Start();
-		new Thread(() => SmsCenter.Program.Serve(listener, new HttpProvider())) { IsBackground = true }.Start();
-		host.DataDir = Path.Combine(dir, "hostdata");
-		Run("load rep snd " + typeof(ozRepSounds.Main).Assembly.Location);
-		Run("load app fwd " + typeof(ozAppForwarder.Main).Assembly.Location);
-		Run("load conn dt " + typeof(dordeTia.Main).Assembly.Location);
-		Run("config dt RespSuccess=OK&TargetURL=http://127.0.0.1:" + port + "/send.cgi?receiver=$recipient%26msg=$messagedata");
-		Run("connect dt");
+		return port;
 	}
 
 	public void Dispose()
@@ -106,11 +113,6 @@ public class ozRepSoundsTests : IDisposable
 		return File.Exists(played) ? new FileInfo(played).Length : 0;
 	}
 
-	void Received(string receiver, string text)
-	{
-		((IConnection)host.Get("dt")).MessageReceived(new OzConnectionSMS { Sender = "+4511111111", Receiver = receiver, MessageData = text });
-	}
-
 	[Fact]
 	public void FormPostIsSavedAndLoadedAtTheNextStart()
 	{
@@ -127,15 +129,14 @@ public class ozRepSoundsTests : IDisposable
 	[Fact]
 	public void MessageEventsPlayTheFileOrSpeakTheText()
 	{
-		Received("+4522222222", "unheard");
-		Assert.True(host.WaitFor("message 2 delivered to network"));
+		center.Mo("+36701", "+3612345", "unheard");
+		Assert.True(host.WaitFor("vf: delivery report"));
 		Assert.Equal(0, Played());
 		Run("post snd Sound notifications CBACCEPTED=on&SOUNDFILEONACCEPTED=" + Uri.EscapeDataString(wav) + "&CBDELIVEREDTONETWORK=on&SOUNDFILEONDELIVEREDTONETWORK=Sent"
 			+ "&CBDELIVEREDTOHANDSET=on&SOUNDFILEONDELIVEREDTOHANDSET=Delivered&CBDELIVERYERROR=on&SOUNDFILEONDELIVERYERROR=/no/such.wav&CBMESSAGERECEIVED=on&SOUNDFILEONINCOMINGMESSAGE=Got%20$MSG");
-		Received("+4522222222", "hi");
+		center.Mo("+36701", "+3612345", "hi");
 		Assert.True(host.WaitFor("message 4 delivered to network"));
-		((IConnection)host.Get("dt")).DeliveryReportReceived(new OzConnectionDeliveryReport { ReferenceMessageId = "4", StatusCode = DeliveryStatus.Delivered });
-		Received("abc", "no");
+		center.Mo("+36701", "", "no");
 		Assert.True(host.WaitFor("Cannot find sound file."));
 		Assert.InRange(Played() - Spoken("Got hi") - Spoken("Sent") - Spoken("Delivered") - Spoken("Got no"), 2 * (24000 - Held), 2 * 24000);
 	}
