@@ -68,6 +68,7 @@ namespace SmsCenter
 				case "bezeq": return new BezeqProvider();
 				case "vodafonehu": return new VodafoneHuProvider();
 				case "http": return new HttpProvider();
+				case "parlayx": return new ParlayXProvider();
 				default: return null;
 			}
 		}
