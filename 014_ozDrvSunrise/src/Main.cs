@@ -78,7 +78,7 @@ namespace ozDrvSunrise
 
 
                 Instance = this;
-                Instances = new Dictionary<string, Main>();
+                Instances = Instances ?? new Dictionary<string, Main>();
                 waitEvent = new System.Threading.ManualResetEvent(true);
                 objectLock = new object();
                 subbmittedMessages = 0;
@@ -320,19 +320,14 @@ namespace ozDrvSunrise
             }
             try
             {
-                messageText = messageText.Replace("&", "&amp;").Replace("\"", "&quot;").Replace("'", "&apos;").Replace("<", "&lt;").Replace(">", "&gt;");
-            }
-            catch { }
-
-            try
-            {
                 var reponse = ImplSmsSend.sendSms(this, userName, password, sendUrl, recipients, senderStr, ci, messageText, correlator, requestDeliveryReport, parameters.ToArray())[0];
                 if (reponse.messageInfo[0].submitResult == "OK")
                 {
                     myError.Report(5527, "MSGID", env.MessageId, "MSG", reponse.messageInfo[0].submitResultDesc);
                     return 0;
                 }
-                myError.Report(5528, "MSGID", env.MessageId, "MSG", reponse.messageInfo[0].submitResultDesc);
+                errorMessage = myError.Report(5528, "MSGID", env.MessageId, "MSG", reponse.messageInfo[0].submitResultDesc);
+                errorCode = 5528;
                 return 1;
             }
             catch (Exception ex)
