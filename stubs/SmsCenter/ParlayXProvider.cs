@@ -27,7 +27,7 @@ namespace SmsCenter
 		/// <summary>The outbox lines of the accepted messages.</summary>
 		public readonly List<string> Accepted = new List<string>();
 		/// <summary>startSmsNotification registrations: activation number, endpoint, correlator.</summary>
-		readonly List<string[]> registrations = new List<string[]>();
+		public readonly List<string[]> Registrations = new List<string[]>();
 
 		public override void Handle(HttpListenerContext context, string body)
 		{
@@ -120,19 +120,19 @@ namespace SmsCenter
 		{
 			XmlElement reference = EmxProvider.Find(request, "reference");
 			string number = Number(EmxProvider.Text(request, "smsServiceActivationNumber")), correlator = reference == null ? "" : EmxProvider.Text(reference, "correlator");
-			lock (registrations)
+			lock (Registrations)
 			{
 				if (reference == null || EmxProvider.Text(reference, "endpoint") == "" || correlator == "")
 				{
 					Fault(context, "ServiceException", "SVC0002: Invalid input value for message part reference");
 					return;
 				}
-				if (registrations.Any(r => r[2] == correlator))
+				if (Registrations.Any(r => r[2] == correlator))
 				{
 					Fault(context, "ServiceException", "SVC0005: Duplicate correlator " + correlator);
 					return;
 				}
-				registrations.Add(new[] { number, EmxProvider.Text(reference, "endpoint"), correlator });
+				Registrations.Add(new[] { number, EmxProvider.Text(reference, "endpoint"), correlator });
 			}
 			Console.WriteLine("started notifications for " + number + " to " + EmxProvider.Text(reference, "endpoint") + " correlator=" + correlator);
 			Answer(context, 200, "text/xml; charset=utf-8", EmxProvider.Envelope("<startSmsNotificationResponse xmlns=\"" + request.NamespaceURI + "\"/>"));
@@ -141,8 +141,8 @@ namespace SmsCenter
 		void StopSmsNotification(HttpListenerContext context, XmlElement request)
 		{
 			string correlator = EmxProvider.Text(request, "correlator");
-			lock (registrations)
-				if (registrations.RemoveAll(r => r[2] == correlator) == 0)
+			lock (Registrations)
+				if (Registrations.RemoveAll(r => r[2] == correlator) == 0)
 				{
 					Fault(context, "ServiceException", "SVC0002: Invalid input value for message part correlator");
 					return;
@@ -154,8 +154,8 @@ namespace SmsCenter
 		public override void Mo(string from, string to, string text)
 		{
 			string[] registration;
-			lock (registrations)
-				registration = registrations.FirstOrDefault(r => r[0] == Number(to) || r[0] == "");
+			lock (Registrations)
+				registration = Registrations.FirstOrDefault(r => r[0] == Number(to) || r[0] == "");
 			string url = registration != null ? registration[1] : CallbackUrl != null && CallbackUrl.Contains(",") ? CallbackUrl.Split(',')[1] : null;
 			if (url == null)
 			{
