@@ -121,8 +121,10 @@ public class TelviVanTests : ParlayXHostTest
 	{
 		Run("connect tv");
 		center.Mo("41791110000", "5555", "hello & bye");
-		Assert.True(host.WaitFor("tv: received from 41791110000 to 5555: hello & bye"));
-		string linkid = host.Lines.First(l => l.Contains("Info 5734: The linkid is set to ")).Split(' ').Last();
+		Assert.True(host.WaitFor("tv: received from 41791110000 to 5555: hello & bye") && host.WaitFor("Info 5734: The linkid is set to "));
+		string linkid;
+		lock (host.Lines)
+			linkid = host.Lines.First(l => l.Contains("Info 5734: The linkid is set to ")).Split(' ').Last();
 		Sent(Run("send tv 41791234567 reply"));
 		Assert.Contains(" linkid=" + linkid + " ", center.Accepted[0]);
 	}
@@ -146,7 +148,8 @@ public class TelviVanTests : ParlayXHostTest
 		Assert.EndsWith("SMSC returned the following error: SVC0002: Invalid input value for message part addresses", Run("send tv 4179x bad"));
 		Provider.Post(drUrl, "text/xml; charset=utf-8", EmxProvider.Envelope("<receipt xmlns=\"urn:other\"/>"), new System.Collections.Generic.Dictionary<string, string> { { "SOAPAction", "\"\"" } });
 		Assert.True(host.WaitFor("Error 5710: An empty notification was received."));
-		Assert.DoesNotContain(host.Lines, l => l.Contains("delivery report"));
+		lock (host.Lines)
+			Assert.DoesNotContain(host.Lines, l => l.Contains("delivery report"));
 	}
 
 	[Fact]

@@ -28,13 +28,13 @@ public class ozDrvSunriseTests : ParlayXHostTest
 	}
 
 	[Fact]
-	public void IncomingSmsReachTheConnectionOfTheirNumber()
+	public void IncomingSmsOnASharedListenerReachTheConnectionOfTheirNumber()
 	{
 		string two = NewNumber();
 		LoadSunrise("s2", drUrl, moUrl, two);
-		Run("connect sr");
 		Run("connect s2");
-		Assert.True(host.WaitFor("s2: ") && host.WaitFor("Error 5500: Error occured while starting the Service Host"));
+		Run("connect sr");
+		Assert.True(host.WaitFor("Error 5500: Error occured while starting the Service Host"));
 		center.Mo("41792220000", two, "for two");
 		center.Mo("41792220000", number, "for one");
 		Assert.True(host.WaitFor("s2: received from 41792220000 to " + two + ": for two"));
