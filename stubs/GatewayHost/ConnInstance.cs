@@ -41,8 +41,8 @@ namespace GatewayHost
 		{
 			ozHashtable settings = MergeSettings(parameters);
 			StringBuilder error = new StringBuilder();
-			Plugin.OnConfigure(settings, error);
 			LastSettings = settings;
+			Plugin.OnConfigure(settings, error);
 			KeepSettings(settings);
 			return error.Length > 0 ? "config errors: " + error.ToString().Trim() : "configured " + Plugin.OnGetNiceName();
 		}
