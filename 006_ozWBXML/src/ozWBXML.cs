@@ -934,9 +934,7 @@ namespace ozWBXML
                             CharParmNames = new List<string>();
                             CharParmBytecodes = new List<int>();
                             CharParmLengths = new List<int>();
-                            // CharParmPossVal is not re-created here, so every page saved from now
-                            // on shares one possible-values list; its indexes run ahead of the
-                            // other lists on later pages.
+                            CharParmPossVal = new List<string>();
                             CharParmPVAL = new ArrayList();
                         }
                         codePage = Int32.Parse(sr.ReadLine(), NumberStyles.HexNumber);

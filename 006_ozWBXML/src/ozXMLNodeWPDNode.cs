@@ -1289,8 +1289,7 @@ namespace ozWBXML
                                     break;
                                 case 0x01:
                                     // For AAUTHTYPE, 0x01 ends both the value and the attribute
-                                    // list. The outer loop then reads the parent's next byte as
-                                    // its own.
+                                    // list.
                                     fin = true;
                                     break;
 
@@ -1314,6 +1313,7 @@ namespace ozWBXML
                             if (fin) break;
                         }
                         addAndSetAttributes("value", myVal);
+                        return -1;
                     }
                     else
                     {

@@ -1,0 +1,9 @@
+namespace ozWBXML
+{
+    /// <summary>
+    /// Root of a Service Indication document.
+    /// </summary>
+    class ozXMLNodeSINode : ozXMLNode
+    {
+    }
+}
