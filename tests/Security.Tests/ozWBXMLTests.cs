@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+using W = ozWBXML.ozWBXML;
+
+public class ozWBXMLTests
+{
+    static string Data(string name)
+    {
+        string dir = AppDomain.CurrentDomain.BaseDirectory;
+        while (!Directory.Exists(Path.Combine(dir, "examples")))
+            dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
+        return File.ReadAllText(Path.Combine(dir, "examples", "Examples", "data", name));
+    }
+
+    static string Hex(string wbxml)
+    {
+        return string.Join(" ", wbxml.Select(c => ((int)c).ToString("X2")));
+    }
+
+    static string Chars(string hex)
+    {
+        return new string(hex.Split(' ').Select(h => (char)Convert.ToInt32(h, 16)).ToArray());
+    }
+
+    // Header (version, public id, UTF-8, empty string table), then tokens of the public tables:
+    // OTA ADDRESS/BEARER=GPRS, provisioning version=1.0 and type=NAPDEF, the switch to page 1 for
+    // type=APPLICATION, WV xmlns prefix token with the inline rest, and the value Inband as EXT_T_0
+    [Theory]
+    [InlineData("ota-settings.xml", "01 01 6A 00 45 C6 06 01 87 12 49 01")]
+    [InlineData("syncml-settings.xml", "01 01 6A 00 55 58 03 31 2E 30 00 01")]
+    [InlineData("oma-provisioning.xml", "03 0B 6A 00 C5 46 01 C6 55 01", "C6 00 01 55 01", "87 00 01 33 06 91 92 90 91 93 01 C6 59")]
+    [InlineData("wv-message.xml", "03 01 6A 00 C9 05 03 31 2E 31 00 01 6D 6E 70 80 11 01", "F3 07 03 31 2E 31 00 01 00 06 57")]
+    public void Document_EncodesToWbxmlAndDecodesToTheSameXml(string file, string start, params string[] parts)
+    {
+        string xml = Data(file);
+        string[] errors = null;
+        string wbxml = W.XML2WBXML(xml, ref errors);
+        Assert.Null(errors);
+        string hex = Hex(wbxml);
+        Assert.StartsWith(start, hex);
+        foreach (string part in parts) Assert.Contains(part, hex);
+
+        string decoded = W.WBXML2XML(wbxml, "\n", ref errors);
+        Assert.Null(errors);
+        Assert.Equal(W.XML2XML(xml, "\n", ref errors), decoded);
+        Assert.Null(errors);
+    }
+
+    [Fact]
+    public void ErrorsInSemanticsOrAgainstTheDtd_AreReportedAndNothingIsEncoded()
+    {
+        string[] errors = null;
+        Assert.Equal("", W.XML2WBXML(Data("ota-semantic-error.xml"), ref errors));
+        Assert.Contains("mandatory PARM (CSD_DIALSTRING)", Assert.Single(errors));
+
+        string prov = Data("oma-provisioning.xml").Replace("type=\"NAPAUTHINFO\"", "type=\"NAPAUTH\"");
+        Assert.Equal("", W.XML2WBXML(prov, ref errors));
+        Assert.Contains("unsupported attribute value: NAPAUTH", errors[0]);
+
+        string wv = Data("wv-message.xml").Replace("<ContentData>Hello Bob</ContentData>", "");
+        Assert.Equal("", W.XML2WBXML(wv, ref errors));
+        Assert.Contains("'SendMessage-Request' has incomplete content", errors[0]);
+
+        Assert.Equal("", W.XML2WBXML("<si><indication/></si>", ref errors));
+        Assert.Contains("Root element (si) is not supported!", errors[0]);
+    }
+
+    [Fact]
+    public void InlineStringsAndStringTable_CarryUtf8Text()
+    {
+        // string table "1.1\0" referenced by version (45 83 00); value "Café" as UTF-8 inline string
+        string wbxml = Chars("03 0B 6A 04 31 2E 31 00 C5 45 83 00 01 C6 55 01 87 07 06 03 43 61 66 C3 A9 00 01 01 01");
+        string[] errors = null;
+        string xml = W.WBXML2XML(wbxml, "", ref errors);
+        Assert.Null(errors);
+        Assert.Contains("<wap-provisioningdoc version=\"1.1\"><characteristic type=\"NAPDEF\"><parm name=\"NAME\" value=\"Café\"/></characteristic>", xml);
+
+        string again = W.XML2WBXML(xml, ref errors);
+        Assert.Null(errors);
+        Assert.Equal("03 0B 6A 00 C5 45 03 31 2E 31 00 01 C6 55 01 87 07 06 03 43 61 66 C3 A9 00 01 01 01", Hex(again));
+    }
+
+    [Fact]
+    public void UnknownTokenOnTheCurrentCodePage_IsReported()
+    {
+        // 0x55 is type=NAPDEF on page 0 but type=APPLICATION on page 1; 0x5A exists on page 0 only
+        string[] errors = null;
+        string xml = W.WBXML2XML(Chars("03 0B 6A 00 C5 46 01 C6 00 01 55 01 01 01"), "", ref errors);
+        Assert.Null(errors);
+        Assert.Contains("type=\"APPLICATION\"", xml);
+        W.WBXML2XML(Chars("03 0B 6A 00 C5 46 01 C6 00 01 5A 01 01 01"), "", ref errors);
+        Assert.Contains("unsupported name of attribute type (5A)", errors[0]);
+    }
+}
