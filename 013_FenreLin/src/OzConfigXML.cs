@@ -44,6 +44,7 @@ namespace FenreLin
         public OzConfigXML() 
             : base("XMLConfig")
         {
+            Init(FileBaseName);
         }
 
         public OzConfigXML(string filename) : base(filename)

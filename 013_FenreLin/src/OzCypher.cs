@@ -19,7 +19,7 @@ namespace FenreLin
             }
             else
             {
-                keyArray = Encoding.UTF8.GetBytes( "CIPHER_KEY_PLACEHOLDER" );
+                keyArray = Encoding.UTF8.GetBytes( "CIPHER_KEY_PLACEHOLDER".PadRight( 24 ) );
             }
 
             var settings = new TripleDESCryptoServiceProvider
@@ -52,7 +52,7 @@ namespace FenreLin
             }
             else
             {
-                keyArray = Encoding.UTF8.GetBytes( "CIPHER_KEY_PLACEHOLDER" );
+                keyArray = Encoding.UTF8.GetBytes( "CIPHER_KEY_PLACEHOLDER".PadRight( 24 ) );
             }
 
             var settings = new TripleDESCryptoServiceProvider

@@ -103,7 +103,7 @@ namespace FenreLin
 		static OzDateTimeLazy()
 		{
 			// Initialize the lazy evaluator, so time is correct when used immediately
-			lastUpdate = Environment.TickCount - UPDATE_INTERVAL;
+			lastUpdate = Environment.TickCount - UPDATE_INTERVAL - 1;
 
 			Update();
 		}

@@ -150,7 +150,7 @@ namespace FenreLin
 
                 foreach (int i in linesToBeInserted)
                 {
-                    int pos = i - 1;
+                    int pos = i;
 
                     if (pos < 0)
                     {
@@ -185,7 +185,7 @@ namespace FenreLin
 
                 foreach (int i in linesToBeInserted)
                 {
-                    int pos = i - 1;
+                    int pos = i;
 
                     if (pos < 0)
                     {

@@ -79,7 +79,7 @@ namespace FenreLin
 
         public override string ToString()
         {
-            if (LogPrefix.Length > 0)
+            if (!String.IsNullOrEmpty(LogPrefix))
             {
                 return LogMessagePrefixed;
             }
@@ -113,19 +113,19 @@ namespace FenreLin
                 var loglev = OzCommonStrings.Splithead(' ', ref logLine);
                 switch (loglev)
                 {
-                    case "DEBUG  ":
+                    case "DEBUG":
                         LogLevel = LogLevel.DEBUG;
                         break;
                     case "WARNING":
                         LogLevel = LogLevel.WARNING;
                         break;
-                    case "ERROR  ":
+                    case "ERROR":
                         LogLevel = LogLevel.ERROR;
                         break;
-                    case "INFO   ":
+                    case "INFO":
                         LogLevel = LogLevel.INFO;
                         break;
-                    case "TRACE  ":
+                    case "TRACE":
                         LogLevel = LogLevel.TRACE;
                         break;
                 }

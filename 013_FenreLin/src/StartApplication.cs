@@ -449,6 +449,10 @@ namespace FenreLin
 
         void button1_Click(object sender, EventArgs e)
         {
+            lock (logMessageBuilder)
+            {
+                logMessageBuilder.Clear();
+            }
             logMsgText.Clear();
         }
 
