@@ -54,7 +54,6 @@ namespace FenreLin
 
         private static void BootThreadStarted(object sender, EventArgs e)
         {
-            OzAppLogger.OpenLogFile();
             lock (_sync)
             {
                 if (BootState != BootLoaderState.Starting)

@@ -17,17 +17,18 @@ namespace FenreLin
         public static bool LogToConsole = true;
 
         /// <summary>
-        /// No arguments: the window. -console: the console. Under mono-service (not interactive):
-        /// the service.
+        /// No arguments: the window. -console: the console. -service: the service, as
+        /// mono-service starts it.
         /// </summary>
         [STAThread]
         public static void Main(string[] args)
         {
             if (Array.IndexOf(args, "-console") >= 0)
                 Mode = RunMode.Console;
-            else if (!Environment.UserInteractive)
+            else if (Array.IndexOf(args, "-service") >= 0)
                 Mode = RunMode.Service;
 
+            OzAppLogger.OpenLogFile();
             switch (Mode)
             {
                 case RunMode.Console:

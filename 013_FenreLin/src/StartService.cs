@@ -33,8 +33,9 @@ namespace FenreLin
         {
             OzLogger.Log(logSourceStartService, LogLevel.INFO, "Service shutdown requested.");
             // Asks the service control manager for 6,000 ms more before it treats the stop as
-            // hung.
-            RequestAdditionalTime(6*1000);
+            // hung. Mono has no such request.
+            if (!OzCommonWindows.IsRunningOnMono())
+                RequestAdditionalTime(6*1000);
             BootLoader.StopExecution();
         }
 
