@@ -18,11 +18,6 @@ namespace FenreLin
             OzLogger.OnLogWrite += LogWrite;
         }
 
-        public static OzLogConsumerFile LogFile
-        {
-            get { return _logFile; }
-        }
-
         public static void OpenLogFile()
         {
             if (_logFile != null)
