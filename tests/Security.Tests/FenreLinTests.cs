@@ -111,14 +111,15 @@ public class FenreLinTests
 	public void Window_StartsByItself_StopStartRestartClearMessagesAndExit()
 	{
 		StartApplication form = null;
+		Exception uiError = null;
 		var ui = new Thread(() =>
 		{
-			form = new StartApplication();
-			Application.Run(form);
+			try { form = new StartApplication(); Application.Run(form); }
+			catch (Exception ex) { uiError = ex; }
 		});
 		ui.SetApartmentState(ApartmentState.STA);
 		ui.Start();
-		WaitFor(() => form != null && form.IsHandleCreated);
+		WaitFor(() => { if (uiError != null) throw uiError; return form != null && form.IsHandleCreated; });
 		Func<Func<object>, object> onUi = f => form.Invoke(f);
 		Func<string, Button> button = name => Field<Button>(form, name);
 		Func<string> logText = () => (string)onUi(() => Field<TextBox>(form, "logMsgText").Text);
@@ -234,6 +235,7 @@ public class FenreLinTests
 		Assert.True(manager.Remove("a"));
 		Assert.False(File.Exists(OzFileManager.ExeDir + dirName + OzCommonStrings.FileSep + "note_a"));
 		Assert.Equal(new[] { "added a", "added a.1", "deleted a" }, events);
+		Directory.Delete(OzFileManager.ExeDir + dirName, true);
 
 		var updated = new List<string>();
 		var memory = new ItemManager<Note>();
