@@ -119,33 +119,42 @@ public class FenreLinTests
 		});
 		ui.SetApartmentState(ApartmentState.STA);
 		ui.Start();
-		WaitFor(() => { if (uiError != null) throw uiError; return form != null && form.IsHandleCreated; });
-		Func<Func<object>, object> onUi = f => form.Invoke(f);
-		Func<string, Button> button = name => Field<Button>(form, name);
-		Func<string> logText = () => (string)onUi(() => Field<TextBox>(form, "logMsgText").Text);
+		try
+		{
+			WaitFor(() => { if (uiError != null) throw uiError; return form != null && form.IsHandleCreated; });
+			Func<Func<object>, object> onUi = f => form.Invoke(f);
+			Func<string, Button> button = name => Field<Button>(form, name);
+			Func<string> logText = () => (string)onUi(() => Field<TextBox>(form, "logMsgText").Text);
 
-		WaitFor(() => logText().Contains("FenreLin started.") && (bool)onUi(() => button("bStop").Enabled));
-		Assert.Equal(BootLoader.BootLoaderState.Running, BootLoader.BootState);
+			WaitFor(() => logText().Contains("FenreLin started.") && (bool)onUi(() => button("bStop").Enabled));
+			Assert.Equal(BootLoader.BootLoaderState.Running, BootLoader.BootState);
 
-		onUi(() => { button("bStop").PerformClick(); return null; });
-		Assert.Equal(BootLoader.BootLoaderState.Stopped, BootLoader.BootState);
-		WaitFor(() => (bool)onUi(() => button("bStart").Enabled));
-		onUi(() => { button("bStart").PerformClick(); return null; });
-		WaitFor(() => (bool)onUi(() => button("bStop").Enabled));
+			onUi(() => { button("bStop").PerformClick(); return null; });
+			Assert.Equal(BootLoader.BootLoaderState.Stopped, BootLoader.BootState);
+			WaitFor(() => (bool)onUi(() => button("bStart").Enabled));
+			onUi(() => { button("bStart").PerformClick(); return null; });
+			WaitFor(() => (bool)onUi(() => button("bStop").Enabled));
 
-		var tray = Field<NotifyIcon>(form, "notifyIcon1").ContextMenuStrip.Items.Cast<ToolStripItem>();
-		onUi(() => { tray.First(i => i.Text == "Restart service").PerformClick(); return null; });
-		WaitFor(() => Regex.IsMatch(logText(), @"Stop requested\.[\s\S]*stopped\.[\s\S]*Start requested\.[\s\S]*started\.[\s\S]*Stop requested\.[\s\S]*stopped\.[\s\S]*Start requested\.[\s\S]*started\."));
+			var tray = Field<NotifyIcon>(form, "notifyIcon1").ContextMenuStrip.Items.Cast<ToolStripItem>();
+			onUi(() => { tray.First(i => i.Text == "Restart service").PerformClick(); return null; });
+			WaitFor(() => Regex.IsMatch(logText(), @"Stop requested\.[\s\S]*stopped\.[\s\S]*Start requested\.[\s\S]*started\.[\s\S]*Stop requested\.[\s\S]*stopped\.[\s\S]*Start requested\.[\s\S]*started\."));
 
-		onUi(() => { button("button1").PerformClick(); return null; });
-		OzLogger.Log(OzBase.LogSource, LogLevel.INFO, "after clearing");
-		WaitFor(() => logText().Contains("after clearing"));
-		Assert.DoesNotContain("Start requested", logText());
+			onUi(() => { button("button1").PerformClick(); return null; });
+			OzLogger.Log(OzBase.LogSource, LogLevel.INFO, "after clearing");
+			WaitFor(() => logText().Contains("after clearing"));
+			Assert.DoesNotContain("Start requested", logText());
 
-		form.ShowMessage("shown message");
-		WaitFor(() => (string)onUi(() => Field<TextBox>(form, "textBoxDisplay").Text) == "shown message");
+			form.ShowMessage("shown message");
+			WaitFor(() => (string)onUi(() => Field<TextBox>(form, "textBoxDisplay").Text) == "shown message");
 
-		onUi(() => { Field<ToolStripMenuItem>(form, "exitToolStripMenuItem").PerformClick(); return null; });
+			onUi(() => { Field<ToolStripMenuItem>(form, "exitToolStripMenuItem").PerformClick(); return null; });
+		}
+		catch
+		{
+			// The window closes when execution halts.
+			BootLoader.StopExecution();
+			throw;
+		}
 		Assert.True(ui.Join(10000));
 		Assert.Equal(BootLoader.BootLoaderState.Stopped, BootLoader.BootState);
 	}
