@@ -57,12 +57,12 @@ namespace FenreLin.XMath
         {
             XDObject_Cube obj = XDObject_Cube.UnitCube;
 
-            Double d = obj.WIDTH; // ez lesz eltérés, amit összevetek majd a szám után adódó új értékkel
+            Double d = obj.Points[0].DistanceFrom(obj.Points[1]); // ez lesz eltérés, amit összevetek majd a szám után adódó új értékkel
             obj.ApplyTransformation(matrix);
 
-            // Ratio of the width after to the width before, e.g. 1 to 2 gives 2. Only the width is
-            // measured, so a scale that differs per axis is read from that one edge.
-            return obj.WIDTH/d;
+            // Ratio of the edge length after to the length before, e.g. 1 to 2 gives 2. A turn
+            // keeps the length; a scale that differs per axis is read from that one edge.
+            return obj.Points[0].DistanceFrom(obj.Points[1])/d;
         }
 
         // Forgatási transzformáció utáni érték visszalekérdezése

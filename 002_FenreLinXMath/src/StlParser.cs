@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using FenreLin.XMath;
-using OzFramework2.commonstrings;
 
 namespace FenreLin.XMath
 {
@@ -392,10 +391,9 @@ namespace FenreLin.XMath
         /// <returns>Конвертирование выходной строки в структуру XDPoint</returns>
         private static XDPoint GetVertexOrNormal(string s)
         {
-            // Accepts only plain decimals such as -1.5. For "vertex 1.0e+01 2 3", the exponent
-            // token is skipped and the result is (2, 3, 0). A lone "." or "-" matches and parses
+            // Accepts decimals such as -1.5 and 1.0e+01. A lone "." or "-" matches and parses
             // to 0.
-            var myRegex = new Regex(@"^-?[0-9]*(?:\.[0-9]*)?$");
+            var myRegex = new Regex(@"^-?[0-9]*(?:\.[0-9]*)?(?:e[-+]?[0-9]+)?$");
             var p = new double[3];
             var i = 0;
             s = s.ToLower();

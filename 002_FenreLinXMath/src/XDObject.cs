@@ -1,23 +1,16 @@
-using makegl1;
 using Newtonsoft.Json;
-using OzItemManager;
-using OzOPCDatasource;
-using OzStreamLogger;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
 using System.Threading.Tasks;
-using OzFramework2Math.XMath;
-using OzLogging2;
-using OzFramework2.Base;
 using FenreLin.XMath;
 
 namespace FenreLin.XMath {
     /// <summary>
     /// Represents a 3D or 2D Object. Can be drawn with a Drawer, and contains multiple points and lines.
     /// </summary>
-	public class XDObject : OzManagedItem, System.ICloneable, IShape  {
+	public class XDObject : ManagedItem, System.ICloneable, IShape  {
 
         #region Data Fields
         public string Name;
@@ -310,7 +303,7 @@ namespace FenreLin.XMath {
         /// <summary>
         /// Create an empty object.
         /// </summary>
-        public XDObject() : base(OzIDProviderGuid.Instance)  {
+        public XDObject() : base(ManagedItem.IDType.guid)  {
             this.Init();
         }
 
@@ -318,7 +311,7 @@ namespace FenreLin.XMath {
         /// Create an empty object with a name.
         /// </summary>
         /// <param name="name">Name of this object.</param>
-        public XDObject(string name) : base(OzIDProviderGuid.Instance)  {
+        public XDObject(string name) : base(ManagedItem.IDType.guid)  {
             this.Init();
             this.Name = name;
         }
@@ -427,6 +420,7 @@ namespace FenreLin.XMath {
         /// <param name="C">Third point.</param>
         public void AddFace(XDPoint A, XDPoint B, XDPoint C) {
             XDTriangleFaceIndexed tri = new XDTriangleFaceIndexed(A, B, C, Points);
+            Faces.Add(tri);
         }
 
         /// <summary>

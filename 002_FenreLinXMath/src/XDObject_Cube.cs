@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using makegl1;
-using OzLogging2;
-using OzStreamLogger;
 namespace FenreLin.XMath {
     /// <summary>
     /// Represents a 3-dimensional cube. Points loosely following the convention of the Ansys visualiser.

@@ -644,7 +644,7 @@ namespace FenreLin.XMath
         public void Reset(double val)
         {
             bool Changed = false;
-            foreach (var item in Values)
+            foreach (var item in Values.ToList())
             {
                 if(Values[item.Key] != val)
                     Changed = true;

@@ -59,9 +59,9 @@ namespace FenreLin.XMath
             return new XDRectangleIndexed(S.Fork());
         }
 
-        public XDPolylineIndexed Fork()
+        public XDRectangleIndexed Fork()
         {
-            return (XDPolylineIndexed)Clone();
+            return (XDRectangleIndexed)Clone();
         }
     }
 }

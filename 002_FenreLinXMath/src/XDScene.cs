@@ -1,10 +1,8 @@
 using System;
 using FenreLin.XMath;
-using OzLogging2;
-using OzStreamLogger;
 
 namespace FenreLin.XMath {
-    public class XDScene : OzItemManager<XDObject> {
+    public class XDScene : ItemManager<XDObject> {
 
         public event EventHandler<OzObjectTransformationArgs> OnItemTransformed;
         public void CallOnTransform(OzObjectTransformationArgs args) {

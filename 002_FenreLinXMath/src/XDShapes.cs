@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using OzFramework2.Base;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -12,9 +12,11 @@ namespace Examples
 			switch (args.Length > 0 ? args[0] : "")
 			{
 				case "wbxml": return WbxmlExamples.Wbxml(args);
+				case "stl": return XMathExamples.Stl(args);
+				case "units": return XMathExamples.Units(args);
 				default:
 					Console.WriteLine("Usage: Examples.exe COMMAND [ARGUMENTS]");
-					Console.WriteLine("  wbxml FILE.xml...");
+					Console.WriteLine("  wbxml FILE.xml... | stl FILE.stl... | units [VALUE FROM TO]");
 					return 1;
 			}
 		}
