@@ -24,6 +24,12 @@ namespace Examples
 			for (int i = 1; i < args.Length; i++)
 			{
 				string name = Path.GetFileNameWithoutExtension(args[i]);
+				if (!File.Exists(args[i]))
+				{
+					Console.WriteLine(args[i] + ": no such file");
+					failed++;
+					continue;
+				}
 				XDObject obj = new StlParser().TryParse(args[i]);
 				Console.WriteLine(args[i] + " (" + (IsText(args[i]) ? "text" : "binary") + "): " + obj.Points.Count + " points, " + obj.Faces.Count + " faces");
 				obj.MoveBy(new XDPoint(10, 20, 30));
