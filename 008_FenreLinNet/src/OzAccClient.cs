@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Text;
-using FenreLin.Base;
 
 namespace FenreLin.Net
 {

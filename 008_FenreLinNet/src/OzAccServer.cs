@@ -1,5 +1,4 @@
 using System;
-using FenreLin.Base;
 
 namespace FenreLin.Net
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using FenreLin.Base;
 
 namespace FenreLin.Net
 {

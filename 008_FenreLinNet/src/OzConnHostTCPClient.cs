@@ -1,6 +1,5 @@
 using System;
 using System.Net.Sockets;
-using FenreLin.Base;
 
 namespace FenreLin.Net
 {

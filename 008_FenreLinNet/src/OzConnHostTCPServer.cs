@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
-using FenreLin.Base;
 
 namespace FenreLin.Net
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using OzFramework2.Base.Tasks;
 using FenreLin.Logger;
 
 

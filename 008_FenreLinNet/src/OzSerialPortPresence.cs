@@ -1,9 +1,7 @@
 using System;
 using System.Management;
 using FenreLin.Logger;
-using OzFramework2.Threading;
 using System.Threading;
-using OzFramework2.Extensions;
 using System.Collections.Generic;
 using System.IO.Ports;
 

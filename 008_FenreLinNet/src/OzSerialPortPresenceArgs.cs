@@ -1,6 +1,5 @@
 using System;
 using System.Management;
-using OzFramework2.Base;
 
 namespace FenreLin.Net
 {

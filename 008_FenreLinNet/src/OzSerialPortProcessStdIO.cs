@@ -5,7 +5,6 @@ using System.IO;
 using System.Threading;
 using System.Runtime.CompilerServices;
 using FenreLin.Logger;
-using OzFramework2.Threading;
 
 
 namespace FenreLin.Net
