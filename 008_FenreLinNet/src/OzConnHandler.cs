@@ -249,8 +249,10 @@ namespace FenreLin.Net
 		}
 
 		public void Disconnect(){
-			if (ConnectionState == ConnectionStateType.Disconnected)
+			if (ConnectionState == ConnectionStateType.Disconnected) {
+				waitForDisConnect.Set ();
 				return;
+			}
 			// In threaded mode with no thread started, this does nothing.
 			if (UseThread && _myThread != null) {
 				_myThread.PostMessage (this, WM_DISCONNECT, null, null);
@@ -265,8 +267,8 @@ namespace FenreLin.Net
 			}
 			Disconnect ();
 			if (UseThread) {
-				// Released only when this handler's Disconnected event is processed on its message
-				// thread.
+				// Released when this handler's disconnect has been processed on its message
+				// thread, or at once when it is already disconnected.
 				waitForDisConnect.WaitOne ();
 			}
 		}
@@ -345,6 +347,11 @@ namespace FenreLin.Net
 				_layerAbove.DisconnectAndWait ();
 			}
 			CallOnDisconnected ();
+			// With no subscriber the event is not posted, so the waiters are released here.
+			if (OnDisconnected == null) {
+				waitForConnect.Set ();
+				waitForDisConnect.Set ();
+			}
 
 			if (AccountManager != null) {
 				AccountManager.UnregisterConnection (this);
@@ -507,9 +514,8 @@ namespace FenreLin.Net
 				break;
 			case WM_CONNECTION_EVENT:
 				MyConnectionEventWithArgs((EventHandler<OzConnEventArgs>)e.ThreadMessage.MessageParam1, (OzConnEventArgs)e.ThreadMessage.MessageParam2);
-				// Waiters are released and the thread stopped only here. This is reached only if
-				// OnDisconnected had subscribers when it was raised, because null events are never
-				// posted.
+				// Waiters are released and the thread stopped here when OnDisconnected had
+				// subscribers; MyDisconnect releases them when it had none.
 				if (((EventHandler<OzConnEventArgs>)e.ThreadMessage.MessageParam1) == OnDisconnected) {
 					waitForConnect.Set ();
 					waitForDisConnect.Set ();

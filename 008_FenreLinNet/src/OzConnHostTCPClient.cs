@@ -202,8 +202,8 @@ namespace FenreLin.Net
         /// <param name="ar">Asynchronous receive stated</param>
         void ReceiveDataCallback(IAsyncResult ar)
         {
-            // Any exception, such as EndRead on a stream closed by disconnect, is swallowed and
-            // ends the read loop.
+            // Any exception, such as EndRead on a stream closed by disconnect, ends the read loop
+            // and disconnects.
             try 
             {
                 OzConnHostTCPClient_StateObject so = (OzConnHostTCPClient_StateObject)ar.AsyncState;
@@ -215,7 +215,9 @@ namespace FenreLin.Net
 
                 int read = so.Stream.EndRead(ar);
                 // A zero-byte read means the peer closed; no further read is posted.
-                if(read > 0)
+                if(read == 0)
+                    Disconnect();
+                else
                 {
                     // Copied because so.Buffer is reused by the next read.
                     byte[] dataBytes = new byte[read];
@@ -231,6 +233,7 @@ namespace FenreLin.Net
             }
             catch
             {
+                Disconnect();
             }
         }
         

@@ -49,9 +49,9 @@ namespace FenreLin.Net
         {
             try 
             {
-				// Connected is returned once the thread starts; the port is bound later by
-				// _listener.Start in ListenForClients.
+				// The port is bound here, so a busy port gives Disconnected.
 				_listener = new TcpListener(IPAddress.Any, Config.listenPort);
+				_listener.Start();
 				_listenThread = new Thread(ListenForClients);
                 _listenThread.Start();
                 return ConnectionStateType.Connected;
@@ -67,7 +67,7 @@ namespace FenreLin.Net
         {
             try 
             {
-                foreach(OzConnHostTCPClient cl in connectedClients) 
+                foreach(OzConnHostTCPClient cl in connectedClients.ToArray()) 
                 {
                     cl.Disconnect();
                 }
@@ -89,7 +89,6 @@ namespace FenreLin.Net
         /// </summary>
         private void ListenForClients()
         {
-            _listener.Start();
             // No exit condition: the loop ends only when the thread is aborted, and every accept
             // error is ignored.
             while(true) 

@@ -72,7 +72,7 @@ namespace FenreLin.Net
                     listener = null;
                 }
                 //stop listening
-				foreach (KeyValuePair<string, OzConnHostUDPClient> kvp in this.connectedClients) 
+				foreach (KeyValuePair<string, OzConnHostUDPClient> kvp in new List<KeyValuePair<string, OzConnHostUDPClient>>(this.connectedClients)) 
                 {
 					kvp.Value.Disconnect();
 				}

@@ -147,11 +147,11 @@ namespace FenreLin.Net
 		#region Properties
 
         /// <summary>
-        /// The logging flag comes from OzAccClient, while SlowModem comes from OzAccSerial.
+        /// The logging flag and SlowModem both come from the OzAccSerial account.
         /// </summary>
-        OzAccClient configuration
+        OzAccSerial configuration
         {
-            get { return (OzAccClient)Account; }
+            get { return (OzAccSerial)Account; }
         }
 
 		#endregion

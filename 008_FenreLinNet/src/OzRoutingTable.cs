@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Management;
+using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 
@@ -33,6 +35,12 @@ namespace FenreLin.Net
             try
             {
                 Routes.Clear();
+
+                if (OzCommonWindows.IsRunningOnMono())
+                {
+                    LoadRoutingTableLinux();
+                    return;
+                }
 
                 // Win32_IP4RouteTable holds IPv4 routes only; each row becomes one entry.
                 ManagementObjectSearcher searcher = new ManagementObjectSearcher(@"root\CIMV2",
@@ -67,6 +75,26 @@ namespace FenreLin.Net
             catch (Exception e)
             {
                 OzLogger.Log(OzNetwork.logSource, LogLevel.Error, "Cannot load routing table. " + e.Message);
+            }
+        }
+
+        /// <summary>
+        /// Mono has no WMI: the kernel's table, /proc/net/route, has the same columns with the
+        /// addresses in little-endian hex and the interface by name.
+        /// </summary>
+        private void LoadRoutingTableLinux()
+        {
+            foreach (string line in File.ReadAllLines("/proc/net/route").Skip(1))
+            {
+                string[] col = line.Split(new[] { '\t', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                OzRoutingEntry entry = new OzRoutingEntry();
+                entry.NetworkDestination = new IPAddress(Convert.ToInt64(col[1], 16)).ToString();
+                entry.Gateway = new IPAddress(Convert.ToInt64(col[2], 16)).ToString();
+                entry.NetworkNetmask = new IPAddress(Convert.ToInt64(col[7], 16)).ToString();
+                entry.Interface = GetInterfaceAddress(File.ReadAllText("/sys/class/net/" + col[0] + "/ifindex").Trim());
+                entry.Metric = int.Parse(col[6]);
+                entry.Forwarding = entry.Gateway == "0.0.0.0" ? OzRoutingEntry.ForwardType.ToLink : OzRoutingEntry.ForwardType.ToRouter;
+                this.Routes.Add(entry);
             }
         }
 
@@ -124,7 +152,7 @@ namespace FenreLin.Net
             try
             {
                 var defaultGateway =
-                    Routes.OrderBy(s => s.NetworkDestination).ThenBy(x => x.Metric).FirstOrDefault();
+                    Routes.Where(s => s.NetworkDestination == "0.0.0.0").OrderBy(x => x.Metric).FirstOrDefault();
                 return defaultGateway;
             }
             catch (Exception e)

@@ -152,7 +152,7 @@ namespace FenreLin.Net
             worker.RunWorkerCompleted += (object sender, RunWorkerCompletedEventArgs args) =>
             {
                 // Runs when the loop ends, whether through StopRequest or end of stream.
-                PerformDisconnect();
+                Disconnect();
             };
             worker.RunWorkerAsync();
 			
