@@ -11,6 +11,14 @@ using Xunit;
 // The sound reporting plug-in run by the gateway host stand-in, with the forwarder and garviNia's
 // VodafoneHu template (to the SmsCenter stand-in on 127.0.0.1) making the message events. ALSA's
 // default device appends to a file here, so what was played or spoken is measured in bytes.
+[CollectionDefinition("ozRepSounds", DisableParallelization = true)]
+public class ozRepSoundsCollection
+{
+}
+
+// Run alone: beside the Parlay X driver tests, the stand-in's callbacks to the driver's listener were
+// seen reset on Mono.
+[Collection("ozRepSounds")]
 public class ozRepSoundsTests : IDisposable
 {
 	readonly Host host = new Host(TextWriter.Null);
