@@ -34,6 +34,7 @@ public class ozRepSoundsTests : IDisposable
 	{
 		File.WriteAllText(played + ".conf", "</usr/share/alsa/alsa.conf>\npcm.!default { type file; slave.pcm \"null\"; file \"|cat >>" + played + "\"; format \"raw\" }\n");
 		Environment.SetEnvironmentVariable("ALSA_CONFIG_PATH", played + ".conf");
+		AppDomain.CurrentDomain.ProcessExit += (sender, e) => { File.Delete(played); File.Delete(played + ".conf"); };
 	}
 
 	public ozRepSoundsTests()
