@@ -26,15 +26,15 @@ public class ozRepSoundsTests : IDisposable
 	readonly VodafoneHuProvider center = new VodafoneHuProvider();
 	readonly string dir = Path.Combine(Path.GetTempPath(), "ozRepSoundsTests" + Guid.NewGuid().ToString("N"));
 	readonly string wav;
-	static readonly string played = Path.Combine(Path.GetTempPath(), "ozRepSoundsTests" + Guid.NewGuid().ToString("N") + ".raw");
+	static readonly string played = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ozRepSoundsTests.raw");
 	readonly long before;
 	const long Held = 8000;
 
 	static ozRepSoundsTests()
 	{
+		File.Delete(played);
 		File.WriteAllText(played + ".conf", "</usr/share/alsa/alsa.conf>\npcm.!default { type file; slave.pcm \"null\"; file \"|cat >>" + played + "\"; format \"raw\" }\n");
 		Environment.SetEnvironmentVariable("ALSA_CONFIG_PATH", played + ".conf");
-		AppDomain.CurrentDomain.ProcessExit += (sender, e) => { File.Delete(played); File.Delete(played + ".conf"); };
 	}
 
 	public ozRepSoundsTests()
