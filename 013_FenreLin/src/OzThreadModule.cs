@@ -582,6 +582,10 @@ namespace FenreLin
                 {
                     RequestStop();
                     WaitUntilStopped();
+                    // ModuleStopped is set before the worker leaves its loop and stays set, so a
+                    // restart could meet the old worker still running.
+                    if (thread != null)
+                        thread.Join();
                 }
             }
         }

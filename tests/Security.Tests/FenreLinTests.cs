@@ -110,6 +110,27 @@ public class FenreLinTests
 	[Fact]
 	public void Window_StartsByItself_StopStartRestartClearMessagesAndExit()
 	{
+		// Connecting to Xvfb fails now and then on this machine; each domain connects anew.
+		for (int attempt = 1; ; attempt++)
+		{
+			var domain = AppDomain.CreateDomain("window " + attempt, null, AppDomain.CurrentDomain.SetupInformation);
+			try
+			{
+				domain.DoCallBack(RunWindow);
+				return;
+			}
+			catch (TypeInitializationException) when (attempt < 3)
+			{
+			}
+			finally
+			{
+				AppDomain.Unload(domain);
+			}
+		}
+	}
+
+	static void RunWindow()
+	{
 		StartApplication form = null;
 		Exception uiError = null;
 		var ui = new Thread(() =>
