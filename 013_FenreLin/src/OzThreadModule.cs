@@ -584,7 +584,7 @@ namespace FenreLin
                     WaitUntilStopped();
                     // ModuleStopped is set before the worker leaves its loop and stays set, so a
                     // restart could meet the old worker still running.
-                    if (thread != null)
+                    if (thread != null && thread != Thread.CurrentThread)
                         thread.Join();
                 }
             }
