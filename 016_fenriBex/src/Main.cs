@@ -12,6 +12,7 @@ namespace fenriBex
         private string configFileName = "";
         private readonly ConfigForm configForm = new ConfigForm();
         private readonly OzSendEngine sender = new OzSendEngine();
+        private bool enabled;
 
         public override void OnInit()
         {
@@ -46,6 +47,7 @@ namespace fenriBex
         {
             sender.Stoppnow = true;
             sender.StopAndWait();
+            enabled = false;
             base.OnDisable();
         }
 
@@ -57,7 +59,7 @@ namespace fenriBex
             sender.StoreMessageReferences = configForm.StoreMessageReferences();
             sender.Start();
             sender.PostMessage(this, OzMyWinMessages.WM_SEND_SOME, null, null);
-            
+            enabled = true;
             base.OnEnable();
         }
 
@@ -101,8 +103,11 @@ namespace fenriBex
             if (menuItemName == "MS SQL settings")
             {
                 SmsServer.SaveForm(configForm, configFileName);
-                OnDisable();
-                OnEnable();
+                if (enabled)
+                {
+                    OnDisable();
+                    OnEnable();
+                }
                 return configForm;
             }
             return "";

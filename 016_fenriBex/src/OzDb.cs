@@ -204,9 +204,10 @@ namespace fenriBex
        
       public bool BatchUpdate(List <string> commands) 
       {
-          SqlTransaction sqlTran = sqlConn.BeginTransaction(IsolationLevel.Serializable, "UpdateData");
+          SqlTransaction sqlTran = null;
           try
           {
+              sqlTran = sqlConn.BeginTransaction(IsolationLevel.Serializable, "UpdateData");
               SqlCommand cmd = new SqlCommand();
               cmd.Connection = sqlConn;
               cmd.Transaction = sqlTran;

@@ -171,7 +171,7 @@ namespace fenriBex
                     Log( "Message delivery speed on mobile network connection is " + Math.Round(sms.Count / (seconds / 1000)) + " MPS");
                         List <String> dbSubmitResult = db.UpdateMessageSubmitResult(submitted,rejected,this.StoreMessageReferences);
                         bool ok = db.BatchUpdate(dbSubmitResult);
-                        while (!ok)
+                        while (!ok && !Stoppnow)
                         {
                             Log("ERROR. Could not execute status update on database. Cannot continue. Trying again with the following queries:");
                             foreach (string s in dbSubmitResult)
@@ -179,6 +179,7 @@ namespace fenriBex
                                 Log(s);
                             }
                             System.Threading.Thread.Sleep(100);
+                            if (!db.Connected) ConnectToDatabase();
                             ok = db.BatchUpdate(dbSubmitResult);
                         }
                        
@@ -228,7 +229,7 @@ namespace fenriBex
         private void RegisterSubmit(OzApplicationSMS sms)
         {
             sms.Tag2 = "3";
-            reported.Add(sms.MessageId,sms);
+            reported[sms.MessageId] = sms;
             CheckAllSent();
         }
 
