@@ -57,6 +57,7 @@ namespace fenriBex
             sender.UpdateAfterSelect = configForm.UpdateAfterSelect();
             sender.BatchSize = configForm.GetBatchSize();
             sender.StoreMessageReferences = configForm.StoreMessageReferences();
+            sender.Stoppnow = false;
             sender.Start();
             sender.PostMessage(this, OzMyWinMessages.WM_SEND_SOME, null, null);
             enabled = true;

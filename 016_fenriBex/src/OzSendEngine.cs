@@ -92,7 +92,6 @@ namespace fenriBex
             timer = new OzTimer();
 
             int count = BatchSize;
-            Stoppnow = false;
             int samplesize = 30;
             int sampletimer = 30;
             outStanding.Clear();
@@ -179,7 +178,6 @@ namespace fenriBex
                                 Log(s);
                             }
                             System.Threading.Thread.Sleep(100);
-                            if (!db.Connected) ConnectToDatabase();
                             ok = db.BatchUpdate(dbSubmitResult);
                         }
                        
