@@ -45,7 +45,6 @@ namespace TdsServer
 
 		public void Start()
 		{
-			SQLitePCL.Batteries_V2.Init();
 			using (var conn = Open())
 			using (var cmd = conn.CreateCommand())
 			{

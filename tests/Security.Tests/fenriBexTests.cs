@@ -70,6 +70,7 @@ namespace Security.Tests
 			host.Execute("quit");
 			server.Stop();
 			SqlConnection.ClearAllPools();
+			Directory.Delete(dir, true);
 		}
 
 		List<string> Sql(string sql)
