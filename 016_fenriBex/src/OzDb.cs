@@ -193,7 +193,7 @@ namespace fenriBex
           {
               string ins =
                   "INSERT INTO ozekimessagein (sender,receiver,msg,senttime,receivedtime,msgtype) VALUES ('" +
-                  Quote(sms.Sender) + "','" + Quote(sms.Receiver) + "','" + Quote(sms.MessageData.Replace("\\", "\\\\").Replace("\"", "\\\"")) + "','"
+                  Quote(sms.Sender) + "','" + Quote(sms.Receiver) + "','" + Quote(sms.MessageData) + "','"
                   + sms.SentTime.ToString("yyyy-MM-dd HH:mm:ss") + "','"
                   + sms.ReceivedTime.ToString("yyyy-MM-dd HH:mm:ss") + "','" + Quote(sms.MessageType) +"')";
               commandString.Add(ins);

@@ -147,9 +147,9 @@ namespace Security.Tests
 			Post(connectionString);
 			host.Execute("enable sql");
 			Assert.True(host.WaitFor("Successfull database connection"));
-			driver.SmsServer.MessageReceived(new OzConnectionSMS { Sender = "+3611", Receiver = "+3622", MessageData = "it's here", MessageType = "SMS:TEXT", SentTime = DateTime.Now });
+			driver.SmsServer.MessageReceived(new OzConnectionSMS { Sender = "+3611", Receiver = "+3622", MessageData = "it's \\here\"", MessageType = "SMS:TEXT", SentTime = DateTime.Now });
 			Assert.True(WaitUntil(() => Sql("select count(*) from " + inTable)[0] == "1"));
-			Assert.Equal("it's here", Sql("select msg from " + inTable)[0]);
+			Assert.Equal("it's \\here\"", Sql("select msg from " + inTable)[0]);
 			Assert.Equal("+3611", Sql("select sender from " + inTable)[0]);
 		}
 
