@@ -19,7 +19,7 @@ namespace Security.Tests
 	public class fenriBexTests : IDisposable
 	{
 		// Accepts each message but those to "refused"; Hold keeps its submits (and so the reports) back.
-		public class TestDriver : OzConnectionEventsImpl
+		class TestDriver : OzConnectionEventsImpl
 		{
 			public readonly ManualResetEvent Hold = new ManualResetEvent(true);
 
