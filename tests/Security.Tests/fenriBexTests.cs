@@ -76,7 +76,8 @@ namespace Security.Tests
 		List<string> Sql(string sql)
 		{
 			var values = new List<string>();
-			using (var conn = new SqlConnection(connectionString))
+			// Enlist=false: Mono's WCF can leave a completed ambient transaction on a pooled test thread.
+			using (var conn = new SqlConnection(connectionString + ";Enlist=false"))
 			using (var cmd = new SqlCommand(sql, conn))
 			{
 				conn.Open();
