@@ -265,8 +265,8 @@ namespace ozAppSnmpTrap
         {
         	Log("listening");
 			try {
-				// The bind always uses port 162 and all local interfaces.
-				IPEndPoint ipep = new IPEndPoint (IPAddress.Any, 162);
+				// The bind uses the configured port on all local interfaces.
+				IPEndPoint ipep = new IPEndPoint (IPAddress.Any, snmpAgentPort);
 				trapSocket = new Socket (AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 				trapSocket.Bind(ipep);
 				
@@ -326,30 +326,24 @@ namespace ozAppSnmpTrap
 				// A trap is evaluated only when its OID equals the configured one exactly and it
 				// carries a variable named by key. Other traps are only logged.
 				if (oid.Equals(st.GetOid()) && st.ContainsKey(key)) {
-					Boolean match = false;
+					Boolean match = true;
 					// agentHost
 					if (!agentHost.Equals("")) {
-						if (agentHost.Equals(st.GetAgentAddress())) {
-							match = true;
+						if (!agentHost.Equals(st.GetAgentAddress())) {
+							match = false;
 						}
-					} else {
-						match = true;
 					}
 					// gtc
 					if (!gtc.Equals("")) {
-						if (gtc.Equals(st.GetGtc())) {
-							match = true;
+						if (!gtc.Equals(st.GetGtc())) {
+							match = false;
 						}
-					} else {
-						match = true;
 					}
 					// stc
 					if (!stc.Equals("")) {
-						if (stc.Equals(st.GetStc())) {
-							match = true;
+						if (!stc.Equals(st.GetStc())) {
+							match = false;
 						}
-					} else {
-						match = true;
 					}
 					// Megvizsgáljuk, hogy a kapott Trap érték (key) megegyezik-e az általunk beállittal.
 					if (match) {

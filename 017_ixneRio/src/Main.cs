@@ -106,7 +106,7 @@ namespace ixneRio
             // Without a saved file, the field initializers stay in effect.
             if (fi.Exists)
             {
-                SmsServer.LoadForm(ConfigFormName, configFileName, ref data);
+                SmsServer.LoadForm(ConfigFormName, configFileName, out data);
                 SetConfigData(data);
             }
 
@@ -202,10 +202,12 @@ namespace ixneRio
                     // the newest one is sent. Its date becomes the stored timestamp, so later
                     // ticks send only newer items.
                     DateTime dt = new DateTime();
-                    ParseRss(rssUrl, ref dt, true);
-                    StreamWriter sw = new StreamWriter(timestampfile, false);
-                    sw.WriteLine(dt);
-                    sw.Close();
+                    if (ParseRss(rssUrl, ref dt, true))
+                    {
+                        StreamWriter sw = new StreamWriter(timestampfile, false);
+                        sw.WriteLine(dt);
+                        sw.Close();
+                    }
                 }
                 // Rescheduling applies a changed interval and also triggers an immediate read.
                 ScheduleFeedReader();
@@ -398,14 +400,14 @@ namespace ixneRio
                                             strPubDate = node2["pubDate"].InnerText;
                                             // The comparison is strict, so an item dated exactly
                                             // at the stored time is not sent again.
-                                            if (DateTime.Parse(strPubDate) > from)
+                                            if (ParsePubDate(strPubDate) > from)
                                             {
                                                 if (justLastNews)
                                                 {
-                                                    if (maxDate < DateTime.Parse(strPubDate))
+                                                    if (maxDate < ParsePubDate(strPubDate))
                                                     {
-                                                        maxDate = DateTime.Parse(strPubDate);
-                                                        lastNews.MessageData = DateTime.Parse(strPubDate) + " - " +
+                                                        maxDate = ParsePubDate(strPubDate);
+                                                        lastNews.MessageData = ParsePubDate(strPubDate) + " - " +
                                                                                node2["title"].InnerText;
                                                         lastNews.Receiver = recipient;
                                                     }
@@ -413,16 +415,16 @@ namespace ixneRio
                                                 else
                                                 {
                                                     var msg = new OzApplicationSMS();
-                                                    msg.MessageData = DateTime.Parse(strPubDate) + " - " +
+                                                    msg.MessageData = ParsePubDate(strPubDate) + " - " +
                                                                       node2["title"].InnerText;
                                                     msg.Receiver = recipient;
 
                                                     SmsServer.SendMessage(msg);
                                                     sent++;
 
-                                                    if (stamp < DateTime.Parse(strPubDate))
+                                                    if (stamp < ParsePubDate(strPubDate))
                                                     {
-                                                        stamp = DateTime.Parse(strPubDate);
+                                                        stamp = ParsePubDate(strPubDate);
                                                     }
                                                 }
                                             }
@@ -508,6 +510,23 @@ namespace ixneRio
         private static bool String2Bool(string s)
         {
             return s == "on";
+        }
+
+        /// <summary>
+        /// Parses an RSS pubDate (RFC 822), whose zone may also be one of the RFC 822 zone names.
+        /// </summary>
+        private static DateTime ParsePubDate(string s)
+        {
+            string[] zones = {"UT", "+0000", "EST", "-0500", "EDT", "-0400", "CST", "-0600", "CDT", "-0500", "MST", "-0700", "MDT", "-0600", "PST", "-0800", "PDT", "-0700"};
+            s = s.Trim();
+            for (int i = 0; i < zones.Length; i += 2)
+            {
+                if (s.EndsWith(" " + zones[i]))
+                {
+                    s = s.Substring(0, s.Length - zones[i].Length) + zones[i + 1];
+                }
+            }
+            return DateTime.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         private static string GetString(object o)
