@@ -29,14 +29,14 @@ namespace OzSnmpLibrary
 			int end = ReadHeader(datagram, ref pos, 0x30);
 			version = (int)ReadInteger(datagram, ref pos);
 			community = Encoding.ASCII.GetString(ReadValue(datagram, ref pos, 0x04));
-			byte pduType = datagram[pos];
+			byte pduType = pos < datagram.Length ? datagram[pos] : (byte)0;
 			if (version == 0 && pduType == 0xA4) {
 				ReadHeader(datagram, ref pos, 0xA4);
 				oid = DecodeOid(ReadValue(datagram, ref pos, 0x06));
 				agentAddress = DecodeIpAddress(ReadValue(datagram, ref pos, 0x40));
 				gtc = ReadInteger(datagram, ref pos).ToString();
 				stc = ReadInteger(datagram, ref pos).ToString();
-				timeStamp = DecodeUnsigned(ReadValue(datagram, ref pos, 0x43));
+				timeStamp = (long)DecodeUnsigned(ReadValue(datagram, ref pos, 0x43));
 				ReadVarBinds(datagram, ref pos);
 			} else if (version == 1 && pduType == 0xA7) {
 				ReadHeader(datagram, ref pos, 0xA7);
@@ -119,7 +119,7 @@ namespace OzSnmpLibrary
 			while (pos < listEnd) {
 				ReadHeader(data, ref pos, 0x30);
 				string name = DecodeOid(ReadValue(data, ref pos, 0x06));
-				byte tag = data[pos];
+				byte tag = pos < data.Length ? data[pos] : (byte)0;
 				byte[] value = ReadValue(data, ref pos, tag);
 				varList.Add(new KeyValuePair<string, string>(name, DecodeValue(tag, value)));
 			}
@@ -186,9 +186,9 @@ namespace OzSnmpLibrary
 			return result;
 		}
 
-		private static long DecodeUnsigned(byte[] value)
+		private static ulong DecodeUnsigned(byte[] value)
 		{
-			long result = 0;
+			ulong result = 0;
 			foreach (byte b in value)
 				result = (result << 8) | b;
 			return result;
