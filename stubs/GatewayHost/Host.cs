@@ -2,7 +2,7 @@
 // Commands (one a line):
 //   load app|conn|rep NAME ASSEMBLY.dll    config NAME KEY=value&KEY=value (values URL-escaped)
 //   connect|disconnect|enable|disable|shutdown NAME    send CONN RECEIVER TEXT...
-//   menu NAME [ITEM]    post NAME ITEM KEY=value&...    wait SECONDS    quit
+//   menu NAME [ITEM]    post NAME ITEM KEY=value&... (ITEM up to the first word with '=')    wait SECONDS    quit
 // A kind of plug-in is added with a case in Load and an Instance subclass; a command with a line in
 // the Commands table.
 using System;
@@ -59,7 +59,7 @@ namespace GatewayHost
 				{ "shutdown", a => Shutdown(Get(a[1])) },
 				{ "send", a => Get<ConnInstance>(a[1]).Send(a[2], Rest(a, 3)) },
 				{ "menu", a => a.Length > 2 ? Get(a[1]).Menu(Rest(a, 2)) : Get(a[1]).ConfigMenu() },
-				{ "post", a => Get(a[1]).Post(a[2], ParseParams(Rest(a, 3), true)) },
+				{ "post", a => { int i = Array.FindIndex(a, 3, w => w.Contains("=")); i = i < 0 ? a.Length : i; return Get(a[1]).Post(string.Join(" ", a.Skip(2).Take(i - 2)), ParseParams(Rest(a, i), true)); } },
 				{ "wait", a => { Thread.Sleep((int)(double.Parse(a[1], System.Globalization.CultureInfo.InvariantCulture) * 1000)); return ""; } },
 				{ "quit", a => Quit() },
 			};
