@@ -5,7 +5,6 @@ using System.IO;
 using System.Threading;
 using System.Runtime.CompilerServices;
 using FenreLin.Logger;
-using OzFramework2.Threading;
 
 
 namespace FenreLin.Net
@@ -153,7 +152,7 @@ namespace FenreLin.Net
             worker.RunWorkerCompleted += (object sender, RunWorkerCompletedEventArgs args) =>
             {
                 // Runs when the loop ends, whether through StopRequest or end of stream.
-                PerformDisconnect();
+                Disconnect();
             };
             worker.RunWorkerAsync();
 			
