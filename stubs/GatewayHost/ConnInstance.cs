@@ -152,7 +152,7 @@ namespace GatewayHost
 
 		public string ExeDir
 		{
-			get { return AppDomain.CurrentDomain.BaseDirectory; }
+			get { return System.IO.Path.GetDirectoryName(typeof(ConnInstance).Assembly.Location); }
 		}
 
 		public string ProductName

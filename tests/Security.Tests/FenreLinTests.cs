@@ -113,7 +113,9 @@ public class FenreLinTests
 		// Connecting to Xvfb fails now and then on this machine; each domain connects anew.
 		for (int attempt = 1; ; attempt++)
 		{
-			var domain = AppDomain.CreateDomain("window " + attempt, null, AppDomain.CurrentDomain.SetupInformation);
+			var setup = AppDomain.CurrentDomain.SetupInformation;
+			setup.ApplicationBase = Path.GetDirectoryName(typeof(FenreLinTests).Assembly.Location);
+			var domain = AppDomain.CreateDomain("window " + attempt, null, setup);
 			try
 			{
 				domain.DoCallBack(RunWindow);

@@ -41,7 +41,7 @@ public class garviNiaTests : IDisposable
 
 	ConnInstance Driver(string template, string settings)
 	{
-		host.Execute("load conn gn " + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "garviNia.dll"));
+		host.Execute("load conn gn " + Path.Combine(Path.GetDirectoryName(typeof(garviNiaTests).Assembly.Location), "garviNia.dll"));
 		host.Execute("config gn tSelectedTemplate=" + template + "&tListenUrl=" + ListenUrl + "&" + settings);
 		Assert.Equal("connected", host.Execute("connect gn"));
 		return host.Get<ConnInstance>("gn");
@@ -64,7 +64,7 @@ public class garviNiaTests : IDisposable
 		Assert.Contains("fish & chips = 2", center.Messages);
 
 		string id = "mms" + Guid.NewGuid().ToString("N");
-		string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MMS", id);
+		string dir = Path.Combine(Path.GetDirectoryName(typeof(garviNiaTests).Assembly.Location), "MMS", id);
 		Directory.CreateDirectory(dir);
 		byte[] image = { 0x89, 0x50, 0x4E, 0x47, 0, 255, 1 };
 		File.WriteAllBytes(Path.Combine(dir, "photo.png"), image);

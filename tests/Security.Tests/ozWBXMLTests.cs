@@ -8,7 +8,7 @@ public class ozWBXMLTests
 {
     static string Data(string name)
     {
-        string dir = AppDomain.CurrentDomain.BaseDirectory;
+        string dir = Path.GetDirectoryName(typeof(ozWBXMLTests).Assembly.Location);
         while (!Directory.Exists(Path.Combine(dir, "examples")))
             dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
         return File.ReadAllText(Path.Combine(dir, "examples", "Examples", "data", name));
