@@ -316,9 +316,9 @@ namespace FenreLin.Net
 				return;
 			}
 			// Any state other than Connected means a subclass must call CallOnConnected later.
-			// Until then, ConnectAndWait callers stay blocked.
-			ConnectionState = resultState;
-			if (ConnectionState == ConnectionStateType.Connected) {
+			// Until then, ConnectAndWait callers stay blocked. The state stays Connecting here, as
+			// an asynchronous connect may already have reported Connected.
+			if (resultState == ConnectionStateType.Connected) {
 				CallOnConnected ();
 			}
 		}

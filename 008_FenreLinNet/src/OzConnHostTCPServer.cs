@@ -74,10 +74,9 @@ namespace FenreLin.Net
 
                 connectedClients.Clear();
 
-                // Stop makes the blocked AcceptTcpClient throw, which the loop swallows; Abort
-                // then ends the thread. Any error here is ignored.
+                // Stop makes the blocked AcceptTcpClient throw, and the loop then ends (an Abort
+                // here can crash Mono's runtime). Any error here is ignored.
                 _listener.Stop();
-                _listenThread.Abort();
             }
             catch
             {
@@ -89,8 +88,7 @@ namespace FenreLin.Net
         /// </summary>
         private void ListenForClients()
         {
-            // No exit condition: the loop ends only when the thread is aborted, and every accept
-            // error is ignored.
+            // Ends once a disconnect has stopped the listener; every other accept error is ignored.
             while(true) 
             {
                 try 
@@ -119,6 +117,8 @@ namespace FenreLin.Net
                 }
                 catch
                 {
+                    if (DesiredState == DesiredStateType.Disconnected)
+                        return;
                 }
             }
         }
