@@ -26,7 +26,7 @@ public class ozRepSoundsTests : IDisposable
 	readonly VodafoneHuProvider center = new VodafoneHuProvider();
 	readonly string dir = Path.Combine(Path.GetTempPath(), "ozRepSoundsTests" + Guid.NewGuid().ToString("N"));
 	readonly string wav;
-	static readonly string played = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ozRepSoundsTests.raw");
+	static readonly string played = Path.Combine(Path.GetDirectoryName(typeof(ozRepSoundsTests).Assembly.Location), "ozRepSoundsTests.raw");
 	readonly long before;
 	const long Held = 8000;
 
@@ -51,7 +51,7 @@ public class ozRepSoundsTests : IDisposable
 		host.DataDir = Path.Combine(dir, "hostdata");
 		Run("load rep snd " + typeof(ozRepSounds.Main).Assembly.Location);
 		Run("load app fwd " + typeof(ozAppForwarder.Main).Assembly.Location);
-		Run("load conn vf " + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "garviNia.dll"));
+		Run("load conn vf " + typeof(garviNia.Main).Assembly.Location);
 		Run("config vf tSelectedTemplate=VodafoneHu&tSendUrl=http://127.0.0.1:" + port + "/send&tListenUrl=" + center.CallbackUrl + "&tHttpUsername=vfuser&PasswordHTTP=vfpass");
 		Run("connect vf");
 	}
