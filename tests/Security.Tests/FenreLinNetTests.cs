@@ -25,15 +25,6 @@ public class FenreLinNetCollection
 [Collection("FenreLin.Net")]
 public class FenreLinNetTests
 {
-	static int FreePort()
-	{
-		var listener = new TcpListener(IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
-		return port;
-	}
-
 	static void WaitFor(Func<bool> condition, [CallerLineNumber] int line = 0)
 	{
 		var end = DateTime.Now.AddSeconds(10);
@@ -82,7 +73,7 @@ public class FenreLinNetTests
 		var serverMan = new OzAccMan();
 		var closed = new BlockingCollection<OzConnHandler>();
 		serverMan.OnDisconnected += (s, e) => closed.Add(e.ConnHandler);
-		var server = EchoServer(serverMan, FreePort());
+		var server = EchoServer(serverMan, TestNet.FreePort());
 		var replies = new BlockingCollection<string>();
 		var clientMan = new OzAccMan();
 		var acc = OzConnHostTCPClient.CreateConfig("127.0.0.1", ((OzAccServer)server.Account).listenPort);
@@ -131,9 +122,9 @@ public class FenreLinNetTests
 	{
 		var serverMan = new OzAccMan();
 		serverMan.OnDataReceived += (s, e) => serverMan.SendData(e.ConnHandler.Account, new OzDataString("echo: " + e.Data));
-		var server = new OzConnHostTCPServer(serverMan, new OzAccServer("TCP Server", FreePort()));
+		var server = new OzConnHostTCPServer(serverMan, new OzAccServer("TCP Server", TestNet.FreePort()));
 		Assert.True(Within(server.ConnectAndWait));
-		var proxy = new OzAccProxy("tcp", FreePort()) { Host = "127.0.0.1", HostPort = ((OzAccServer)server.Account).listenPort, HostProtocol = "tcp" };
+		var proxy = new OzAccProxy("tcp", TestNet.FreePort()) { Host = "127.0.0.1", HostPort = ((OzAccServer)server.Account).listenPort, HostProtocol = "tcp" };
 		var pairs = new BlockingCollection<ProxyConnectionPair>();
 		var gone = new BlockingCollection<ProxyConnectionPair>();
 		proxy.OnClientConnected += (s, e) => pairs.Add(e.ConnectionPair);
@@ -177,7 +168,7 @@ public class FenreLinNetTests
 			messages.Add(e.Message);
 			ws.Send(e.Account, "pong \u00fc\u20ac");
 		};
-		var server = new OzConnHostTCPServer(man, new OzAccServer("TCP Server", FreePort()));
+		var server = new OzConnHostTCPServer(man, new OzAccServer("TCP Server", TestNet.FreePort()));
 		Assert.True(Within(server.ConnectAndWait));
 
 		using (var browser = new TcpClient("127.0.0.1", ((OzAccServer)server.Account).listenPort))
@@ -388,7 +379,7 @@ public class FenreLinNetTests
 	public void BootLoaderStop_ClosesTheManagersConnections()
 	{
 		var man = new OzAccMan();
-		var server = EchoServer(man, FreePort());
+		var server = EchoServer(man, TestNet.FreePort());
 		Assert.True(man.AccountConnected(server.Account));
 		BootLoader.StartExecution(true);
 		BootLoader.Stop();
@@ -405,7 +396,7 @@ public class FenreLinNetTests
 	{
 		var man = new OzAccMan();
 		man.OnDataReceived += (s, e) => man.SendData(e.ConnHandler.Account, e.Data);
-		var server = new OzConnHostTCPServer(OzConnHostTCPServer.CreateConfig(FreePort()));
+		var server = new OzConnHostTCPServer(OzConnHostTCPServer.CreateConfig(TestNet.FreePort()));
 		server.AddLayerAbove(new OzConnHandler(man, new OzAcc("echo")));
 		Assert.True(Within(server.ConnectAndWait));
 		int port = ((OzAccServer)server.Account).listenPort;
@@ -432,7 +423,7 @@ public class FenreLinNetTests
 	[Fact]
 	public void RefusedConnect_ReturnsFalse_AndTheWaitsDoNotHang()
 	{
-		var client = new OzConnHostTCPClient(OzConnHostTCPClient.CreateConfig("127.0.0.1", FreePort()));
+		var client = new OzConnHostTCPClient(OzConnHostTCPClient.CreateConfig("127.0.0.1", TestNet.FreePort()));
 		Assert.False(Within(client.ConnectAndWait));
 		Assert.True(Within(() => { client.DisconnectAndWait(); return client.IsDisconnected; }));
 	}
@@ -440,7 +431,7 @@ public class FenreLinNetTests
 	[Fact]
 	public void BusyPort_RefusesTheSecondServer()
 	{
-		var first = EchoServer(new OzAccMan(), FreePort());
+		var first = EchoServer(new OzAccMan(), TestNet.FreePort());
 		var second = new OzConnHostTCPServer(new OzAccServer("TCP Server", ((OzAccServer)first.Account).listenPort));
 		Assert.False(Within(second.ConnectAndWait));
 		first.DisconnectAndWait();
@@ -450,7 +441,7 @@ public class FenreLinNetTests
 	public void SendOnADisconnectedAccount_FailsWithDisconnectedAndSubmitFailed()
 	{
 		var man = new OzAccMan();
-		var acc = new OzAccClient("TCP Client", "127.0.0.1", FreePort());
+		var acc = new OzAccClient("TCP Client", "127.0.0.1", TestNet.FreePort());
 		var events = new List<string>();
 		man.OnDisconnected += (s, e) => events.Add("disconnected " + e.ConnHandler.Account.Name);
 		man.OnSubmitFailed += (s, e) => events.Add("failed " + e.Data);

@@ -1,10 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
-using GatewayHost;
 using ozConnectionAPI;
 using SmsCenter;
 using Xunit;
@@ -12,42 +9,13 @@ using Xunit;
 // The Parlay X drivers (005 TelviVan, 014 Sunrise) run as the gateway host stand-in runs them, sending
 // to the SmsCenter stand-in's parlayx provider on 127.0.0.1, which posts receipts and incoming SMS
 // back to the drivers' listeners.
-public abstract class ParlayXHostTest : IDisposable
+public abstract class ParlayXHostTest : HostTest<ParlayXProvider>
 {
-	protected readonly Host host = new Host(TextWriter.Null);
-	protected readonly ParlayXProvider center = new ParlayXProvider();
-	readonly HttpListener listener = new HttpListener();
-	protected readonly string centerUrl;
 	static int lastNumber = new Random().Next(100000);
-
-	protected ParlayXHostTest()
-	{
-		centerUrl = LocalUrl("");
-		listener.Prefixes.Add(centerUrl);
-		listener.Start();
-		new Thread(() => SmsCenter.Program.Serve(listener, center)) { IsBackground = true }.Start();
-		host.DataDir = Path.Combine(Path.GetTempPath(), GetType().Name + Guid.NewGuid().ToString("N"));
-	}
-
-	public void Dispose()
-	{
-		host.Execute("quit");
-		listener.Close();
-		Directory.Delete(host.DataDir, true);
-	}
-
-	protected string Run(string line)
-	{
-		return host.Execute(line);
-	}
 
 	protected static string LocalUrl(string path)
 	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		return "http://127.0.0.1:" + port + "/" + path;
+		return "http://127.0.0.1:" + TestNet.FreePort() + "/" + path;
 	}
 
 	/// <summary>A phone number no earlier test used (the Sunrise driver keeps its routing keys in a static table).</summary>
@@ -59,7 +27,7 @@ public abstract class ParlayXHostTest : IDisposable
 	protected void LoadTelviVan(string name, string drUrl, string moUrl)
 	{
 		Run("load conn " + name + " " + typeof(TelviVan.Main).Assembly.Location);
-		Run("config " + name + " tSendUrl=" + centerUrl + "soap/sendSms&tSmsNotificationUrl=" + centerUrl + "SmsNotificationManager&tIncomingNotificationUrl=" + drUrl
+		Run("config " + name + " tSendUrl=" + centerUrl + "/soap/sendSms&tSmsNotificationUrl=" + centerUrl + "/SmsNotificationManager&tIncomingNotificationUrl=" + drUrl
 			+ "&tIncomingMessageUrl=" + moUrl + "&tSpId=" + ParlayXProvider.Username + "&PasswordSpPassword=" + ParlayXProvider.Password
 			+ "&tServiceId=svc&tCorrelator=12345&tSmsServiceActivationNumber=5555");
 	}
@@ -69,7 +37,7 @@ public abstract class ParlayXHostTest : IDisposable
 	{
 		Run("load conn " + name + " " + typeof(ozDrvSunrise.Main).Assembly.Location);
 		Run("config " + name + " UsernameHTTP=" + ParlayXProvider.Username + "&PasswordHTTP=" + ParlayXProvider.Password + "&SubmitURL=" + centerUrl
-			+ "PUBLIC_MAIN_SmsLink_0_1v0_WS/SendSmsBinding&ReceiveMessageUrl=" + moUrl + "&ReceiveNotificationUrl=" + drUrl + "&PHONENUM=" + number);
+			+ "/PUBLIC_MAIN_SmsLink_0_1v0_WS/SendSmsBinding&ReceiveMessageUrl=" + moUrl + "&ReceiveNotificationUrl=" + drUrl + "&PHONENUM=" + number);
 		Run("config " + name);
 	}
 

@@ -4,58 +4,27 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
-using GatewayHost;
 using SmsCenter;
 using Xunit;
 
 // The HTTP client driver run as the gateway host stand-in runs it, sending to the SmsCenter
 // stand-in's http provider on 127.0.0.1.
-public class dordeTiaTests : IDisposable
+public class dordeTiaTests : HostTest<HttpProvider>
 {
-	readonly Host host = new Host(TextWriter.Null);
-	readonly HttpProvider center = new HttpProvider();
-	readonly HttpListener listener = new HttpListener();
 	readonly string url;
 
 	public dordeTiaTests()
 	{
-		int port = FreePort();
-		url = "http://127.0.0.1:" + port + "/send.cgi";
-		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-		listener.Start();
-		new Thread(() => SmsCenter.Program.Serve(listener, center)) { IsBackground = true }.Start();
-		host.DataDir = Path.Combine(Path.GetTempPath(), "dordeTiaTests" + Guid.NewGuid().ToString("N"));
+		url = centerUrl + "/send.cgi";
 		Run("load conn dt " + typeof(dordeTia.Main).Assembly.Location);
 		Run("config dt TargetURL=" + Template(url + "?receiver=$recipient&sender=$originator&msg=$messagedata&id=$messageid")
 			+ "&TargetURLBIN=" + Template(url + "?receiver=$recipient&udh=$udhHEX&ud=$udHEX&dcs=$dcsHEX&PID=$pidHEX") + "&RespSuccess=OK");
 		Run("connect dt");
 	}
 
-	public void Dispose()
-	{
-		host.Execute("quit");
-		listener.Close();
-		Directory.Delete(host.DataDir, true);
-	}
-
-	string Run(string line)
-	{
-		return host.Execute(line);
-	}
-
 	static string Template(string template)
 	{
 		return template.Replace("&", "%26");
-	}
-
-	static int FreePort()
-	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		return port;
 	}
 
 	[Fact]
@@ -97,7 +66,7 @@ public class dordeTiaTests : IDisposable
 	[Fact]
 	public void UnreachableServerFails()
 	{
-		Run("config dt TargetURL=http://127.0.0.1:" + FreePort() + "/send.cgi?msg=$messagedata");
+		Run("config dt TargetURL=http://127.0.0.1:" + TestNet.FreePort() + "/send.cgi?msg=$messagedata");
 		Assert.Contains("ERROR 4601: HTTP request error: Cannot connect to server.", Run("send dt +4512345678 hello"));
 	}
 

@@ -4,8 +4,6 @@ using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
@@ -172,10 +170,7 @@ namespace Security.Tests
 		[InlineData(true, "Login failed for user 'smsuser'")]
 		public void AnUnreachableServerOrARefusedLoginIsLogged(bool serverUp, string logged)
 		{
-			var free = new TcpListener(IPAddress.Loopback, 0);
-			free.Start();
-			int port = serverUp ? server.Port : ((IPEndPoint)free.LocalEndpoint).Port;
-			free.Stop();
+			int port = serverUp ? server.Port : TestNet.FreePort();
 			Post("Server=127.0.0.1," + port + ";User ID=smsuser;password=wrong;Database=smsgateway;Connect Timeout=2");
 			host.Execute("enable sql");
 			Assert.True(host.WaitFor(logged));

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using GatewayHost;
 using ozConnectionAPI;
 using SmsCenter;
@@ -13,29 +11,14 @@ public class garviNiaTests : IDisposable
 {
 	readonly List<HttpListener> centers = new List<HttpListener>();
 	readonly Host host = new Host(TextWriter.Null) { DataDir = Path.Combine(Path.GetTempPath(), "garviNiaTests", Guid.NewGuid().ToString("N")) };
-	int listenPort = FreePort();
-
-	static int FreePort()
-	{
-		var listener = new TcpListener(IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
-		return port;
-	}
+	int listenPort = TestNet.FreePort();
 
 	string ListenUrl { get { return "http://127.0.0.1:" + listenPort + "/Receive/"; } }
 
 	T Center<T>(T provider, out string url) where T : Provider
 	{
-		int port = FreePort();
-		var listener = new HttpListener();
-		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-		listener.Start();
-		centers.Add(listener);
 		provider.CallbackUrl = ListenUrl;
-		new Thread(() => SmsCenter.Program.Serve(listener, provider)) { IsBackground = true }.Start();
-		url = "http://127.0.0.1:" + port;
+		centers.Add(TestNet.Serve(provider, out url));
 		return provider;
 	}
 

@@ -21,8 +21,7 @@ public class ixneRioTests : IDisposable
 
 	public ixneRioTests()
 	{
-		int port = AppHost.FreePort(SocketType.Stream, ProtocolType.Tcp);
-		url = "http://127.0.0.1:" + port + "/";
+		url = "http://127.0.0.1:" + TestNet.FreePort() + "/";
 		server.Prefixes.Add(url);
 		server.Start();
 		new Thread(() => {

@@ -97,17 +97,15 @@ class AppHost : IDisposable
 {
 	public readonly Host Host = new Host(TextWriter.Null);
 	public readonly HttpProvider Center = new HttpProvider();
-	readonly HttpListener listener = new HttpListener();
+	readonly HttpListener listener;
 
 	public AppHost()
 	{
-		int port = FreePort(SocketType.Stream, ProtocolType.Tcp);
-		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-		listener.Start();
-		new Thread(() => SmsCenter.Program.Serve(listener, Center)) { IsBackground = true }.Start();
+		string url;
+		listener = TestNet.Serve(Center, out url);
 		Host.DataDir = Path.Combine(Path.GetTempPath(), "AppHost" + Guid.NewGuid().ToString("N"));
 		Run("load conn dt " + typeof(dordeTia.Main).Assembly.Location);
-		Run("config dt TargetURL=http://127.0.0.1:" + port + "/send.cgi?receiver=$recipient%26msg=$messagedata&RespSuccess=OK");
+		Run("config dt TargetURL=" + url + "/send.cgi?receiver=$recipient%26msg=$messagedata&RespSuccess=OK");
 		Run("connect dt");
 	}
 

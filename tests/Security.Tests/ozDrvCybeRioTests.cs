@@ -1,56 +1,23 @@
-using System;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
-using System.Threading;
-using GatewayHost;
 using ozConnectionAPI;
 using SmsCenter;
 using Xunit;
 
 // The CybeRio driver run as the gateway host stand-in runs it, sending to the SmsCenter stand-in's
 // emx provider on 127.0.0.1, which posts its delivery notifications back to the driver's listener.
-public class ozDrvCybeRioTests : IDisposable
+public class ozDrvCybeRioTests : HostTest<EmxProvider>
 {
-	readonly Host host = new Host(TextWriter.Null);
-	readonly EmxProvider center = new EmxProvider();
-	readonly HttpListener listener = new HttpListener();
 	readonly string sendUrl, listenUrl;
 
 	public ozDrvCybeRioTests()
 	{
-		int port = FreePort();
-		sendUrl = "http://127.0.0.1:" + port + "/soap/emx2ws.asmx";
-		listenUrl = "http://127.0.0.1:" + FreePort() + "/receiveSMSNotification";
+		sendUrl = centerUrl + "/soap/emx2ws.asmx";
+		listenUrl = "http://127.0.0.1:" + TestNet.FreePort() + "/receiveSMSNotification";
 		center.CallbackUrl = listenUrl;
-		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-		listener.Start();
-		new Thread(() => SmsCenter.Program.Serve(listener, center)) { IsBackground = true }.Start();
-		host.DataDir = Path.Combine(Path.GetTempPath(), "ozDrvCybeRioTests" + Guid.NewGuid().ToString("N"));
 		Run("load conn cr " + typeof(ozDrvCybeRio.Main).Assembly.Location);
 		Run("config cr tSendUrl=" + sendUrl + "&tListenUrl=" + listenUrl + "&tUserNameCredential=" + EmxProvider.Username
 			+ "&PasswordCredential=" + EmxProvider.Password + "&tCustomerId=" + EmxProvider.CustomerId + "&tServiceId=" + EmxProvider.ServiceId);
-	}
-
-	public void Dispose()
-	{
-		host.Execute("quit");
-		listener.Close();
-		Directory.Delete(host.DataDir, true);
-	}
-
-	string Run(string line)
-	{
-		return host.Execute(line);
-	}
-
-	static int FreePort()
-	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		return port;
 	}
 
 	[Fact]
@@ -95,7 +62,7 @@ public class ozDrvCybeRioTests : IDisposable
 	[Fact]
 	public void AListenUrlWithoutPathListensAtTheRoot()
 	{
-		string root = "http://127.0.0.1:" + FreePort();
+		string root = "http://127.0.0.1:" + TestNet.FreePort();
 		center.CallbackUrl = root + "/";
 		Assert.StartsWith("configured", Run("config cr tListenUrl=" + root));
 		Run("connect cr");

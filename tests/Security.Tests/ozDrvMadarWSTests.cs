@@ -1,52 +1,17 @@
-using System;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
-using GatewayHost;
 using SmsCenter;
 using Xunit;
 
 // The MadarWS driver run as the gateway host stand-in runs it, against the SmsCenter stand-in's
 // madar provider on 127.0.0.1.
-public class ozDrvMadarWSTests : IDisposable
+public class ozDrvMadarWSTests : HostTest<MadarProvider>
 {
-	readonly Host host = new Host(TextWriter.Null);
-	readonly MadarProvider center = new MadarProvider();
-	readonly HttpListener listener = new HttpListener();
 	readonly string url;
 
 	public ozDrvMadarWSTests()
 	{
-		int port = FreePort();
-		url = "http://127.0.0.1:" + port + "/SMS/SSMS.cgi/soap/ISSMSService";
-		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-		listener.Start();
-		new Thread(() => SmsCenter.Program.Serve(listener, center)) { IsBackground = true }.Start();
-		host.DataDir = Path.Combine(Path.GetTempPath(), "ozDrvMadarWSTests" + Guid.NewGuid().ToString("N"));
+		url = centerUrl + "/SMS/SSMS.cgi/soap/ISSMSService";
 		Run("load conn md " + typeof(ozDrvMadarWS.Main).Assembly.Location);
 		Run("config md TargetURL=" + url + "&Username=" + MadarProvider.Username + "&Password=" + MadarProvider.Password);
-	}
-
-	public void Dispose()
-	{
-		host.Execute("quit");
-		listener.Close();
-		Directory.Delete(host.DataDir, true);
-	}
-
-	string Run(string line)
-	{
-		return host.Execute(line);
-	}
-
-	static int FreePort()
-	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		return port;
 	}
 
 	[Fact]
@@ -70,7 +35,7 @@ public class ozDrvMadarWSTests : IDisposable
 	[Fact]
 	public void AnUnreachableServiceFailsTheConnectAndTheSubmitAsksForADisconnection()
 	{
-		Run("config md TargetURL=http://127.0.0.1:" + FreePort() + "/SMS/SSMS.cgi/soap/ISSMSService");
+		Run("config md TargetURL=http://127.0.0.1:" + TestNet.FreePort() + "/SMS/SSMS.cgi/soap/ISSMSService");
 		Assert.Equal("not connected (0)", Run("connect md"));
 		Assert.True(host.WaitFor("Error 4701"));
 		Assert.StartsWith("failed", Run("send md 966501234567 hello"));

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using GatewayHost;
 using SmsCenter;
@@ -22,7 +21,7 @@ public class ozRepSoundsCollection
 public class ozRepSoundsTests : IDisposable
 {
 	readonly Host host = new Host(TextWriter.Null);
-	readonly HttpListener listener = new HttpListener();
+	readonly HttpListener listener;
 	readonly VodafoneHuProvider center = new VodafoneHuProvider();
 	readonly string dir = Path.Combine(Path.GetTempPath(), "ozRepSoundsTests" + Guid.NewGuid().ToString("N"));
 	readonly string wav;
@@ -43,26 +42,15 @@ public class ozRepSoundsTests : IDisposable
 		before = Size();
 		wav = Path.Combine(dir, "tone.wav");
 		WriteWav(wav, 24000);
-		int port = FreePort();
-		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-		listener.Start();
-		center.CallbackUrl = "http://127.0.0.1:" + FreePort() + "/Receive/";
-		new Thread(() => SmsCenter.Program.Serve(listener, center)) { IsBackground = true }.Start();
+		center.CallbackUrl = "http://127.0.0.1:" + TestNet.FreePort() + "/Receive/";
+		string url;
+		listener = TestNet.Serve(center, out url);
 		host.DataDir = Path.Combine(dir, "hostdata");
 		Run("load rep snd " + typeof(ozRepSounds.Main).Assembly.Location);
 		Run("load app fwd " + typeof(ozAppForwarder.Main).Assembly.Location);
 		Run("load conn vf " + typeof(garviNia.Main).Assembly.Location);
-		Run("config vf tSelectedTemplate=VodafoneHu&tSendUrl=http://127.0.0.1:" + port + "/send&tListenUrl=" + center.CallbackUrl + "&tHttpUsername=vfuser&PasswordHTTP=vfpass");
+		Run("config vf tSelectedTemplate=VodafoneHu&tSendUrl=" + url + "/send&tListenUrl=" + center.CallbackUrl + "&tHttpUsername=vfuser&PasswordHTTP=vfpass");
 		Run("connect vf");
-	}
-
-	static int FreePort()
-	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		return port;
 	}
 
 	public void Dispose()
