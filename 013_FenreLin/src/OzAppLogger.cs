@@ -28,6 +28,14 @@ namespace FenreLin
             _logFile = new OzLogConsumerFile(config);
         }
 
+        public static void CloseLogFile()
+        {
+            var logFile = _logFile;
+            _logFile = null;
+            if (logFile != null)
+                logFile.DoClose();
+        }
+
         private static void LogWrite(object sender, OzLoggerEventArgs e)
         {
             var handler = Log;

@@ -47,6 +47,7 @@ namespace FenreLin
                     Application.Run(new StartApplication());
                     break;
             }
+            OzAppLogger.CloseLogFile();
         }
     }
 }

@@ -94,6 +94,7 @@ namespace FenreLin
             notifyIcon1.BalloonTipText = "Service is closed...";
             notifyIcon1.BalloonTipTitle = Labeling.ProductName;
             notifyIcon1.ShowBalloonTip(2000);
+            notifyIcon1.Visible = false;
         }
 
         #region TaskBar

@@ -207,6 +207,18 @@ namespace ozDrvSunrise
             base.OnConfigure(settings, error);
         }
 
+        /// <summary>
+        /// A connection that is shut down takes its numbers out of the routing table.
+        /// </summary>
+        public override void OnShutdown()
+        {
+            foreach (var key in Instances.Where(pair => pair.Value == this).Select(pair => pair.Key).ToList())
+            {
+                Instances.Remove(key);
+            }
+            base.OnShutdown();
+        }
+
         public override bool SendSegmented()
         {
             return false;

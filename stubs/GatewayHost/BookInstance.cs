@@ -70,6 +70,20 @@ namespace GatewayHost
 			return "export: " + result;
 		}
 
+		/// <summary>The name the book gives to a number or address.</summary>
+		public string Lookup(string address)
+		{
+			return "lookup " + address + ": " + Plugin.LookupName(address);
+		}
+
+		/// <summary>The numbers the book gives for a contact or group name, and its error.</summary>
+		public string Resolve(string name)
+		{
+			string error;
+			string addresses = Plugin.ResolveAddr(name, "SMS:TEXT", out error);
+			return "resolve " + name + ": " + addresses + (string.IsNullOrEmpty(error) ? "" : " (error: " + error + ")");
+		}
+
 		/// <summary>One line per contact: its name, its non-empty fields and its groups.</summary>
 		public string Contacts()
 		{

@@ -2,6 +2,7 @@
 // it is given.
 using System;
 using System.Collections;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
@@ -81,10 +82,33 @@ namespace GatewayHost
 		/// </summary>
 		public string Send(string receiver, string text)
 		{
+			return Send(receiver, text, "SMS:TEXT", Host.NewMessageId());
+		}
+
+		/// <summary>
+		/// The host's own MMS: FOLDER's files, and the text as msgtext.txt, go into ExeDir/MMS/ID/
+		/// (anew: ids start again at each start), the folder the driver reads for message ID.
+		/// </summary>
+		public string SendMms(string receiver, string folder, string text)
+		{
+			string id = Host.NewMessageId();
+			string dir = Path.Combine(ExeDir, "MMS", id);
+			if (Directory.Exists(dir))
+				Directory.Delete(dir, true);
+			Directory.CreateDirectory(dir);
+			foreach (string file in Directory.GetFiles(folder))
+				File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+			if (text != "")
+				File.WriteAllText(Path.Combine(dir, "msgtext.txt"), text);
+			return Send(receiver, text, "MMS:XML", id);
+		}
+
+		string Send(string receiver, string text, string messageType, string id)
+		{
 			OzConnectionSMS sms = new OzConnectionSMS
 			{
-				MessageId = Host.NewMessageId(),
-				MessageType = "SMS:TEXT",
+				MessageId = id,
+				MessageType = messageType,
 				Sender = PhoneNum,
 				Receiver = receiver,
 				MessageData = text,

@@ -1,9 +1,10 @@
 // Stand-in for the gateway server: the host's part and no more.
 // Commands (one a line):
 //   load app|conn|rep|book NAME ASSEMBLY.dll    config NAME KEY=value&KEY=value (values URL-escaped)
-//   connect|disconnect|enable|disable|shutdown NAME    send CONN RECEIVER TEXT...
+//   connect|disconnect|enable|disable|shutdown NAME    send CONN RECEIVER TEXT...    mms CONN RECEIVER FOLDER [TEXT]
 //   menu NAME [ITEM]    post NAME ITEM KEY=value&... (ITEM up to the first word with '=')    wait SECONDS    quit
 //   import BOOK FILE    export BOOK FILE [GROUP]    contacts BOOK    (address book, Excel files)
+//   lookup BOOK ADDRESS    resolve BOOK NAME    (the book's answers to the host's lookups)
 // A kind of plug-in is added with a case in Load and an Instance subclass; a command with a line in
 // the Commands table.
 using System;
@@ -59,11 +60,14 @@ namespace GatewayHost
 				{ "disable", a => Get(a[1]).Disable() },
 				{ "shutdown", a => Shutdown(Get(a[1])) },
 				{ "send", a => Get<ConnInstance>(a[1]).Send(a[2], Rest(a, 3)) },
+				{ "mms", a => Get<ConnInstance>(a[1]).SendMms(a[2], a[3], Rest(a, 4)) },
 				{ "menu", a => a.Length > 2 ? Get(a[1]).Menu(Rest(a, 2)) : Get(a[1]).ConfigMenu() },
 				{ "post", a => { int i = Array.FindIndex(a, 3, w => w.Contains("=")); i = i < 0 ? a.Length : i; return Get(a[1]).Post(string.Join(" ", a.Skip(2).Take(i - 2)), ParseParams(Rest(a, i), true)); } },
 				{ "import", a => Get<BookInstance>(a[1]).Import(Rest(a, 2)) },
 				{ "export", a => Get<BookInstance>(a[1]).Export(a[2], Rest(a, 3)) },
 				{ "contacts", a => Get<BookInstance>(a[1]).Contacts() },
+				{ "lookup", a => Get<BookInstance>(a[1]).Lookup(Rest(a, 2)) },
+				{ "resolve", a => Get<BookInstance>(a[1]).Resolve(Rest(a, 2)) },
 				{ "wait", a => { Thread.Sleep((int)(double.Parse(a[1], System.Globalization.CultureInfo.InvariantCulture) * 1000)); return ""; } },
 				{ "quit", a => Quit() },
 			};
@@ -301,10 +305,20 @@ namespace GatewayHost
 		}
 
 		/// <summary>
-		/// An application's message: a new id now, the submit on the host's queue.
+		/// An application's message: a new id now, the submit on the host's queue. A receiver list
+		/// is split at commas into one message per number; their ids are returned comma separated.
 		/// </summary>
 		public string SendMessage(AppInstance app, OzApplicationSMS sms)
 		{
+			string[] receivers = (sms.Receiver ?? "").Split(',').Select(r => r.Trim()).Where(r => r.Length > 0).ToArray();
+			if (receivers.Length > 1)
+				return string.Join(",", receivers.Select((receiver, i) => SendMessage(app, i == 0 ? sms : Copy(sms), receiver)));
+			return SendMessage(app, sms, sms.Receiver);
+		}
+
+		string SendMessage(AppInstance app, OzApplicationSMS sms, string receiver)
+		{
+			sms.Receiver = receiver;
 			sms.MessageId = NewMessageId();
 			if (sms.SentTime == DateTime.MinValue)
 				sms.SentTime = DateTime.Now;
@@ -414,6 +428,20 @@ namespace GatewayHost
 				try { action(rep.Plugin); }
 				catch (Exception e) { Print(rep.Name, "error: " + e.Message); }
 			}
+		}
+
+		static OzApplicationSMS Copy(OzApplicationSMS sms)
+		{
+			return new OzApplicationSMS
+			{
+				MessageType = sms.MessageType,
+				Sender = sms.Sender,
+				MessageData = sms.MessageData,
+				SentTime = sms.SentTime,
+				OperatorNames = sms.OperatorNames,
+				Tag = sms.Tag,
+				Tag2 = sms.Tag2,
+			};
 		}
 
 		static OzConnectionSMS ToConnection(OzApplicationSMS sms)

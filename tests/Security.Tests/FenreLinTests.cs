@@ -149,6 +149,8 @@ public class FenreLinTests
 			Func<string, Button> button = name => Field<Button>(form, name);
 			Func<string> logText = () => (string)onUi(() => Field<TextBox>(form, "logMsgText").Text);
 
+			var notifyIcon = Field<NotifyIcon>(form, "notifyIcon1");
+			Assert.NotNull(notifyIcon.Icon);
 			WaitFor(() => logText().Contains("FenreLin started.") && (bool)onUi(() => button("bStop").Enabled));
 			Assert.Equal(BootLoader.BootLoaderState.Running, BootLoader.BootState);
 
@@ -158,7 +160,7 @@ public class FenreLinTests
 			onUi(() => { button("bStart").PerformClick(); return null; });
 			WaitFor(() => (bool)onUi(() => button("bStop").Enabled));
 
-			var tray = Field<NotifyIcon>(form, "notifyIcon1").ContextMenuStrip.Items.Cast<ToolStripItem>();
+			var tray = notifyIcon.ContextMenuStrip.Items.Cast<ToolStripItem>();
 			onUi(() => { tray.First(i => i.Text == "Restart service").PerformClick(); return null; });
 			WaitFor(() => Regex.IsMatch(logText(), @"Stop requested\.[\s\S]*stopped\.[\s\S]*Start requested\.[\s\S]*started\.[\s\S]*Stop requested\.[\s\S]*stopped\.[\s\S]*Start requested\.[\s\S]*started\."));
 
@@ -171,6 +173,8 @@ public class FenreLinTests
 			WaitFor(() => (string)onUi(() => Field<TextBox>(form, "textBoxDisplay").Text) == "shown message");
 
 			onUi(() => { Field<ToolStripMenuItem>(form, "exitToolStripMenuItem").PerformClick(); return null; });
+			Assert.True(ui.Join(10000));
+			Assert.False(notifyIcon.Visible);
 		}
 		catch
 		{
@@ -178,7 +182,6 @@ public class FenreLinTests
 			BootLoader.StopExecution();
 			throw;
 		}
-		Assert.True(ui.Join(10000));
 		Assert.Equal(BootLoader.BootLoaderState.Stopped, BootLoader.BootState);
 	}
 
@@ -187,14 +190,25 @@ public class FenreLinTests
 	#region Log file
 
 	[Fact]
-	public void AppLog_GoesToTheConfiguredFile()
+	public void AppLog_GoesToTheConfiguredFileOnItsThreadUntilClosed()
 	{
-		OzAppLogger.OpenLogFile();
 		var config = (OzLogConsumerFileConfig)new OzLogConsumerFileConfig().Load(null);
+		config.UseThread = true;
+		config.Save(null);
+		OzAppLogger.OpenLogFile();
+		var worker = (OzThreadModule)typeof(OzLogConsumer).GetField("_myThread", BindingFlags.NonPublic | BindingFlags.Instance)
+			.GetValue(typeof(OzAppLogger).GetField("_logFile", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
 		var line = "to the file " + Guid.NewGuid();
 		OzLogger.Log(OzBase.LogSource, LogLevel.WARNING, line);
-		var text = File.ReadAllText(Path.Combine(config.LogDirectory, config.LogFilename), Encoding.Unicode);
-		Assert.Contains(" WARNING Base: " + line, text);
+		Func<string> text = () => File.ReadAllText(Path.Combine(config.LogDirectory, config.LogFilename), Encoding.Unicode);
+		WaitFor(() => text().Contains(" WARNING Base: " + line));
+
+		OzAppLogger.CloseLogFile();
+		Assert.False(worker.Running);
+		OzLogger.Log(OzBase.LogSource, LogLevel.WARNING, "after closing " + line);
+		Assert.DoesNotContain("after closing " + line, text());
+		config.UseThread = false;
+		config.Save(null);
 	}
 
 	[Fact]
@@ -222,6 +236,22 @@ public class FenreLinTests
 		Assert.Equal(written.Skip(35), reloaded.Select(m => m.ToString()));
 		Assert.Equal(LogLevel.DEBUG, reloaded[0].LogLevel);
 		Assert.Equal(LogLevel.ERROR, reloaded[1].LogLevel);
+	}
+
+	[Fact]
+	public void LogFile_InAFolderThatCannotBeMadeOrWithNoName_LogsNothingAndGoesOn()
+	{
+		var file = Path.Combine(Temp(), "file");
+		File.WriteAllText(file, "");
+		var doLog = typeof(OzLogConsumer).GetMethod("DoLog", BindingFlags.NonPublic | BindingFlags.Instance);
+		foreach (var config in new[] { new OzLogConsumerFileConfig { LogDirectory = Path.Combine(file, "Logs"), LogFilename = "Log.txt" },
+			new OzLogConsumerFileConfig { LogDirectory = Temp(), LogFilename = "" } })
+		{
+			var consumer = new OzLogConsumerFile(config);
+			doLog.Invoke(consumer, new object[] { new OzLogMessage(new OzLogSource("Unusable"), LogLevel.INFO, String.Empty, "kept in memory") });
+			Assert.Single(consumer.GetLogCacheCopy());
+		}
+		Assert.Equal("", File.ReadAllText(file));
 	}
 
 	[Fact]

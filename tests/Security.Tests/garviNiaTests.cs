@@ -46,17 +46,14 @@ public class garviNiaTests : IDisposable
 		Assert.Single(center.Sessions);
 		Assert.Contains("fish & chips = 2", center.Messages);
 
-		string id = "mms" + Guid.NewGuid().ToString("N");
-		string dir = Path.Combine(Path.GetDirectoryName(typeof(garviNiaTests).Assembly.Location), "MMS", id);
-		Directory.CreateDirectory(dir);
+		string folder = Path.Combine(host.DataDir, "photo");
+		Directory.CreateDirectory(folder);
 		byte[] image = { 0x89, 0x50, 0x4E, 0x47, 0, 255, 1 };
-		File.WriteAllBytes(Path.Combine(dir, "photo.png"), image);
-		File.WriteAllText(Path.Combine(dir, "msgtext.txt"), "look at this");
-		string error;
-		Assert.Equal(0, conn.Submit(new OzConnectionSMS { MessageId = id, MessageType = "MMS:XML", Receiver = "+3612345" }, null, out error));
+		File.WriteAllBytes(Path.Combine(folder, "photo.png"), image);
+		string id = host.Execute("mms gn +3612345 " + folder + " look at this").Substring("sent id=".Length);
 		Assert.Equal(image, center.Files["photo.png"]);
 		Assert.Contains("look at this", center.Messages);
-		Directory.Delete(dir, true);
+		Directory.Delete(Path.Combine(conn.ExeDir, "MMS", id), true);
 	}
 
 	[Fact]

@@ -59,6 +59,9 @@ public class ozAddressbookAPITests : IDisposable
 			new[] { "Carl", "+4587654321", "", "Work" });
 		Assert.Equal("import: Successful", Run("import " + Book("ab") + " " + file));
 		string listed = Run("contacts ab");
+		Assert.Equal("lookup ab@example.org: Anna & Ben", Run("lookup ab ab@example.org"));
+		Assert.Equal("resolve Work: +4512345678,+4587654321", Run("resolve ab Work"));
+		Assert.Equal("resolve Friends: Friends (error: No contact or group named 'Friends')", Run("resolve ab Friends"));
 		Assert.Equal("Anna & Ben mobile=+4512345678 email=ab@example.org groups=Family,Work\nCarl mobile=+4587654321 groups=Work\n2 contacts", listed.Replace(Environment.NewLine, "\n"));
 		Assert.Equal("export: Successful", Run("export ab " + Path.Combine(dir, "all.xml")));
 		Assert.Equal("export: Successful", Run("export ab " + Path.Combine(dir, "family.xml") + " Family"));

@@ -57,7 +57,7 @@ public class ozAppSnmpTrapTests : IDisposable
 		Load("");
 		Assert.Contains("OZFORM_cbSmsOption2", h.Run("menu snmp SNMP Trap settings"));
 		h.Run("post snmp SNMP Trap settings tbSnmpAgentPort=" + port + "&tbAgentHost=127.0.0.1&tbGtc=&tbStc=&tbOid=" + E + "&tbSmsAlertText=Trap alert"
-			+ "&tbTelephoneNumbers=+3612345678&chbSendSms1=on&cbSmsOption1=%3E%3D&tbSms1Value=90&chbSendSms2=on&cbSmsOption2=between&tbSms2Value1=20&tbSms2Value2=40&tbKey=" + K);
+			+ "&tbTelephoneNumbers=+3612345678, +3612345679&chbSendSms1=on&cbSmsOption1=%3E%3D&tbSms1Value=90&chbSendSms2=on&cbSmsOption2=between&tbSms2Value1=20&tbSms2Value2=40&tbKey=" + K);
 		h.Run("shutdown snmp");
 		Start();
 		Assert.Contains("value=\"Trap alert\"", h.Run("menu snmp SNMP Trap settings"));
@@ -65,9 +65,10 @@ public class ozAppSnmpTrapTests : IDisposable
 			"-v 2c -c public 127.0.0.1:PORT '' " + E + " " + K + " s 30 1.3.6.1.6.3.18.1.3.0 a 127.0.0.1",
 			"-v 1 -c public 127.0.0.1:PORT " + E + " 127.0.0.1 6 1 '' " + K + " i 50",
 			"-v 2c -c public 127.0.0.1:PORT '' " + E + ".9 " + K + " i 95 1.3.6.1.6.3.18.1.3.0 a 127.0.0.1");
-		Assert.True(h.WaitFor("message 2 delivered to network via dt"));
-		Assert.Equal(2, h.Count("Message sent: Trap alert, to: +3612345678"));
-		Assert.Equal(new[] { "Trap alert", "Trap alert" }, h.Center.Stored.Select(m => m["msg"]));
+		Assert.True(h.WaitFor("message 4 delivered to network via dt"));
+		Assert.Equal(2, h.Count("Message sent: Trap alert, to: +3612345678, +3612345679"));
+		Assert.Equal(new[] { "Trap alert", "Trap alert", "Trap alert", "Trap alert" }, h.Center.Stored.Select(m => m["msg"]));
+		Assert.Equal(new[] { "+3612345678", "+3612345679", "+3612345678", "+3612345679" }, h.Center.Stored.Select(m => m["receiver"]));
 		h.Run("shutdown snmp");
 		new UdpClient(new IPEndPoint(IPAddress.Any, port)).Close();
 	}

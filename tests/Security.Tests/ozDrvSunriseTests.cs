@@ -42,6 +42,17 @@ public class ozDrvSunriseTests : ParlayXHostTest
 	}
 
 	[Fact]
+	public void AConnectionShutDownGivesItsNumberToTheNextOne()
+	{
+		Run("connect sr");
+		Run("shutdown sr");
+		LoadSunrise("new", drUrl, moUrl, number);
+		Run("connect new");
+		center.Mo("41700000001", number, "after reload");
+		Assert.True(host.WaitFor("new: received from 41700000001 to " + number + ": after reload"));
+	}
+
+	[Fact]
 	public void ARefusedLoginAndARejectedNumberAreReported()
 	{
 		Run("config sr PasswordHTTP=wrong");

@@ -49,7 +49,7 @@ namespace FenreLin.Logger
                 return;
 
             _file.WriteLine(logEntry.ToString());
-            if (_file.FileInfo.Length > config.LogMaxFileSize * 1024L)
+            if (_file.FileInfo.Exists && _file.FileInfo.Length > config.LogMaxFileSize * 1024L)
             {
                 Rotate();
             }
@@ -78,7 +78,7 @@ namespace FenreLin.Logger
             var lines = _file.ReadTail(byteCount).Split(new[] { OzCommonStrings.CrLf, "\n" }, StringSplitOptions.RemoveEmptyEntries);
 
             // After a seek the first line is only a part of one.
-            int first = _file.FileInfo.Length > byteCount ? 1 : 0;
+            int first = _file.FileInfo.Exists && _file.FileInfo.Length > byteCount ? 1 : 0;
             for (int i = Math.Max(first, lines.Length - config.LogCacheSize); i < lines.Length; i++)
             {
                 var message = new OzLogMessage().Parse(lines[i]);
