@@ -312,13 +312,12 @@ namespace GatewayHost
 		{
 			string[] receivers = (sms.Receiver ?? "").Split(',').Select(r => r.Trim()).Where(r => r.Length > 0).ToArray();
 			if (receivers.Length > 1)
-				return string.Join(",", receivers.Select((receiver, i) => SendMessage(app, i == 0 ? sms : Copy(sms), receiver)));
-			return SendMessage(app, sms, sms.Receiver);
-		}
-
-		string SendMessage(AppInstance app, OzApplicationSMS sms, string receiver)
-		{
-			sms.Receiver = receiver;
+				return string.Join(",", receivers.Select((receiver, i) =>
+				{
+					OzApplicationSMS one = i == 0 ? sms : Copy(sms);
+					one.Receiver = receiver;
+					return SendMessage(app, one);
+				}));
 			sms.MessageId = NewMessageId();
 			if (sms.SentTime == DateTime.MinValue)
 				sms.SentTime = DateTime.Now;
