@@ -38,15 +38,15 @@ namespace FenreLin.XMath
         ///  </param>
         public OnRotationArgs(Rotation turn)
         {
-            // Position stays null with this constructor. ToString reads Position, so it needs the
-            // two-argument constructor.
+            // Position stays null with this constructor. ToString then leaves the position part
+            // empty.
             Turn = turn;
         }
 
         public override String ToString()
         {
             // Formats as position, then the turn in parentheses, e.g. "90.00° (5.00°)".
-            return Position.ToString() + " (" + Turn.ToString() + ")";
+            return (Position != null ? Position.ToString() : "") + " (" + Turn.ToString() + ")";
         }
     }
 }
