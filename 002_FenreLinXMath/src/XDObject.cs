@@ -437,11 +437,20 @@ namespace FenreLin.XMath {
         /// <param name="faces"></param>
         public void AddFaces(List<XDTriangleFace> faces) {
             foreach (XDTriangleFace f in faces) {
-                int A = Points.BinarySearch(f.A);
-                int B = Points.BinarySearch(f.B);
-                int C = Points.BinarySearch(f.C);
+                int A = IndexOfPoint(f.A);
+                int B = IndexOfPoint(f.B);
+                int C = IndexOfPoint(f.C);
                 Faces.Add(new XDTriangleFaceIndexed(A, B, C, f.N));
             }
+        }
+
+        /// <summary>
+        /// The index of a point with the same coordinates: a binary search where the points are
+        /// sorted, as the STL parser leaves them, else a scan.
+        /// </summary>
+        private int IndexOfPoint(XDPoint p) {
+            int index = Points.BinarySearch(p);
+            return index >= 0 ? index : Points.FindIndex(q => q.CompareTo(p) == 0);
         }
 
         /// <summary>
