@@ -107,14 +107,14 @@ namespace FenreLin.XMath
         }
 
         /// <summary>
-        /// Rebuilt from copies of A and C alone, so B and D are recomputed rather than copied.
+        /// Rebuilt from copies of all four corners.
         /// Colour and ID are not carried over.
         /// </summary>
         public object Clone()
         {
             XDPoint a = (XDPoint)A.Clone();
             XDPoint c = (XDPoint)C.Clone();
-            XDRectangle cloneRect = new XDRectangle(a, c);
+            XDRectangle cloneRect = new XDRectangle(a, (XDPoint)B.Clone(), c, (XDPoint)D.Clone());
             return cloneRect;
         }
 
