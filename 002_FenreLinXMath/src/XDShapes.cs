@@ -202,7 +202,7 @@ namespace FenreLin.XMath {
             // With both vectors of unit length, the dot product is the cosine of the angle between
             // them.
             double ab = apoint.X * b.X + apoint.Y * b.Y + apoint.Z * b.Z;
-            double fi = Math.Acos(ab);
+            double fi = Math.Acos(Math.Max(-1.0, Math.Min(1.0, ab)));
             Rotation rot =Rotation.Radian(fi);
             return rot;
         }

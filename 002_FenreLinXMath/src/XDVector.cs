@@ -146,10 +146,10 @@ namespace FenreLin.XMath
 
                 double dot_product = a * b;
 
-                // The product of lengths is rounded to 4 decimals before it is divided. For
+                // The product of lengths is divided unrounded and the ratio is kept within [-1, 1]. For
                 // (1,0,0) and (0,1,0) the dot product is 0, so acos(0) gives 90 degrees.
-                double length = Math.Round(GetLength(a) * GetLength(b), 4);
-                double stupne = (Math.Acos((double)(dot_product / length)) * 180 / Math.PI);
+                double length = GetLength(a) * GetLength(b);
+                double stupne = (Math.Acos(Math.Max(-1.0, Math.Min(1.0, (double)(dot_product / length)))) * 180 / Math.PI);
                 return new Rotation(stupne, RotationUnit.Name.Degrees);
             }
 
@@ -278,7 +278,7 @@ namespace FenreLin.XMath
 
             public bool Contains(T item)
             {
-                return this.Values.Contains(item);
+                return this.Values.Take(this.Count).Contains(item);
             }
 
             /// <summary>
