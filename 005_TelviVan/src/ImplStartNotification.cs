@@ -37,12 +37,15 @@ namespace telviVan
             WebRequest wr = base.GetWebRequest(uri);
             if (uri.OriginalString.StartsWith("https"))
             {
-                System.Net.ServicePointManager.ServerCertificateValidationCallback += (sender, certificate, chain, errors) =>
-                {
-                    return errors == System.Net.Security.SslPolicyErrors.None;
-                };
+                System.Net.ServicePointManager.ServerCertificateValidationCallback -= ValidateServerCertificate;
+                System.Net.ServicePointManager.ServerCertificateValidationCallback += ValidateServerCertificate;
             }
             return wr;
+        }
+
+        private static bool ValidateServerCertificate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors errors)
+        {
+            return errors == System.Net.Security.SslPolicyErrors.None;
         }
 
         protected override WebResponse GetWebResponse(WebRequest request)
