@@ -422,12 +422,15 @@ namespace ozWBXML
         public override void toXML(StringBuilder sb, string newLineString)
         {
             StringBuilder tempSb = new StringBuilder();
-            tempSb.Append(" TYPE=\"" + attributes["TYPE"].ToString() + "\"");
+            if (attributes.ContainsKey("TYPE"))
+            {
+                tempSb.Append(" TYPE=\"" + attributes["TYPE"].ToString() + "\"");
+            }
             // ADDRESS, BOOKMARK, ID and NAME pass AttributeCheck only with a single attribute, so
             // only URL and MMSURL carry VALUE.
             if (attributes.ContainsKey("VALUE"))// Some CHARACTERISTIC(s) doesn't have VALUE attribute!
             {
-                tempSb.Append(" VALUE=\"" + attributes["VALUE"].ToString() + "\"");
+                tempSb.Append(" VALUE=\"" + System.Security.SecurityElement.Escape(attributes["VALUE"].ToString()) + "\"");
             }
             // An unrecognised TYPE keeps this false, which writes a self-closing tag and drops any
             // children from the output.
@@ -670,6 +673,7 @@ namespace ozWBXML
                         errorList.Add(xe);
                     }
                 }//End hasContent if.
+                ChildCheck(errorList);//check children
             }
             catch (Exception ex)
             {
