@@ -127,11 +127,11 @@ namespace ozWBXML
         public override void toXML(StringBuilder sb, string newLineString)
         {
             StringBuilder sbAttr = new StringBuilder();
-            sbAttr.Append(" NAME=\"" + attributes["NAME"].ToString() + "\"");
+            sbAttr.Append(" NAME=\"" + System.Security.SecurityElement.Escape(attributes["NAME"].ToString()) + "\"");
             //all parm tags should include VALUE
             if (attributes.ContainsKey("VALUE"))
             {
-                sbAttr.Append(" VALUE=\"" + attributes["VALUE"].ToString() + "\"");
+                sbAttr.Append(" VALUE=\"" + System.Security.SecurityElement.Escape(attributes["VALUE"].ToString()) + "\"");
             }
             sb.Append("<" + nodename + sbAttr + "/>");
             sb.Append(newLineString);

@@ -464,7 +464,7 @@ namespace ozWBXML
                             sb.Append(" ");
                             sb.Append("value");
                             sb.Append("=\"");
-                            sb.Append(attributes["value"].ToString());
+                            sb.Append(System.Security.SecurityElement.Escape(attributes["value"].ToString()));
                             sb.Append("\"");
                         }
                         break;
