@@ -63,9 +63,9 @@ namespace ozWBXML
             }
             else // no children but content
             {
-                // Content goes out as is, so characters such as '<' or '&' in it are not escaped
+                // Content goes out with '&', '<' and '>' escaped
                 // here.
-                sb.Append(content);
+                sb.Append(content.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;"));
             }
 
             sb.Append("</" + nodename + ">");
@@ -101,7 +101,14 @@ namespace ozWBXML
                                 children.Add(child);
                                 // The child consumes the reader up to and including its own end
                                 // tag before this loop resumes.
-                                child.fromXML(xr, errorList);
+                                if (xr.IsEmptyElement)
+                                {
+                                    child.areChildrenCorrect(errorList);
+                                }
+                                else
+                                {
+                                    child.fromXML(xr, errorList);
+                                }
                             }
                             else
                             {
