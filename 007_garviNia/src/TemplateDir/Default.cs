@@ -6,7 +6,7 @@ namespace garviNia.TemplateDir
     /// Root element "Sms". Each public field becomes a child element of the same name.
     /// </summary>
     [XmlRoot("Sms")]
-    class Default
+    public class Default
     {
         public string sender;
         public string receiver;
