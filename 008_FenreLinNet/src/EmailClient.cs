@@ -112,18 +112,19 @@ namespace FenreLin.Net
             try
             {
                 // A new SmtpClient is built for every call.
-                var smtp = CreateSmtpClient(_conf.SMTP);
+                using (var smtp = CreateSmtpClient(_conf.SMTP))
                 if(smtp != null)
                 {
                     foreach(var recipient in recipients)
                     {
                         // Each recipient gets a separate message, so no recipient sees the other
                         // addresses, and the attachments are opened again for each message.
-                        var mail = new MailMessage(msg.FromAddress, recipient)
+                        using (var mail = new MailMessage(msg.FromAddress, recipient)
                                         {
                                             Subject = msg.Subject,
                                             Body = msg.Body
-                                        };
+                                        })
+                        {
                         foreach(string attachment in msg.Attachments)
                         {
                             // A missing file is logged as a warning and skipped; the mail is still
@@ -153,7 +154,8 @@ namespace FenreLin.Net
                             
                         }
                         smtp.Send(mail);
-                        CallOnEmailSent(new EmailArgs(msg, recipients, ""));
+                        CallOnEmailSent(new EmailArgs(msg, new List<MailAddress> { recipient }, ""));
+                        }
                     }
                 }
             }catch(Exception e)

@@ -241,7 +241,7 @@ namespace Examples
 			config.SMTP = new SMTPConfig(args[1], int.Parse(args[2]), SMTPConfig.AuthenticationType.NoAuthentication, SMTPConfig.SecurityType.None);
 			EmailClient client = new EmailClient(config);
 			int sent = 0, result = 0;
-			client.OnEmailSent += (s, e) => Console.WriteLine("email: mail " + (++sent) + " of " + e.Recipients.Count + " sent");
+			client.OnEmailSent += (s, e) => Console.WriteLine("email: mail " + (++sent) + " sent to " + e.Recipients[0]);
 			client.OnEmailError += (s, e) =>
 			{
 				Console.WriteLine("email: error " + e.ErrorMessage);
