@@ -234,7 +234,7 @@ namespace FenreLin.Net
             OzConnManager connMan = null;
             lock (accounts)
             {
-                if (accounts.ContainsKey(acc))
+                if (acc != null && accounts.ContainsKey(acc))
                 {
                     connMan = accounts[acc];
                 }
@@ -246,14 +246,22 @@ namespace FenreLin.Net
 
             CallOnConnectionUnregistered(conn);
 
-            if (connMan != null && connMan.ConnectionCount() == 0)
+            if (connMan != null)
             {
+                bool removed = false;
                 lock (accounts)
                 {
-                    accounts.TryRemove(acc, out connMan);
+                    if (connMan.ConnectionCount() == 0)
+                    {
+                        accounts.TryRemove(acc, out connMan);
+                        removed = true;
+                    }
                 }
 
-                CallOnAccountUnregistered(acc);
+                if (removed)
+                {
+                    CallOnAccountUnregistered(acc);
+                }
 
             }
         }
