@@ -198,7 +198,10 @@ namespace FenreLin.Net{
             var sb = this.ClientBufferMessages[connpair];
             // Each received chunk is stored as its string form plus CRLF. For example, chunks "A"
             // and "B" buffer as "A\r\nB\r\n" and are later forwarded as one message.
-            sb.Append(e.Data + "\r\n");
+            lock (sb)
+            {
+                sb.Append(e.Data + "\r\n");
+            }
 
             // Nothing is sent on from here; the data waits in the buffer until a SendToServer
             // overload is called.
@@ -396,8 +399,13 @@ namespace FenreLin.Net{
                     {
                         var connectionPair = this.GetConnectionPair(connClient);
                         var buffer = this.ClientBufferMessages[connectionPair];
+                        string text;
+                        lock (buffer)
+                        {
+                            text = buffer.ToString();
+                        }
                         // All buffered lines since the last forward go out as a single message.
-                        OzData msg = new OzDataString(buffer.ToString());
+                        OzData msg = new OzDataString(text);
                         pair.ConnServer.SendData(msg);
 
                         if (!this.LogMessages.ContainsKey(connectionPair))
@@ -409,9 +417,12 @@ namespace FenreLin.Net{
                         // SendToClient.
                         logSb.Append("client: ").Append(msg + "\r\n");
 
-                        // The buffer is cleared only after sending and logging, so the same
-                        // content is not forwarded twice.
-                        buffer.Clear();
+                        // The sent text is removed from the buffer only after sending and logging,
+                        // so the same content is not forwarded twice.
+                        lock (buffer)
+                        {
+                            buffer.Remove(0, text.Length);
+                        }
                         return;
                     }
                 }
@@ -454,7 +465,10 @@ namespace FenreLin.Net{
                         if (this.ClientBufferMessages.ContainsKey(connectionPair))
                         {
                             var buffer = this.ClientBufferMessages[connectionPair];
-                            buffer.Clear();
+                            lock (buffer)
+                            {
+                                buffer.Clear();
+                            }
                         }
                         return;
                     }
