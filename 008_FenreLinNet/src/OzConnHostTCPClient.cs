@@ -251,6 +251,7 @@ namespace FenreLin.Net
 					{
 						OzLogger.Log(LogSource, LogLevel.Error, "Error during data sending. Client was disconnected.");
 					}
+					CallOnSubmitFailed(data, "Client was disconnected.");
 					Disconnect();
                     return;
                 }
@@ -264,6 +265,7 @@ namespace FenreLin.Net
                     stream.WriteTimeout = 5000;
                     if(!stream.CanWrite) 
                     {
+                        CallOnSubmitFailed(data, "The link was closed.");
                         Disconnect();
                         return;
                     }
@@ -272,6 +274,7 @@ namespace FenreLin.Net
                 }
                 else
 				{
+					CallOnSubmitFailed(data, "Client was disconnected.");
 					Disconnect ();
 				}
 
@@ -302,6 +305,7 @@ namespace FenreLin.Net
 					{
 						OzLogger.Log(LogSource, LogLevel.Warning, "Error during data sending, the link was closed.");
 					}
+					CallOnSubmitFailed(so.Data, "The link was closed.");
 					Disconnect();
                     return;
                 }
@@ -316,6 +320,7 @@ namespace FenreLin.Net
 				{
 					OzLogger.Log(LogSource, LogLevel.Warning, "Error during data sending, at SendCallBack function. " + e.Message);
 				}
+				CallOnSubmitFailed(((OzConnHostTCPClient_StateObject)ar.AsyncState).Data, e.Message);
 				Disconnect();
             }
         }
