@@ -109,6 +109,7 @@ namespace FenreLin.Net
             // A server-made client must not close the shared socket, so it only deregisters.
             if (server == null) { //server for UDP is stopped in server closing, not here
                 client.Close();
+                client = null;
             }
             else {
                 server.RemoveClient(this);
@@ -137,26 +138,41 @@ namespace FenreLin.Net
         /// <param name="ar">Asynchronous data receiving state</param>
         void ReceiveDataCallback(IAsyncResult ar)
         {
+            OzConnHostUDPClient_StateObject so = (OzConnHostUDPClient_StateObject)ar.AsyncState;	
             try 
             {
-                OzConnHostUDPClient_StateObject so = (OzConnHostUDPClient_StateObject)ar.AsyncState;	
 				// EndReceive replaces rep with the sender; data from any sender is passed up, not
 				// just RemoteHost.
 				IPEndPoint rep = new IPEndPoint(IPAddress.Any, 8000);
 				byte[] data = so.u.EndReceive(ar, ref rep);
                     
                 this.callDataReceived(new OzDataString(data, data.Length));
-
-				// The next receive is posted only after the datagram went up; any exception ends
-				// the loop.
-				OzConnHostUDPClient_StateObject so1 = new OzConnHostUDPClient_StateObject();
-				so1.u = client;
-				client.BeginReceive(ReceiveDataCallback, so1);
             }
             catch(Exception e) 
             {
 				// Logged only while connected, so the error from closing the socket on disconnect
 				// stays quiet.
+				if( this.IsConnected )
+				{
+					OzLogger.Log(LogSource, LogLevel.Error, "Error during data receive, at receivecallback function. " + e.Message);
+				}
+            }
+
+            // The next receive is posted after the datagram went up or failed, as long as this
+            // socket is still the current one.
+            UdpClient current = client;
+            if (current == null || current != so.u)
+            {
+                return;
+            }
+            try
+            {
+				OzConnHostUDPClient_StateObject so1 = new OzConnHostUDPClient_StateObject();
+				so1.u = current;
+				current.BeginReceive(ReceiveDataCallback, so1);
+            }
+            catch(Exception e) 
+            {
 				if( this.IsConnected )
 				{
 					OzLogger.Log(LogSource, LogLevel.Error, "Error during data receive, at receivecallback function. " + e.Message);
