@@ -158,9 +158,12 @@ namespace FenreLin.Net
 		}
 		void cl_onDisconnected (object sender, OzConnEventArgs e)
 		{
-			if (connectedClients.ContainsKey (((OzConnHandler)sender).ConnectionName)) 
-            {
-				connectedClients.Remove(((OzConnHandler)sender).ConnectionName);
+			lock (this.connectedClients)
+			{
+				if (connectedClients.ContainsKey (((OzConnHandler)sender).ConnectionName)) 
+	            {
+					connectedClients.Remove(((OzConnHandler)sender).ConnectionName);
+				}
 			}
 
 		}
