@@ -217,6 +217,7 @@ namespace FenreLin.Net
 	/// <summary>
 	/// Base class for delivery reports
 	/// </summary>
+	[DataContract]
 	public class OzDeliveryReport : OzMessage
 	{
 	}
@@ -224,22 +225,27 @@ namespace FenreLin.Net
 	/// <summary>
 	/// Oz Delivery report Delivered
 	/// </summary>
+	[DataContract]
 	public class OzDR_Delivered : OzDeliveryReport
 	{
 	}
 	
+	[DataContract]
 	public class OzDR_DeliveryFailed : OzDeliveryReport
 	{
 	}
 	
+	[DataContract]
 	public class OzDR_DeliveryStatusUpdate : OzDeliveryReport
 	{
 	}
 	
+	[DataContract]
 	public class OzDR_SubmitAccepted : OzDeliveryReport
 	{
 	}
 	
+	[DataContract]
 	public class OzDR_SubmitRejected : OzDeliveryReport
 	{
 	}
