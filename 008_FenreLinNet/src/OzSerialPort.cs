@@ -193,6 +193,7 @@ namespace FenreLin.Net
 				} 
                 else 
                 {
+					_com.DataReceived -= portDataReceived;
 					_com.DataReceived += portDataReceived;
 				}
 
