@@ -59,7 +59,7 @@ namespace FenreLin
 					dateTimeString = dateTime.ToString(CultureInfo.InvariantCulture);
 					// "H" leaves the hour unpadded: 9 o'clock gives "9:05:00", not "09:05:00".
 					dateTimeMySQLString = dateTime.ToString("yyyy-MM-dd H:mm:ss");
-					totalSeconds = (int)DateTimeToUnix(DateTime.Now);
+					totalSeconds = (int)DateTimeToUnix(DateTime.UtcNow);
 				}
 			}
 		}

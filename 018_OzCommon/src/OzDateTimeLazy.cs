@@ -32,7 +32,7 @@ namespace OzCommon
             {
                 lastUpdate = now;
                 dateTimeString = DateTime.Now.ToString(CultureInfo.InvariantCulture);
-                totalSeconds = (int)OzCommonDate.DateTimeToUnix(DateTime.Now);
+                totalSeconds = (int)OzCommonDate.DateTimeToUnix(DateTime.UtcNow);
             }
         }
 
@@ -44,7 +44,7 @@ namespace OzCommon
             get
             {
                 Update();
-                return OzCommonDate.UnixToDateTime(totalSeconds);
+                return OzCommonDate.UnixToDateTime(totalSeconds).ToLocalTime();
             }
         }
 
@@ -81,7 +81,7 @@ namespace OzCommon
 
             lastUpdate = Environment.TickCount;
             dateTimeString = DateTime.Now.ToString(CultureInfo.InvariantCulture);
-            totalSeconds = (int)OzCommonDate.DateTimeToUnix(DateTime.Now);
+            totalSeconds = (int)OzCommonDate.DateTimeToUnix(DateTime.UtcNow);
         }
     }
 
