@@ -185,6 +185,7 @@ namespace FenreLin
         {
             try
             {
+                this.Close();
                 File.Delete(this.FullFilePath);
                 this._fileIsAvailable = false;
                 return true;
@@ -227,24 +228,38 @@ namespace FenreLin
         /// <returns>True if file written successfully.</returns>
         public override bool Write(string s)
         {
-            try
+            lock (lockObject)
             {
-                // Uses its own stream in UTF-8, independent of the append writer and the lock.
-                using (var fs = new FileStream(this.FullFilePath, FileMode.Append))
+                // An open append writer is closed for the write and reopened afterwards; the
+                // string itself goes through its own stream in UTF-8.
+                var reopen = this._sw != null && this._sw.BaseStream != null;
+                this.Close();
+
+                try
                 {
-                    using (var sw = new StreamWriter(fs, Encoding.UTF8))
+                    using (var fs = new FileStream(this.FullFilePath, FileMode.Append))
                     {
-                        sw.Write(s);
-                        this._fileIsAvailable = true;
-                        return true;
+                        using (var sw = new StreamWriter(fs, Encoding.UTF8))
+                        {
+                            sw.Write(s);
+                            this._fileIsAvailable = true;
+                            return true;
+                        }
                     }
                 }
-            }
-            catch (Exception ex)
-            {
-                Log(LogLevel.ERROR, "Cannot write file '" + this.FullFilePath + "'. " + ex.Message);
-                this._fileIsAvailable = false;
-                return false;
+                catch (Exception ex)
+                {
+                    Log(LogLevel.ERROR, "Cannot write file '" + this.FullFilePath + "'. " + ex.Message);
+                    this._fileIsAvailable = false;
+                    return false;
+                }
+                finally
+                {
+                    if (reopen)
+                    {
+                        this.OpenForAppend();
+                    }
+                }
             }
         }
 
@@ -270,7 +285,7 @@ namespace FenreLin
             {
                 try
                 {
-                    var sr = new StreamReader(this.FullFilePath, encoding);
+                    var sr = new StreamReader(new FileStream(this.FullFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite), encoding);
                     result = sr.ReadToEnd();
                     sr.Close();
                 }
@@ -294,7 +309,7 @@ namespace FenreLin
             {
                 try
                 {
-                    var sr = new StreamReader(this.FullFilePath, Encoding.Unicode);
+                    var sr = new StreamReader(new FileStream(this.FullFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite), Encoding.Unicode);
                     if (sr.BaseStream.Length > byteCount)
                     {
                         sr.BaseStream.Seek(-byteCount, SeekOrigin.End);
