@@ -23,7 +23,7 @@ namespace FenreLin
             if (level > 1 && Parent != null)
             {
                 var name = new StringBuilder();
-                name.Append(Name(level - 1));
+                name.Append(Parent.Name(level - 1));
                 name.Append(".");
                 name.Append(NiceName);
 
