@@ -352,7 +352,9 @@ namespace FenreLin
 				// When persistent, the result is that of the save.
 				if (this._persistent)
 				{
-					return this.SaveItem(item);
+					bool saved = this.SaveItem(item);
+					this.CallOnItemUpdated(item);
+					return saved;
 				}
 				else
 				{
