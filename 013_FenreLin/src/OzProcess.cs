@@ -93,11 +93,13 @@ namespace FenreLin
 			op.OnLogDataReceived += new EventHandler<LogDataEventArgs>((sender, e) =>
 			{
 				if (e.LogData != null)
-					ret.AppendLine(e.LogData);
+					lock (ret)
+						ret.AppendLine(e.LogData);
 			});
 
 			op.ExecuteAndLog(inCommand, inParams, workingdir);
-			return ret.ToString();
+			lock (ret)
+				return ret.ToString();
 		}
 
 		public static void OzExecute(string inCommand, string inParams)
