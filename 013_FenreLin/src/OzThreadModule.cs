@@ -154,10 +154,9 @@ namespace FenreLin
                     break;
 
                 case WM_OZ_STOP:
-                    // Clearing _started allows Start to be called again after the loop ends.
+                    // _started is cleared when the worker thread ends, which allows Start to be called again.
                     // Messages still queued behind WM_OZ_STOP are not processed by this run.
                     _stopped = true;
-                    _started = false;
                     break;
             }
         }
@@ -410,6 +409,9 @@ namespace FenreLin
             {
                 _threadList.Remove(this);
             }
+
+            // Not under _startedLock: StopAndWait holds it while it joins this thread.
+            _started = false;
         }
 
         public void PostPriorityMessage(object sender, int messageId, object messageParam1, object messageParam2)
@@ -517,9 +519,6 @@ namespace FenreLin
             lock (_messageQueue)
             {
                 _messageQueue.Clear();
-            }
-            lock (_postPonedMessageQueue)
-            {
                 _postPonedMessageQueue.Clear();
             }
         }
@@ -542,6 +541,8 @@ namespace FenreLin
         public void Start()
         {
             StartFake();
+            ModuleStarted.Reset();
+            ModuleStopped.Reset();
 
             thread = new Thread(DoExecute);
             thread.IsBackground = true;
