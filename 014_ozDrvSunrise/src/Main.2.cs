@@ -100,10 +100,13 @@ namespace ozDrvSunrise
                 this.receiveMessageHost = new OzWebServiceHost_notifySmsReception() { MyError = this.myError };
                 this.receiveNotificationHost = new OzWebServiceHost_notifySmsDeliveryReceipt() { MyError = this.myError };
                 Main.Instance = this;
-                // The shared registry is created anew on every OnInit, so registrations made by
-                // connections configured before this one are discarded. Instance likewise points
+                // The shared registry is created by the first OnInit and kept, so registrations made by
+                // connections configured before this one remain. Instance, however, points
                 // to the most recently initialised connection.
-                Main.Instances = new Dictionary<string, ozDrvSunrise.Main>();
+                if (Main.Instances == null)
+                {
+                    Main.Instances = new Dictionary<string, ozDrvSunrise.Main>();
+                }
                 // The event starts signalled, so nothing is blocked until throttling resets it.
                 this.waitEvent = new ManualResetEvent(true);
                 this.objectLock = new object();
