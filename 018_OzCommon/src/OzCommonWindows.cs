@@ -198,13 +198,13 @@ namespace OzCommon
             exec.ErrorDataReceived += delegate(object sender, DataReceivedEventArgs e)
             {
                 if (e.Data != null)
-                    ret.AppendLine(e.Data);
+                    lock (ret) ret.AppendLine(e.Data);
             };
 
             exec.OutputDataReceived += delegate(object sender, DataReceivedEventArgs e)
             {
                 if (e.Data != null)
-                    ret.AppendLine(e.Data);
+                    lock (ret) ret.AppendLine(e.Data);
             };
 
             exec.EnableRaisingEvents = true;
