@@ -35,13 +35,19 @@ namespace OzCommon
             int curpos = 0;
             bool inCitation = false;
             string addString = "";
-            line = line.Replace("\"\"", "__OZ_DOUBLE_PRAN__");
-
             while (curpos < line.Length)
             {
                 if (line[curpos] == '\"')
                 {
-                    inCitation = !inCitation;
+                    if (inCitation && curpos + 1 < line.Length && line[curpos + 1] == '\"')
+                    {
+                        addString += "\"";
+                        curpos++;
+                    }
+                    else
+                    {
+                        inCitation = !inCitation;
+                    }
                 }
                 else
                 {
