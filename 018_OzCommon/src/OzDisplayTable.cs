@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Text;
 using System.Globalization;
+using System.Net;
 
 namespace OzCommon
 {
@@ -59,7 +60,7 @@ namespace OzCommon
                 for (int i = 0; i < columns.Count; i++)
                 {
                     dest.Append(" ");
-                    OzCommonStrings.StreamWriteTailPadded((string)((ArrayList)rec)[i], " ", (int)columnSize[i], dest);
+                    OzCommonStrings.StreamWriteTailPadded(i < ((ArrayList)rec).Count ? (string)((ArrayList)rec)[i] : "", " ", (int)columnSize[i], dest);
                     dest.Append(" ");
                     dest.Append("|");
                 }
@@ -102,7 +103,7 @@ namespace OzCommon
                 for (int i = 0; i < columns.Count; i++)
                 {
                     dest.Append("<TD>");
-                    OzCommonStrings.StreamWriteTailPadded((string)((ArrayList)rec)[i], " ", (int)columnSize[i], dest);
+                    OzCommonStrings.StreamWriteTailPadded(WebUtility.HtmlEncode(i < ((ArrayList)rec).Count ? (string)((ArrayList)rec)[i] : ""), " ", (int)columnSize[i], dest);
                     dest.Append("</TD>");
                 }
 
