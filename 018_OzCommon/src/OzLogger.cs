@@ -448,7 +448,8 @@ namespace OzCommon
 				if (useZip && File.Exists(fn1))
 				{
 					Zip(fn1);
-					DeleteFile(fn1);
+					if (File.Exists(fn1 + ".zip"))
+						DeleteFile(fn1);
 				}
 				// Both the plain and the .zip form of the target slot are cleared, because
 				// File.Move throws when the destination already exists.
@@ -464,6 +465,8 @@ namespace OzCommon
 			}
 			if (useZip)
 				Zip(Filename);
+			if (useZip && !File.Exists(Filename + ".zip"))
+				ext = "";
 			// With LogHistoryCount 0 the current file is not moved. The reopen below truncates it,
 			// so no history is kept.
 			if (LogHistoryCount > 0)
@@ -477,8 +480,8 @@ namespace OzCommon
 		{
 			try
 			{
-				// Any failure while zipping is ignored. The caller still deletes or moves the
-				// source file afterwards.
+				// A failure while zipping removes the partial archive, so the caller can see that
+				// no .zip exists and keep the source file.
 				using (ZipStorer zip = ZipStorer.Create(fileName + ".zip", ""))
 				{
 					FileInfo fi = new FileInfo(fileName);
@@ -487,6 +490,13 @@ namespace OzCommon
 			}
 			catch (Exception)
 			{
+				try
+				{
+					File.Delete(fileName + ".zip");
+				}
+				catch (Exception)
+				{
+				}
 			}
 		}
 
