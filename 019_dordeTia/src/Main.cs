@@ -411,11 +411,8 @@ namespace dordeTia
                         myX509Cert = new X509Certificate2(CertFile, clientCertPass);
                     }
                     // Validate the server certificate
-                    System.Net.ServicePointManager.ServerCertificateValidationCallback +=
-                            delegate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
-                            {
-                                return sslPolicyErrors == SslPolicyErrors.None;
-                            };
+                    System.Net.ServicePointManager.ServerCertificateValidationCallback -= ValidateServerCertificate;
+                    System.Net.ServicePointManager.ServerCertificateValidationCallback += ValidateServerCertificate;
 
                     zstrHTTPWebRequest.ClientCertificates.Add(myX509Cert);
                 }
@@ -849,6 +846,12 @@ namespace dordeTia
             // Calculates time staged (milliseconds) from 19700101000000 (fictitious start date)
             TimeSpan span = (System.DateTime.Now - new DateTime(1970, 1, 1)) + env.Validityperiodrel;
             requestParams.Replace("$validitytime", ((long)span.TotalMilliseconds).ToString());
+        }
+
+        /// Accepts the server certificate only when there are no SSL policy errors
+        private static bool ValidateServerCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+        {
+            return sslPolicyErrors == SslPolicyErrors.None;
         }
 
         /// Calculates an MD5 hash
