@@ -65,7 +65,7 @@ namespace ozDrvSonofonDenmark
 		{
 			// Open-ended: every code from 4917 upward counts as info here, so any later block of
 			// codes above 4919 would also be classed as info.
-			return (errorCode >= INFO_BASE_SONOFON) || base.IsInfo(errorCode);
+			return (errorCode >= INFO_BASE_SONOFON) || (base.IsInfo(errorCode) && (errorCode < ERROR_BASE_SONOFON || errorCode >= INFO_BASE_SONOFON));
 		}
 
 		#endregion
