@@ -267,6 +267,7 @@ namespace ozForm {
 			bool retVal = true;
 			errorMessage = "";
 			guiForm = null;
+			try {
 			using (System.IO.FileStream myFileStream = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite)) {
 				BinaryFormatter formatter = new BinaryFormatter();
 				try {
@@ -275,6 +276,10 @@ namespace ozForm {
 					errorMessage = "Cannot load layout from " + fileName + ". " + e.Message;
 					retVal = false;
 				}
+			}
+			} catch (Exception ex) {
+				errorMessage = "Cannot load layout from " + fileName + ". " + ex.Message;
+				retVal = false;
 			}
 			return retVal;
 		}
@@ -369,7 +374,7 @@ namespace ozForm {
 					ozo_proptb.SelectedItem   = ((System.Windows.Forms.ComboBox)control).SelectedItem;
 					currProp.OptionalProp.Add(ozo_proptb);
 					if (ozo_proptb.SelectedItem != null) {
-						mySettings.Add(currProp.Name, (string)ozo_proptb.SelectedItem);
+						mySettings.Add(currProp.Name, ozo_proptb.SelectedItem.ToString());
 					} else {
 						mySettings.Add(currProp.Name, "");
 					}
@@ -678,17 +683,17 @@ namespace ozForm {
 					} else if (currGUI.Typestr == "System.Windows.Forms.ListBox") {
 						ListBox oo = (System.Windows.Forms.ListBox)currGUI.parentControl;
 						if (o.PossibleValues != null) {
-							oo.BeginUpdate();
-							oo.Items.Clear();
+							if (oo != null) oo.BeginUpdate();
+							if (oo != null) oo.Items.Clear();
 							currGUI.getOptionalPropListBox.Items.Clear();						
 							foreach (object obj in o.PossibleValues) {
 								if (!currGUI.getOptionalPropListBox.Items.Contains(obj)) currGUI.getOptionalPropListBox.Items.Add(obj);
-								oo.Items.Add(obj);
+								if (oo != null) oo.Items.Add(obj);
 							}
-							oo.EndUpdate();
+							if (oo != null) oo.EndUpdate();
 						}
 						
-						for (int i=0; i<oo.Items.Count; i++) oo.SetSelected(i, false);
+						if (oo != null) for (int i=0; i<oo.Items.Count; i++) oo.SetSelected(i, false);
 						if (o.ParamValue != null) { // Combobox je jedine, co podporuje SelectedItem... Listbox je podobny, ale osetrujeme ho pres SelectedItemString
 							currGUI.getOptionalPropListBox.SelectedItemString = o.GetStringParamValue;
 							if (currGUI.parentControl != null) {
@@ -738,11 +743,11 @@ namespace ozForm {
 					}
 				}
 
-				foreach(ozGUIForm gui in currGUI.childProp) {
-					iterateGUIFormUpdate(gui, settings, depth+1, autocheck, cachedSettings);
-				}
-
 			} catch {
+			}
+
+			foreach(ozGUIForm gui in currGUI.childProp) {
+				iterateGUIFormUpdate(gui, settings, depth+1, autocheck, cachedSettings);
 			}
 		}
 	#endregion
