@@ -111,6 +111,11 @@ public class FenreLinNetTests
 		Assert.Equal("one", Take(replies));
 		clientMan.SendData(acc, new OzDataString("two"));
 		Assert.Equal("two", Take(replies));
+		// A client connected again after a disconnect sends and receives on a new socket
+		Within(() => { client.DisconnectAndWait(); return true; });
+		Assert.True(Within(client.ConnectAndWait));
+		clientMan.SendData(acc, new OzDataString("three"));
+		Assert.Equal("three", Take(replies));
 		Assert.Contains(serverMan.GetAccounts(), a => a.Name.StartsWith("UDP client://127.0.0.1:"));
 		client.DisconnectAndWait();
 		server.DisconnectAndWait();
@@ -312,12 +317,14 @@ public class FenreLinNetTests
 		var client = new EmailClient(config);
 		int sent = 0;
 		var errors = new List<string>();
-		client.OnEmailSent += (s, e) => sent++;
+		var sentTo = new List<string>();
+		client.OnEmailSent += (s, e) => { sent++; sentTo.Add(string.Join(",", e.Recipients)); };
 		client.OnEmailError += (s, e) => errors.Add(e.ErrorMessage);
 		var message = new EmailMessage("gateway@example.org", "Report", "Body text", new List<string> { attachment, "/nonexistent/missing.txt" });
 		client.Send(message, new[] { "a@example.org", "b@example.org" });
 
 		Assert.Equal(2, sent);
+		Assert.Equal(new[] { "a@example.org", "b@example.org" }, sentTo);
 		Assert.Empty(errors);
 		foreach (var to in new[] { "a@example.org", "b@example.org" })
 		{

@@ -283,6 +283,7 @@ public class FenreLinTests
 		var manager = new ItemManager<Note>();
 		manager.OnItemAdded += (s, e) => events.Add("added " + e.Item.ID);
 		manager.OnItemDeleted += (s, e) => events.Add("deleted " + e.Item.ID);
+		manager.OnItemUpdated += (s, e) => events.Add("updated " + e.Item.ID);
 		manager.MakePersistent(dirName, "note_");
 		manager.Add(new Note { ID = "a", Text = "first" });
 		manager.Add(new Note { ID = "a", Text = "second" });
@@ -296,7 +297,7 @@ public class FenreLinTests
 
 		Assert.True(manager.Remove("a"));
 		Assert.False(File.Exists(OzFileManager.ExeDir + dirName + OzCommonStrings.FileSep + "note_a"));
-		Assert.Equal(new[] { "added a", "added a.1", "deleted a" }, events);
+		Assert.Equal(new[] { "added a", "added a.1", "updated a", "deleted a" }, events);
 		Directory.Delete(OzFileManager.ExeDir + dirName, true);
 
 		var updated = new List<string>();

@@ -107,6 +107,11 @@ public class FenreLinXMathTests
         Assert.Equal(3, obj.Points.Count);
         Near(0, 0, 4, f.N);
         Assert.Equal(90.0, new XDLine(new XDPoint(0, 0, 0), new XDPoint(0, 0, 1)).AngleFromPlain(new XDPlain(obj.Points[0], obj.Points[1], obj.Points[2])).Value, 6);
+
+        // The points stay in insertion order, not sorted as the STL parser leaves them, and a
+        // face given by points is still found by their coordinates
+        obj.AddFaces(new XDTriangleFace(new XDPoint(0, 2, 0), new XDPoint(2, 0, 0), new XDPoint(0, 0, 0), new XDPoint(0, 0, -4)));
+        Assert.Equal(new[] { 2, 1, 0 }, new[] { obj.Faces[1].A, obj.Faces[1].B, obj.Faces[1].C });
     }
 
     [Fact]
@@ -129,5 +134,8 @@ public class FenreLinXMathTests
         Near(7, 7, 7, p);
         XDRectangleIndexed r = (XDRectangleIndexed)new XDRectangle(new XDPoint(0, 0, 0), new XDPoint(1, 0, 0), new XDPoint(1, 1, 0), new XDPoint(0, 1, 0)).ConvertToIndexed();
         Assert.NotSame(r, r.Fork());
+        XDRectangle tilted = (XDRectangle)new XDRectangle(new XDPoint(0, 0, 1), new XDPoint(1, 0, 2), new XDPoint(1, 1, 2), new XDPoint(0, 1, 1)).Clone();
+        Near(1, 0, 2, tilted.B);
+        Near(0, 1, 1, tilted.D);
     }
 }

@@ -102,6 +102,8 @@ public class ozFormTests
 				string html = loaded.ToHTML(false);
 				Assert.Contains("#123456", html);
 				Assert.DoesNotContain("color:;", html);
+				Assert.False(ozGUIForm.loadLayout(file + ".missing", out loaded, out error));
+				Assert.StartsWith("Cannot load layout from", error);
 			}
 			finally { File.Delete(file); }
 		}

@@ -48,6 +48,22 @@ public class ozWBXMLTests
         Assert.Null(errors);
     }
 
+    // A URL with a query keeps its ampersand escaped in the XML: in an OTA PARM and URL value, a
+    // SyncML leaf and a provisioning parm
+    [Theory]
+    [InlineData("ota-settings.xml", "http://wap.example.org/start\"", "http://wap.example.org/start?a=1&amp;b=2\"")]
+    [InlineData("ota-settings.xml", "http://wap.example.org/\"", "http://wap.example.org/?a=1&amp;b=2\"")]
+    [InlineData("syncml-settings.xml", "http://sync.example.org/sync<", "http://sync.example.org/sync?a=1&amp;b=2<")]
+    [InlineData("oma-provisioning.xml", "http://www.example.org/\"", "http://www.example.org/?a=1&amp;b=2\"")]
+    public void ValueWithAnAmpersand_IsWrittenBackEscaped(string file, string value, string escaped)
+    {
+        string[] errors = null;
+        string wbxml = W.XML2WBXML(Data(file).Replace(value, escaped), ref errors);
+        Assert.Null(errors);
+        Assert.Contains(escaped, W.WBXML2XML(wbxml, "\n", ref errors));
+        Assert.Null(errors);
+    }
+
     [Fact]
     public void ErrorsInSemanticsOrAgainstTheDtd_AreReportedAndNothingIsEncoded()
     {
