@@ -1,4 +1,4 @@
-// Stand-in for the EMX SOAP service the CybeRio driver (011) sends through: it answers SendSMS
+// Stand-in for the EMX SOAP service the CybeRio driver (ozDrvCybeRio) sends through: it answers SendSMS
 // (body element sendSmsRequest) for its one account, gives each message part an id, prints an outbox
 // line per part, answers SendSMSResponse, and then posts a delivery notification per part to
 // CALLBACK-URL (the driver's tListenUrl): delivered (sendStatus 3), or failed (4) for a destination

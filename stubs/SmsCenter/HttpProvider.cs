@@ -1,4 +1,4 @@
-// Stand-in for a plain HTTP SMS centre, as the HTTP client driver (019) sends to it: GET or POST of
+// Stand-in for a plain HTTP SMS centre, as the HTTP client driver (dordeTia) sends to it: GET or POST of
 // form fields to any path (e.g. /send.cgi). Text messages: receiver, sender, msg, id; binary ones:
 // receiver, sender, udh, ud, dcs, PID in hex. Values are decoded in the charset named by the
 // Content-Type or by a "charset" field, else UTF-8. Answers "OK id=N", or 400 "ERROR reason".

@@ -1,4 +1,4 @@
-// Stand-in for the Madar SOAP/HTTP SMS web service the MadarWS driver (003) sends through (RPC/encoded
+// Stand-in for the Madar SOAP/HTTP SMS web service the MadarWS driver (ozDrvMadarWS) sends through (RPC/encoded
 // SOAP 1.1 at any path): Login checks its one account and opens a session (a new session key),
 // SendSMSToPhones needs an open session and prints an outbox line per accepted number (the phones
 // split at ',' or ';'), Logoff closes the session.

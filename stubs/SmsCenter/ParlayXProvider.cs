@@ -1,4 +1,4 @@
-// Stand-in for the Parlay X SOAP SMS centres of the TelviVan (005) and Sunrise (014) drivers: sendSms,
+// Stand-in for the Parlay X SOAP SMS centres of the TelviVan and Sunrise (ozDrvSunrise) drivers: sendSms,
 // and start/stopSmsNotification, for its one account. A request with HTTP Basic credentials is Sunrise's
 // (its results are messageInfo OK/NOK); else the RequestSOAPHeader is checked: spId, and spPassword =
 // MD5 hex of spId + password + timeStamp. Refusals are SOAP faults. Each accepted address gets an id and

@@ -1,4 +1,4 @@
-// Stand-in for the Windows-only System.Speech assembly (Mono has none): the members 023_ozRepSounds
+// Stand-in for the Windows-only System.Speech assembly (Mono has none): the members ozRepSounds
 // calls. SpeechSynthesizer.Speak really speaks, through Debian's espeak-ng, to the default audio device.
 using System;
 using System.Diagnostics;

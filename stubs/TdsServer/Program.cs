@@ -1,4 +1,4 @@
-// Stand-in for MS SQL Server (it can't run here), for the SqlClient of 016_fenriBex:
+// Stand-in for MS SQL Server (it can't run here), for the SqlClient of fenriBex:
 // TdsServer.exe PORT DBFILE USER PASSWORD listens on 127.0.0.1:PORT and speaks as much of the TDS
 // protocol as SqlClient uses (pre-login without encryption, login with USER/PASSWORD, SQL batches,
 // begin/commit/rollback requests, attention). Each batch runs on the SQLite file DBFILE after the

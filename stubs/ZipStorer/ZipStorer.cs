@@ -1,5 +1,5 @@
 // Stand-in for the outside ZipStorer class (not served by any package registry): the members that
-// 013 (OzFileLocal) and 018 (OzLogger) call, written over System.IO.Compression.ZipArchive.
+// FenreLin (OzFileLocal) and OzCommon (OzLogger) call, written over System.IO.Compression.ZipArchive.
 using System;
 using System.IO;
 

@@ -6,7 +6,7 @@ using ozConnectionAPI;
 using SmsCenter;
 using Xunit;
 
-// The Parlay X drivers (005 TelviVan, 014 Sunrise) run as the gateway host stand-in runs them, sending
+// The Parlay X drivers (TelviVan, Sunrise) run as the gateway host stand-in runs them, sending
 // to the SmsCenter stand-in's parlayx provider on 127.0.0.1, which posts receipts and incoming SMS
 // back to the drivers' listeners.
 public abstract class ParlayXHostTest : HostTest<ParlayXProvider>
@@ -139,7 +139,7 @@ public class TelviVanTests : ParlayXHostTest
 	}
 }
 
-// The forwarder (001) between the two: Sunrise is loaded first, so the host routes through it.
+// The forwarder (ozAppForwarder) between the two: Sunrise is loaded first, so the host routes through it.
 public class ParlayXForwarderTests : ParlayXHostTest
 {
 	[Fact]

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Security.Tests
 {
-	// 016_fenriBex run by the gateway host stand-in against stubs/TdsServer, with a test driver.
+	// fenriBex run by the gateway host stand-in against stubs/TdsServer, with a test driver.
 	public class fenriBexTests : IDisposable
 	{
 		// Accepts each message but those to "refused"; Hold keeps its submits (and so the reports) back.
