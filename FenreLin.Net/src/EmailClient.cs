@@ -55,8 +55,7 @@ namespace FenreLin.Net
             var mailAddresses = new List<MailAddress>();
             foreach(string recip in recipients)
             {
-                var mailAdd = new MailAddress(recip);
-                mailAddresses.Add(mailAdd);
+                mailAddresses.Add(new MailAddress(recip));
             }
             return mailAddresses;
         }// ParseRecipients

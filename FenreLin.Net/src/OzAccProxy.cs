@@ -221,12 +221,12 @@ namespace FenreLin.Net{
         /// </param>
         private void MyAccManServerConnected(object sender, OzConnEventArgs e)
         {
-            var EventName = e.ConnHandler.Account.RecursiveName();
-            var port81 = new StringBuilder();
-            port81.Append(this.ProtocolName).Append(" proxy server://+:").Append(this.ListenPort);
+            var accountName = e.ConnHandler.Account.RecursiveName();
+            var listenerName = new StringBuilder();
+            listenerName.Append(this.ProtocolName).Append(" proxy server://+:").Append(this.ListenPort);
             // The listener's own connect event carries the account name built in StartListen. Only
             // accepted clients get a remote connection.
-            if(EventName != (port81).ToString())
+            if(accountName != listenerName.ToString())
             {
                 this.ConnectToRemoteServer(e);
                 // This relies on ConnectToRemoteServer having just appended this client's pair at

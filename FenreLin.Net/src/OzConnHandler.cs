@@ -146,8 +146,7 @@ namespace FenreLin.Net
 			try{
 				Type myType = Type.GetType(this.GetType().AssemblyQualifiedName);
 				OzAcc acc = _account.Fork ();
-				object objParent = Activator.CreateInstance (myType, new object[]{acc});
-				OzConnHandler handlerFork = (OzConnHandler)(objParent);
+				OzConnHandler handlerFork = (OzConnHandler)Activator.CreateInstance (myType, new object[]{acc});
 				if (_layerAbove != null)
 					handlerFork.AddLayerAbove (_layerAbove.Fork ());
 				else {
@@ -400,8 +399,7 @@ namespace FenreLin.Net
 		/// Bytes and strings are both wrapped as OzDataString.
 		/// </summary>
 		public void SendData (byte[] data){
-			OzDataString dataStr = new OzDataString (data);
-			SendData (dataStr);
+			SendData (new OzDataString (data));
 		}
 
 		public void SendData (string data){
@@ -540,8 +538,7 @@ namespace FenreLin.Net
 		}
 
 		protected void CallConnectionEventWithArgs(EventHandler<OzConnEventArgs> ev, OzConnEventArgs args, string eventName=""){
-			EventHandler<OzConnEventArgs> eventCopy = ev; //copy the handler to avoid any multi threading race conditions
-			if (eventCopy == null)
+			if (ev == null)
 				return;
 			args.EventName = eventName;
 			// Threaded mode requires _myThread to exist; it is created by Connect.
@@ -562,8 +559,7 @@ namespace FenreLin.Net
 		}
 
 		protected void CallDataTransferEventWithArgs(EventHandler<OzDataTransferEventArgs> ev, OzDataTransferEventArgs args, string eventName=""){
-			EventHandler<OzDataTransferEventArgs> eventCopy = ev; //copy the handler to avoid any multi threading race conditions
-			if (eventCopy == null)
+			if (ev == null)
 				return;
 			args.EventName = eventName;
 			if (UseThread) {

@@ -123,8 +123,7 @@ namespace FenreLin.Net
                 // cleared.
                 if(_client.Connected) 
                 {
-                    NetworkStream stream = _client.GetStream();
-                    stream.Close();
+                    _client.GetStream().Close();
                 }
             }
             catch
@@ -223,8 +222,7 @@ namespace FenreLin.Net
                     byte[] dataBytes = new byte[read];
 
                     System.Buffer.BlockCopy(so.Buffer, 0, dataBytes, 0, read);
-                    OzDataString rdata = new OzDataString(dataBytes, read);
-                    PerformDataReceived(rdata);
+                    PerformDataReceived(new OzDataString(dataBytes, read));
 
                     // The next read starts only after the data went up, so chunks are delivered in
                     // order, one at a time.

@@ -10,10 +10,10 @@ namespace FenreLin.Net
 	class OzConnHostUDPClient_StateObject
 	{
 		/// <summary>
-		/// u is the socket used, d the data whose success SendCallback reports.
+		/// Client is the socket used; Data is the item whose successful send SendCallback reports.
 		/// </summary>
-		public UdpClient u;
-		public OzData d;
+		public UdpClient Client;
+		public OzData Data;
 	}
 
     /// <summary>
@@ -90,7 +90,7 @@ namespace FenreLin.Net
 					// Port 0 lets the OS choose a free local port; LocalPort is not used.
 					client = new UdpClient(0);
 
-                    so.u = client;
+                    so.Client = client;
                     client.BeginReceive(ReceiveDataCallback, so);
 
 					return ConnectionStateType.Connected;
@@ -141,10 +141,10 @@ namespace FenreLin.Net
             OzConnHostUDPClient_StateObject so = (OzConnHostUDPClient_StateObject)ar.AsyncState;	
             try 
             {
-				// EndReceive replaces rep with the sender; data from any sender is passed up, not
-				// just RemoteHost.
-				IPEndPoint rep = new IPEndPoint(IPAddress.Any, 8000);
-				byte[] data = so.u.EndReceive(ar, ref rep);
+				// EndReceive replaces remoteEndPoint with the sender; data from any sender is passed
+				// up, not just RemoteHost.
+				IPEndPoint remoteEndPoint = new IPEndPoint(IPAddress.Any, 8000);
+				byte[] data = so.Client.EndReceive(ar, ref remoteEndPoint);
                     
                 this.callDataReceived(new OzDataString(data, data.Length));
             }
@@ -161,15 +161,15 @@ namespace FenreLin.Net
             // The next receive is posted after the datagram went up or failed, as long as this
             // socket is still the current one.
             UdpClient current = client;
-            if (current == null || current != so.u)
+            if (current == null || current != so.Client)
             {
                 return;
             }
             try
             {
-				OzConnHostUDPClient_StateObject so1 = new OzConnHostUDPClient_StateObject();
-				so1.u = current;
-				current.BeginReceive(ReceiveDataCallback, so1);
+				OzConnHostUDPClient_StateObject nextState = new OzConnHostUDPClient_StateObject();
+				nextState.Client = current;
+				current.BeginReceive(ReceiveDataCallback, nextState);
             }
             catch(Exception e) 
             {
@@ -191,8 +191,8 @@ namespace FenreLin.Net
                 byte[] bytedata = data.Bytes;
 
 				OzConnHostUDPClient_StateObject so = new OzConnHostUDPClient_StateObject();
-				so.d = data;
-				so.u = client;
+				so.Data = data;
+				so.Client = client;
 				// Goes to the account's RemoteHost:RemotePort; for a server-made client that is
 				// the datagram's sender.
 				client.BeginSend(bytedata, bytedata.Length, this.config.RemoteHost, this.config.RemotePort, SendCallback, so);
@@ -214,9 +214,9 @@ namespace FenreLin.Net
             try 
             {
                 OzConnHostUDPClient_StateObject so = (OzConnHostUDPClient_StateObject)ar.AsyncState;
-				so.u.EndSend(ar);
+				so.Client.EndSend(ar);
 
-                this.CallOnSubmitSuccessful(so.d);
+                this.CallOnSubmitSuccessful(so.Data);
             }
             catch(Exception e) 
             {

@@ -97,8 +97,8 @@ namespace FenreLin.Net
 
 			try
 			{
-				// Both this cast and the OzAccSerial cast below are inside the try. An account of
-				// another type is logged and returns Failed.
+				// Both reads of configuration, here and below, cast to OzAccSerial inside the try. An
+				// account of another type is logged and returns Failed.
 				if (configuration.CanLogCommunication)
 				{
 					OzLogger.Log(this.LogSource, LogLevel.Debug, "-> ", line);
@@ -106,7 +106,7 @@ namespace FenreLin.Net
 
 				// HACK: add more overhead
 				bool extraDelay = false;
-				if (((OzAccSerial)this.Account).SlowModem)
+				if (configuration.SlowModem)
 				{
 					System.Threading.Thread.Sleep(500);
 					extraDelay = true;

@@ -31,7 +31,7 @@ namespace FenreLin.Net
 			
 			// A reused handler gets the new account, so the latest settings apply to every earlier
 			// caller holding it.
-			if (Connections.ContainsKey(acc.Name) == true)
+			if (Connections.ContainsKey(acc.Name))
 			{
 				connection = Connections[acc.Name];
 				connection.Account = acc;

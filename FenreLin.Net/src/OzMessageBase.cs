@@ -157,8 +157,7 @@ namespace FenreLin.Net
 			{
 				// Uses the runtime type, so a subclass writes its own root element. Deserialize
 				// expects an OzMessage root and rejects that XML.
-				DataContractSerializer serializer = new DataContractSerializer(this.GetType());
-				serializer.WriteObject(memoryStream, this);
+				new DataContractSerializer(this.GetType()).WriteObject(memoryStream, this);
 				// Rewinds the stream so the reader starts at the XML just written.
 				memoryStream.Position = 0;
 				return reader.ReadToEnd();
@@ -182,10 +181,7 @@ namespace FenreLin.Net
 				byte[] data = System.Text.Encoding.UTF8.GetBytes(xml);
 				stream.Write(data, 0, data.Length);
 				stream.Position = 0;
-				DataContractSerializer deserializer =
-					new DataContractSerializer(typeof(OzMessage));
-				OzMessage message = (OzMessage)deserializer.ReadObject(stream);
-				return message;
+				return (OzMessage)new DataContractSerializer(typeof(OzMessage)).ReadObject(stream);
 			}
 		}
 		

@@ -19,7 +19,7 @@ namespace FenreLin.Net
 	
 	public class OzDialog
 	{
-		private List<OzContact> OzContact;
+		private List<OzContact> Contacts;
 		private List<OzMessage> Messages;
 	}
 	

@@ -72,8 +72,7 @@ namespace FenreLin.Net
 
             bool connectedToTheInternet = IsConnectedToTheInternet();
 
-            var handler = OnInternetConnectionStateChanged;
-            handler?.Invoke(this, new InternetConnectionEventArgs(connectedToTheInternet));
+            OnInternetConnectionStateChanged?.Invoke(this, new InternetConnectionEventArgs(connectedToTheInternet));
 
             // Re-resolves the adapter sampled by the bandwidth timer after listeners have been
             // notified.
@@ -92,8 +91,7 @@ namespace FenreLin.Net
             // Null when the routing table has no entries.
             string defaultIPAddress = GetDefaultIPAddress();
 
-            var handler = OnDefaultIPAddressChanged;
-            handler?.Invoke(this, new DefaultIPAddressEventArgs(defaultIPAddress));
+            OnDefaultIPAddressChanged?.Invoke(this, new DefaultIPAddressEventArgs(defaultIPAddress));
 
             SetConnectedInterface();
         }
@@ -110,8 +108,7 @@ namespace FenreLin.Net
         {
             // Returns early when the OS reports no usable adapter, skipping route and adapter
             // matching.
-            var isNetworkAvailable = NetworkInterface.GetIsNetworkAvailable();
-            if (!isNetworkAvailable) return false;
+            if (!NetworkInterface.GetIsNetworkAvailable()) return false;
 
             // Side effect: this also updates the adapter sampled by the bandwidth timer.
             SetConnectedInterface();
@@ -157,13 +154,13 @@ namespace FenreLin.Net
 
         private void timer_Tick(object sender, EventArgs e)
         {
-            CalculateDownloadSpeed(_connectedInterface);
+            CalculateBandwidthSpeed(_connectedInterface);
         }
 
         private Timer timer;
         #endregion
 
-        private void CalculateDownloadSpeed(NetworkInterface connectedInterface)
+        private void CalculateBandwidthSpeed(NetworkInterface connectedInterface)
         {
             // No adapter matched the default address, so the tick is skipped and no event is
             // raised.
@@ -171,21 +168,18 @@ namespace FenreLin.Net
             IPv4InterfaceStatistics statistics = connectedInterface.GetIPv4Statistics();
             
             //Calculate the download and upload speeds
-            int downloadSpeed = (int)(statistics.BytesSent - _bytesSent) / 1000;
+            int uploadSpeed = (int)(statistics.BytesSent - _bytesSent) / 1000;
             // Counters are cumulative; the difference since the last tick divided by 1000 gives kB
             // per second, e.g. 250000 bytes gives 250. On the first tick the stored totals are
             // zero, so the first value covers every byte counted so far.
-            int uploadSpeed = (int)(statistics.BytesReceived - _bytesReceived) / 1000;
+            int downloadSpeed = (int)(statistics.BytesReceived - _bytesReceived) / 1000;
             _bytesReceived = statistics.BytesReceived;
             _bytesSent = statistics.BytesSent;
 
-            int currentUploadSpeed = downloadSpeed;
-            int currentDownloadSpeed = uploadSpeed;
-
             CurrentSpeed = new BandwidthSpeed
             {
-                DownloadSpeed = currentDownloadSpeed,
-                UploadSpeed = currentUploadSpeed
+                DownloadSpeed = downloadSpeed,
+                UploadSpeed = uploadSpeed
             };
         }
 

@@ -30,9 +30,7 @@ namespace FenreLin.Net
             InterfacesOriginal.Clear();
             try
             {
-                NetworkInterface[] interfaces = NetworkInterface.GetAllNetworkInterfaces();
-
-                foreach (NetworkInterface adapter in interfaces)
+                foreach (NetworkInterface adapter in NetworkInterface.GetAllNetworkInterfaces())
                 {
                     try
                     {
@@ -51,8 +49,7 @@ namespace FenreLin.Net
                         // example, 100000000 becomes 100000.
                         newInterface.Speed = adapter.Speed / 1000;
 
-                        OperationalStatus status = adapter.OperationalStatus;
-                        if (status == OperationalStatus.Up)
+                        if (adapter.OperationalStatus == OperationalStatus.Up)
                         {
                             newInterface.ConnectionStatus = OzNetworkInterface.ConnectionState.Connected;
                         }
@@ -75,18 +72,16 @@ namespace FenreLin.Net
                         // IPv4 and IPv6 properties exist in IPInterfaceProperties class of NetworkInfterface derived 
                         // classes. Due to the tunnel (6to4 Relay) interface cannot obtain Ipv4 interface properties
                         // IP address acquired method check is skipped if the interface is tunnel.
-                        bool dnsEnabled = false;
+                        bool dhcpEnabled = false;
                         // Tunnel adapters therefore always end up with a Static address source.
                         if (adapter.NetworkInterfaceType != NetworkInterfaceType.Tunnel)
                         {
-                            IPInterfaceProperties ipProperties = adapter.GetIPProperties();
-                            IPv4InterfaceProperties v4Properties = ipProperties.GetIPv4Properties();
-                            dnsEnabled = v4Properties.IsDhcpEnabled;
+                            dhcpEnabled = adapter.GetIPProperties().GetIPv4Properties().IsDhcpEnabled;
                         }
 
                         // Check whether dynamic IP acquire method enabled or not to determine adapter's IP source
                         OzIPSettings.IPType addressSource;
-                        if (dnsEnabled == true)
+                        if (dhcpEnabled)
                         {
                             addressSource = OzIPSettings.IPType.DHCP;
                         }
@@ -96,17 +91,15 @@ namespace FenreLin.Net
                         }
 
                         // Obtain DNS addresses
-                        IPAddressCollection dnses = adapter.GetIPProperties().DnsAddresses;
                         // One list per adapter, shared by every OzIPSettings created for it below.
                         List<string> dnsAddresses = new List<string>();
-                        foreach (System.Net.IPAddress ip in dnses)
+                        foreach (System.Net.IPAddress ip in adapter.GetIPProperties().DnsAddresses)
                         {
                             dnsAddresses.Add(ip.ToString());
                         }
 
                         // Obtain IP infos
-                        UnicastIPAddressInformationCollection unicastIPInfos = adapter.GetIPProperties().UnicastAddresses;
-                        foreach (UnicastIPAddressInformation ipInfo in unicastIPInfos)
+                        foreach (UnicastIPAddressInformation ipInfo in adapter.GetIPProperties().UnicastAddresses)
                         {
                             OzIPSettings ipSettings = new OzIPSettings();
                             ipSettings.IPAddress = ipInfo.Address.ToString();

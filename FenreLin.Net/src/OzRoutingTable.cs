@@ -151,9 +151,7 @@ namespace FenreLin.Net
         {
             try
             {
-                var defaultGateway =
-                    Routes.Where(s => s.NetworkDestination == "0.0.0.0").OrderBy(x => x.Metric).FirstOrDefault();
-                return defaultGateway;
+                return Routes.Where(s => s.NetworkDestination == "0.0.0.0").OrderBy(x => x.Metric).FirstOrDefault();
             }
             catch (Exception e)
             {
@@ -169,13 +167,12 @@ namespace FenreLin.Net
         /// <returns><c>null</c> if there is no default IP address.</returns>
         public string GetDefaultIPAddress()
         {
-            var defaltRoute = GetDefaltRoute();
-            if (defaltRoute == null)
+            var defaultRoute = GetDefaltRoute();
+            if (defaultRoute == null)
                 return null;
 
             // This is the local IPv4 address of the route's interface, not the gateway.
-            var defaultIP = defaltRoute.Interface;
-            return defaultIP;
+            return defaultRoute.Interface;
         }
     }
 }

@@ -24,7 +24,7 @@ namespace FenreLin.Net
 		/// True means traffic is logged whole, chunk by chunk; false means it is gathered in the
 		/// two buffers and logged one terminator-delimited line at a time.
 		/// </summary>
-		bool _defaultUse = true;
+		bool _logWholeChunks = true;
 		string _terminator;
 		Thread _portReaderThread;
 
@@ -36,7 +36,7 @@ namespace FenreLin.Net
 		public string LogLineTerminator { 
 			get 
 			{
-				if (_defaultUse) {
+				if (_logWholeChunks) {
 					return String.Empty;
 				}
 				return _terminator;
@@ -45,12 +45,12 @@ namespace FenreLin.Net
 			{
 				if (value == null || value == String.Empty) {
 					// do not use buffer checking, use full data as they were sent
-					_defaultUse = true;
+					_logWholeChunks = true;
 					_inputBuffer = null;
 					_outputBuffer = null;
 				} 
 				else {
-					_defaultUse = false;
+					_logWholeChunks = false;
 					//we will use buffers and checking
 					_terminator = value;
 					_inputBuffer = new StringBuilder();
@@ -209,16 +209,15 @@ namespace FenreLin.Net
 		//reads data on mono
 		void portReader()
 		{
-			// Despite the name this means "keep running"; the first exception turns it false.
-			bool ended = true;
-			while (ended && _com.IsOpen) 
+			// The first exception turns it false.
+			bool running = true;
+			while (running && _com.IsOpen) 
 			{
 				try {
-					int bytesAvail = _com.BytesToRead;
-					if (bytesAvail > 0)
+					if (_com.BytesToRead > 0)
 						portDataReceived (this, null);
 				} catch (Exception) {
-					ended = false;
+					running = false;
 				}
 				Thread.Sleep (100);
 			}
@@ -237,7 +236,7 @@ namespace FenreLin.Net
 				//read port
                 string data = _com.ReadExisting();
 				//buffer is empty, direct pass onto upper layer
-				if (_defaultUse) 
+				if (_logWholeChunks) 
 				{
 					//whole data is ready to pass
 					if( Configuration.CanLogCommunication )
@@ -278,15 +277,15 @@ namespace FenreLin.Net
 			pos = data.IndexOf(_terminator);
 			if (pos >= 0)
 			{
-				string temp = data.Substring(0, pos);
+				string line = data.Substring(0, pos);
 
 				if( Configuration.CanLogCommunication )
 				{
 
 					if (isInput)
-						OzLogger.Log(LogSource, LogLevel.Communication, "<- ", temp + '\n');
+						OzLogger.Log(LogSource, LogLevel.Communication, "<- ", line + '\n');
 					else
-						OzLogger.Log(LogSource, LogLevel.Communication, "-> ", temp + '\n');
+						OzLogger.Log(LogSource, LogLevel.Communication, "-> ", line + '\n');
 				}
 				//there is something other in the buffer
 				checkPDU(data.Substring(pos+_terminator.Length), isInput);
@@ -326,13 +325,13 @@ namespace FenreLin.Net
 			try
 			{
 				// Binary sends log only a placeholder, and only in whole-chunk mode.
-				if( Configuration.CanLogCommunication && _defaultUse )
+				if( Configuration.CanLogCommunication && _logWholeChunks )
 				{
 					OzLogger.Log(LogSource, LogLevel.Communication, "-> ", "Binary data");
 				}
 
 				bool isSlow = false;
-				if(((OzAccSerial)Account).SlowModem) 
+				if(Configuration.SlowModem) 
 				{
 					// A slow modem gets a 500 ms pause before every send.
 					Thread.Sleep(500);
@@ -386,7 +385,7 @@ namespace FenreLin.Net
 		{
 			try
 			{
-				if (_defaultUse)
+				if (_logWholeChunks)
 				{
 					if( Configuration.CanLogCommunication )
 					{
@@ -402,7 +401,7 @@ namespace FenreLin.Net
 				}
 
 				bool isSlow = false;
-				if(((OzAccSerial)Account).SlowModem) 
+				if(Configuration.SlowModem) 
 				{
 					Thread.Sleep(500);
 					isSlow = true;
@@ -420,8 +419,7 @@ namespace FenreLin.Net
 					while (datalen > (bufferlen-1)) {
 						// Same chunking in characters; Write(string) encodes with the port's
 						// Encoding, so a chunk can be more than 8 bytes.
-						string u = data.Substring(offset, bufferlen);
-						_com.Write(u);
+						_com.Write(data.Substring(offset, bufferlen));
 						Thread.Sleep(50);
 
 						offset += bufferlen;

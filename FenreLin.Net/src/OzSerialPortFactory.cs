@@ -41,7 +41,7 @@ namespace FenreLin.Net
 		{
 			OzConnHandler serial;
 			
-			if (RegisteredPorts.ContainsKey(acc.Name) == true)
+			if (RegisteredPorts.ContainsKey(acc.Name))
 			{
 				serial = RegisteredPorts[acc.Name];
 				// The caller's account replaces the stored one, so all holders of this handler see

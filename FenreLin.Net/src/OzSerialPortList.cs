@@ -177,17 +177,16 @@ namespace FenreLin.Net
             {
                 try
                 {
-                    RegistryKey theRootKey = Registry.LocalMachine;
                     // OpenSubKey returns null when the class key is absent; the exception that
                     // follows is caught and yields an empty list.
-                    RegistryKey modemKey = theRootKey.OpenSubKey(modemdrivers);
+                    RegistryKey modemKey = Registry.LocalMachine.OpenSubKey(modemdrivers);
 
-                    string[] tModems = modemKey.GetSubKeyNames();
-                    modems = new string[tModems.Length];
+                    string[] modemKeyNames = modemKey.GetSubKeyNames();
+                    modems = new string[modemKeyNames.Length];
 
-                    for (int i = 0; i < tModems.Length; i++)
+                    for (int i = 0; i < modemKeyNames.Length; i++)
                     {
-                        RegistryKey currentKey = modemKey.OpenSubKey(tModems[i]);
+                        RegistryKey currentKey = modemKey.OpenSubKey(modemKeyNames[i]);
                         // A missing value reads as null and concatenates as empty text.
                         string friendlyName = (string)currentKey.GetValue("FriendlyName");
                         string attachedTo = (string)currentKey.GetValue("AttachedTo");
@@ -215,22 +214,21 @@ namespace FenreLin.Net
         public static string extractPortName(string port)
         {
             // The COM patterns are tested on an upper-cased copy, so "com3" returns "COM3".
-            string foo = port.ToUpper(CultureInfo.InvariantCulture).Trim();
+            string upperPort = port.ToUpper(CultureInfo.InvariantCulture).Trim();
             // The /dev patterns use the original case, since Unix device names are case-sensitive.
             string trimmed = port.Trim();
-            if (Regex.Match(foo, @"^COM[0-9]+$").Success)
+            if (Regex.Match(upperPort, @"^COM[0-9]+$").Success)
             {
-                return foo; // just COM port spec was passed
+                return upperPort; // just COM port spec was passed
             }
-            else if (Regex.Match(foo, @"^.*[(]COM[0-9]+[)]$").Success)
+            else if (Regex.Match(upperPort, @"^.*[(]COM[0-9]+[)]$").Success)
             {
                 // For example, "USB Modem (COM7)" gives "COM7". Any text after the closing
                 // parenthesis makes the match fail.
-                GroupCollection gc = Regex.Match(foo, @"^.*[(](COM[0-9]+)[)]$").Groups;
+                GroupCollection gc = Regex.Match(upperPort, @"^.*[(](COM[0-9]+)[)]$").Groups;
                 if (gc.Count > 1)
                 {
-                    string bar = gc[1].ToString();
-                    return bar;
+                    return gc[1].ToString();
                 }
                 else
                 {
@@ -243,8 +241,7 @@ namespace FenreLin.Net
                 GroupCollection gc = Regex.Match(trimmed, @"^.*[(](/dev/[^)]*)[)]$").Groups;
                 if (gc.Count > 1)
                 {
-                    string bar = gc[1].ToString();
-                    return bar;
+                    return gc[1].ToString();
                 }
                 else
                 {

@@ -112,8 +112,7 @@ namespace FenreLin.Net
 
             oldPortNames = newPortNames;
 
-            OzSerialPortPresenceEventArgs ozArgs = new OzSerialPortPresenceEventArgs(portName);
-            CallOnSerialPortRegistered(ozArgs);
+            CallOnSerialPortRegistered(new OzSerialPortPresenceEventArgs(portName));
         }
 
         // WMI event watcher for port detached
@@ -136,8 +135,7 @@ namespace FenreLin.Net
             oldPortNames = newPortNames;
 
 
-            OzSerialPortPresenceEventArgs ozArgs = new OzSerialPortPresenceEventArgs(portName);
-            CallOnSerialPortUnregistered(ozArgs);
+            CallOnSerialPortUnregistered(new OzSerialPortPresenceEventArgs(portName));
         }
 
 
@@ -184,9 +182,9 @@ namespace FenreLin.Net
                     // Serial Port (COM3)" gives "COM3". Names without "COM", such as LPT ports,
                     // are skipped. A name with no parenthesis is kept whole if it contains "COM".
                     string desc = item["Name"].ToString();
-                    string[] deviceId = desc.Split('(');
+                    string[] nameParts = desc.Split('(');
                 
-                    string fullPortName = deviceId[deviceId.Length - 1];
+                    string fullPortName = nameParts[nameParts.Length - 1];
                     string strippedPortName = fullPortName.TrimEnd(')');
                 
                     if (strippedPortName.Contains("COM"))

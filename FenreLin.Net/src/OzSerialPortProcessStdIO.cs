@@ -135,14 +135,13 @@ namespace FenreLin.Net
                         break;
                     }
 
-                    char ascii = (char)read;
-                    readBuffer += ascii;
+                    readBuffer += (char)read;
                     if (readBuffer.EndsWith("\n"))
                     {
 						// Forwarded before trimming, so receivers get the trailing newline.
 						// Example: "OK\r\n" is delivered whole and logged as "OK\r". A partial
 						// line left at end of stream is dropped.
-						performDataReceived(readBuffer);
+						LogAndPerformDataReceived(readBuffer);
                         readBuffer = readBuffer.TrimEnd('\n');
                         OzLogger.Log(LogSource, LogLevel.Debug, "Data: '" + readBuffer + "'");
                         readBuffer = string.Empty;
@@ -186,7 +185,6 @@ namespace FenreLin.Net
 		{
             // Fixed 50 ms pause before every write.
             Thread.Sleep(50);
-			OzDataTransferEventArgs dataArgs = new OzDataTransferEventArgs(data, string.Empty);
 		
 			try
             {
@@ -221,15 +219,14 @@ namespace FenreLin.Net
 		/// <summary>
 		/// Called on the worker thread.
 		/// </summary>
-		private void performDataReceived(string data)
+		private void LogAndPerformDataReceived(string data)
 		{
 			if (configuration.CanLogCommunication)
 			{
 				OzLogger.Log(LogSource, LogLevel.Debug, "<- ", data);
 			}
 			
-			OzDataString dataString = new OzDataString(data);
-			PerformDataReceived(dataString);
+			PerformDataReceived(new OzDataString(data));
 		}
     }
 }

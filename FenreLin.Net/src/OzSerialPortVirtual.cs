@@ -126,14 +126,14 @@ namespace FenreLin.Net
 				{
 					// Decoding happens only when logging is on and only to pick the log source. A
 					// failed decode or a missing "id" keeps the handler's own source.
-					OzDataString receivedData = (OzDataString)data;
-					OzPDULineProtocol parse = new OzPDULineProtocol();
+					OzDataString sentData = (OzDataString)data;
+					OzPDULineProtocol pdu = new OzPDULineProtocol();
 					OzLogSource logSource = LogSource;
-					if (parse.Decode(receivedData.Str) && parse.Parameters.ContainsKey("id"))
+					if (pdu.Decode(sentData.Str) && pdu.Parameters.ContainsKey("id"))
 					{
-						logSource = FenreLin.Logger.OzLogSourceManager.GetLogSourceByPortAndId(this.Account.Name, parse.Parameters["id"]);
+						logSource = FenreLin.Logger.OzLogSourceManager.GetLogSourceByPortAndId(this.Account.Name, pdu.Parameters["id"]);
 					}
-					OzLogger.Log(logSource, LogLevel.Debug, "-> ", receivedData.Str);
+					OzLogger.Log(logSource, LogLevel.Debug, "-> ", sentData.Str);
 				}
 				
                 // Subscribers run synchronously on the sender's thread.

@@ -15,7 +15,7 @@ namespace FenreLin.Net
     public class OzWebSocket
     {
         // from https://tools.ietf.org/html/rfc6455#page-6
-        private const string Guid = "258EAFA5-E914-47DA-95CA-C5AB0DC85B11";
+        private const string HandshakeGuid = "258EAFA5-E914-47DA-95CA-C5AB0DC85B11";
         private const string NewLine = "\r\n";
 
         public event EventHandler<HandShakingArgs> HandShaking;
@@ -72,8 +72,7 @@ namespace FenreLin.Net
         {
             try
             {
-                var buffer = SocketConverter.Encode(msg);
-                var data = new OzDataString(buffer);
+                var data = new OzDataString(SocketConverter.Encode(msg));
                 if (manager.SendData(acc, data))
                 {
                     OnMessageSend(acc, msg);
@@ -140,21 +139,19 @@ namespace FenreLin.Net
                 var headerStr = data.Replace("ey:", "`")
                                     .Split('`')[1] // dGhlIHNhbXBsZSBub25jZQ== <- this thing
                                     .Replace("\r", string.Empty);
-                var acceptKey = headerStr.Split('\n')[0].Trim();
+                var clientKey = headerStr.Split('\n')[0].Trim();
 
                 // Generate handshaking header
-                var newKey = AcceptKey(acceptKey);
+                var acceptValue = AcceptKey(clientKey);
                 // The reply ends with two CRLFs, and the blank line closes the HTTP header block.
                 var response =
-                    string.Format(
-                        "HTTP/1.1 101 Switching Protocols" + NewLine +
-                        "Upgrade: websocket" + NewLine +
-                        "Connection: Upgrade" + NewLine +
-                        "Sec-WebSocket-Accept: " + newKey + NewLine + NewLine);
+                    "HTTP/1.1 101 Switching Protocols" + NewLine +
+                    "Upgrade: websocket" + NewLine +
+                    "Connection: Upgrade" + NewLine +
+                    "Sec-WebSocket-Accept: " + acceptValue + NewLine + NewLine;
 
                 // Convert it back and return
-                var output = new OzDataString(response);
-                return output;
+                return new OzDataString(response);
             }
             catch (Exception)
             {
@@ -171,9 +168,7 @@ namespace FenreLin.Net
         /// </summary>
         private static string AcceptKey(string key)
         {
-            var longKey = key + Guid;
-            var hashBytes = ComputeHash(longKey);
-            return Convert.ToBase64String(hashBytes);
+            return Convert.ToBase64String(ComputeHash(key + HandshakeGuid));
         }
 
         private static byte[] ComputeHash(string str)

@@ -59,7 +59,7 @@ namespace FenreLin.Net
         {
             var utf8Message = Encoding.UTF8.GetBytes(message);
             var encoded = new byte[10];
-            int writer;
+            int headerLength;
 
             long lenMessage = utf8Message.Length;
             // 129 is the FIN bit plus text opcode 1, so each message goes out as one complete text
@@ -70,14 +70,14 @@ namespace FenreLin.Net
             if (lenMessage <= 125)
             {
                 encoded[1] = (byte)lenMessage;
-                writer = 2;
+                headerLength = 2;
             }
             else if (lenMessage >= 126 && lenMessage <= 65535)
             {
                 encoded[1] = 126;
                 encoded[2] = (byte)((lenMessage >> 8) & 255);
                 encoded[3] = (byte)((lenMessage) & 255);
-                writer = 4;
+                headerLength = 4;
             }
             else
             {
@@ -90,16 +90,16 @@ namespace FenreLin.Net
                 encoded[7] = (byte)((lenMessage >> 16) & 255);
                 encoded[8] = (byte)((lenMessage >> 8) & 255);
                 encoded[9] = (byte)((lenMessage) & 255);
-                writer = 10;
+                headerLength = 10;
             }
 
             // The output carries no mask key, only the header and payload.
-            var newMsg = new byte[writer + lenMessage];
+            var newMsg = new byte[headerLength + lenMessage];
 
             // Write bytes based on encoded data
             int i;
             var newMsgWriter = 0;
-            for (i = 0; i < writer; i++)
+            for (i = 0; i < headerLength; i++)
             {
                 newMsg[newMsgWriter] = encoded[i];
                 ++newMsgWriter;
