@@ -50,14 +50,14 @@ namespace FenreLin
 		{
 			try
 			{
-				foreach (ManagementBaseObject caption in new ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem").Get())
+				foreach (ManagementBaseObject operatingSystem in new ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem").Get())
 				{
-					if (caption is ManagementObject)
+					if (operatingSystem is ManagementObject)
 					{
 						var os = new StringBuilder();
-						var captionObj = caption.GetPropertyValue("Caption");
-						var csdVersion = caption.GetPropertyValue("CSDVersion");
-						var architecture = caption.GetPropertyValue("OSArchitecture");
+						var captionObj = operatingSystem.GetPropertyValue("Caption");
+						var csdVersion = operatingSystem.GetPropertyValue("CSDVersion");
+						var architecture = operatingSystem.GetPropertyValue("OSArchitecture");
 
 						os.Append(captionObj);
 
@@ -101,8 +101,7 @@ namespace FenreLin
 								tmp = "Windows 95";
 								break;
 							case 10:
-								var revision = os.Version.Revision;
-								tmp = revision.ToString() == "2222A"
+								tmp = os.Version.Revision.ToString() == "2222A"
 										? "Windows 98 Second Edition"
 										: "Windows 98";
 								break;

@@ -42,7 +42,7 @@ namespace FenreLin
         public static string Decrypt( string cipherString, bool useHashing )
         {
             byte[] keyArray;
-            byte[] toEncryptArray = Convert.FromBase64String( cipherString );
+            byte[] toDecryptArray = Convert.FromBase64String( cipherString );
 
             if ( useHashing )
             {
@@ -65,7 +65,7 @@ namespace FenreLin
             ICryptoTransform decryptor = settings.CreateDecryptor();
 
             byte[] resultArray = decryptor.TransformFinalBlock(
-                    toEncryptArray, 0, toEncryptArray.Length );
+                    toDecryptArray, 0, toDecryptArray.Length );
 
             settings.Clear();
 

@@ -110,9 +110,7 @@ namespace FenreLin
 
 		public static DateTime UnixToDateTime(double unixt)
 		{
-			DateTime s = epoch.AddSeconds(unixt);
-
-			return s;
+			return epoch.AddSeconds(unixt);
 		}
 
 		/// <summary>
@@ -127,9 +125,7 @@ namespace FenreLin
 		{
 			string ds = string.Empty;
 
-			DayOfWeek DOW = dt.DayOfWeek;
-
-			switch (DOW)
+			switch (dt.DayOfWeek)
 			{
 			case DayOfWeek.Monday:
 				ds = "Mon";
@@ -166,9 +162,7 @@ namespace FenreLin
 
 			// "zz" gives the signed offset hours, e.g. "+02", and the literal "00" makes "+0200".
 			// Offset minutes are always written as 00.
-			string outp = ds + dt.ToString(", d ") + ms + " " + dt.ToString("yyyy HH:mm:ss zz") + "00";
-
-			return outp;
+			return ds + dt.ToString(", d ") + ms + " " + dt.ToString("yyyy HH:mm:ss zz") + "00";
 		}
 
 		public static string NowStringAsFileName

@@ -58,9 +58,9 @@ namespace FenreLin
                     // instead of initializing twice.
                     this._initialized = true;
 
-                    foreach (var filename in this._initialSubPathList)
+                    foreach (var initialSubPath in this._initialSubPathList)
                     {
-                        var subpath = filename;
+                        var subpath = initialSubPath;
                         this.PrepareFilename(ref subpath);
                         // Passing false defers rebuilding until the single UpdateSearchPath call
                         // at the end.
@@ -82,9 +82,9 @@ namespace FenreLin
                             "../../"
                         };
 
-                    foreach (var filename in initialRootPathList)
+                    foreach (var initialRootPath in initialRootPathList)
                     {
-                        var rootpath = filename;
+                        var rootpath = initialRootPath;
                         this.PrepareFilename(ref rootpath);
                         // Appended directly to ExeDir, with no separator inserted between them.
                         this.AddSearchRootPath(OzFileManager.ExeDir + rootpath, false);
@@ -251,8 +251,7 @@ namespace FenreLin
 
         public void BuildResourceDirectory()
         {
-            var resourceDir = OzFileManager.ExeDir;
-            var destDir = resourceDir + "Resources";
+            var destDir = OzFileManager.ExeDir + "Resources";
             // All source trees below are merged into the same Resources directory.
             OzFileManager.CreateDirIfNe(destDir);
 

@@ -56,9 +56,9 @@ namespace FenreLin
             Init(name, new OzLogConsumerConfig());
         }
 
-        public OzLogConsumer(string name, OzLogConsumerConfig configFile)
+        public OzLogConsumer(string name, OzLogConsumerConfig configuration)
         {
-            Init(name, configFile);
+            Init(name, configuration);
         }
 
         /// <summary>

@@ -47,18 +47,18 @@ namespace FenreLin
             _subSources = new ConcurrentDictionary<string, OzLogSource>();
         }
         
-        public OzLogSource RegisterSubSource(string fileName)
+        public OzLogSource RegisterSubSource(string subSourceName)
         {
             var sb = new StringBuilder();
             sb.Append(FullName);
             sb.Append("/");
-            sb.Append(fileName);
+            sb.Append(subSourceName);
             var index = sb.ToString();
             if (_subSources.ContainsKey(index))
             {
                 return _subSources[index];
             }
-            var subSource = new OzLogSource(this, index) { NiceName = fileName };
+            var subSource = new OzLogSource(this, index) { NiceName = subSourceName };
             _subSources.TryAdd(index, subSource);
             return subSource;
         }

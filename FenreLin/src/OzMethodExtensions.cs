@@ -96,8 +96,7 @@ namespace FenreLin
 					using (System.IO.FileStream reader = System.IO.File.OpenRead(path))
 					{
 						System.Runtime.Serialization.DataContractSerializer ser = new System.Runtime.Serialization.DataContractSerializer(typeof(T));
-						object o = ser.ReadObject(reader);
-						return (T)o;
+						return (T)ser.ReadObject(reader);
 					}
 				}
 				else
@@ -121,12 +120,11 @@ namespace FenreLin
 		/// <returns></returns>
 		public virtual bool SaveItem(T item, string filenamewithpath)
 		{
-			string fullFn = filenamewithpath;
 			try
 			{
 				// File.Create truncates an existing file, so a failed write can leave a partial
 				// file behind.
-				using (System.IO.FileStream writer = System.IO.File.Create(fullFn))
+				using (System.IO.FileStream writer = System.IO.File.Create(filenamewithpath))
 				{
 					System.Runtime.Serialization.DataContractSerializer ser = new System.Runtime.Serialization.DataContractSerializer(typeof(T));
 					ser.WriteObject(writer, item);
@@ -135,15 +133,14 @@ namespace FenreLin
 			}
 			catch (Exception e)
 			{
-				OzLogger.Log(logSource, LogLevel.ERROR, "Could not save item '" + fullFn + "'." + e.Message);
+				OzLogger.Log(logSource, LogLevel.ERROR, "Could not save item '" + filenamewithpath + "'." + e.Message);
 				return false;
 			}
 		}
 
 		private bool SaveItem(T item)
 		{
-			string fullFn = this._dir + this._filePrefix + item.ID;
-			return this.SaveItem(item, fullFn);
+			return this.SaveItem(item, this._dir + this._filePrefix + item.ID);
 		}
 
 		public void AddRange(List<T> items)
@@ -181,15 +178,15 @@ namespace FenreLin
 		/// </summary>
 		public string GetNewID(string itemid)
 		{
-			int nummer = 1;
-			String tot = itemid + "." + nummer;
-			while (this.Items.ContainsKey(tot))
+			int number = 1;
+			String candidateId = itemid + "." + number;
+			while (this.Items.ContainsKey(candidateId))
 			{
-				nummer++;
-				tot = itemid + "." + nummer;
+				number++;
+				candidateId = itemid + "." + number;
 			}
 
-			return tot;
+			return candidateId;
 		}
 
 		public bool AddItem(T item, bool saveAsPersistentItem)

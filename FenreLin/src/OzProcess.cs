@@ -46,7 +46,7 @@ namespace FenreLin
 					this.CallOnLogDataReceived(e.Data, LogLevel.INFO);
 			});
 
-			p.Exited += new EventHandler(this.Build_Exited);
+			p.Exited += new EventHandler(this.Process_Exited);
 
 			p.EnableRaisingEvents = true;
 			p.Start();
@@ -61,7 +61,7 @@ namespace FenreLin
 
 		public event EventHandler<LogDataEventArgs> OnLogDataReceived;
 
-		private void Build_Exited(object sender, EventArgs e)
+		private void Process_Exited(object sender, EventArgs e)
 		{
 			this.CallOnProcessExited();
 		}

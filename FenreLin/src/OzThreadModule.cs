@@ -229,8 +229,7 @@ namespace FenreLin
                                     // processing A leaves priority [B]. A priority message P
                                     // posted then waits behind B only, and C stays deferred until
                                     // P's turn empties the priority queue.
-                                    var extraMessage = _postPonedMessageQueue.Dequeue();
-                                    _messageQueue.Enqueue(extraMessage);
+                                    _messageQueue.Enqueue(_postPonedMessageQueue.Dequeue());
                                     keepChecking = true;
                                 }
                                 else _messageAvailable.Reset();
@@ -241,8 +240,7 @@ namespace FenreLin
                                 message = _postPonedMessageQueue.Dequeue();
                                 if (_postPonedMessageQueue.Count > 0)
                                 {
-                                    var extraMessage = _postPonedMessageQueue.Dequeue();
-                                    _messageQueue.Enqueue(extraMessage);
+                                    _messageQueue.Enqueue(_postPonedMessageQueue.Dequeue());
                                     keepChecking = true;
                                 }
                                 else _messageAvailable.Reset();
@@ -382,10 +380,10 @@ namespace FenreLin
                 {
                     _executeLocation = "Customized execution.";
                     Execute();
-                    // Health turns green again only when more than WM_APP (10000) ms have passed
+                    // Health turns green again only when more than 10000 ms have passed
                     // since the last error. This is reached only after Execute returns, which
                     // happens once the module is stopped.
-                    if (Environment.TickCount - WM_APP > _lastErrorTimeStamp)
+                    if (Environment.TickCount - 10000 > _lastErrorTimeStamp)
                     {
                         Healthcolour = "green";
                     }
@@ -393,10 +391,10 @@ namespace FenreLin
                 catch (Exception ex)
                 {
                     HandleException(ex, _executeLocation);
-                    // After an exception escapes Execute, the worker sleeps WM_OZ_STOP (1000) ms
+                    // After an exception escapes Execute, the worker sleeps 1000 ms
                     // and then re-enters Execute. That re-claims the queue for this thread and
                     // sets ModuleStarted again.
-                    Thread.Sleep(WM_OZ_STOP);
+                    Thread.Sleep(1000);
                     Healthcolour = "red";
                     Healthdetails = DateTime.Now + " " + ex.Message + OzCommonStrings.CrLf + " " + ex.StackTrace;
                     _lastErrorTimeStamp = Environment.TickCount;

@@ -57,7 +57,7 @@ namespace FenreLin
             SetTaskBar();
             // Raises OnHomeButtonClicked with empty args, which reaches only handlers attached by
             // this point.
-            CallOnbHomeButtonClicked(EventArgs.Empty);
+            CallOnHomeButtonClicked(EventArgs.Empty);
         }
 
         void StartApplication_Load(object sender, EventArgs e)
@@ -139,8 +139,7 @@ namespace FenreLin
             {
                 // The stream is left open because an image made by Image.FromStream needs it for
                 // the image's lifetime.
-                var startImage = Image.FromStream(resourceStreamStart);
-                startItem.Image = startImage;
+                startItem.Image = Image.FromStream(resourceStreamStart);
             }
             trayMenu.Items.Add(startItem);
 
@@ -151,8 +150,7 @@ namespace FenreLin
             stopItem.Click += StopItem_Click;
             if (resourceStreamStop != null) 
             {
-                var stopImage = Image.FromStream(resourceStreamStop);
-                stopItem.Image = stopImage;
+                stopItem.Image = Image.FromStream(resourceStreamStop);
             }
             trayMenu.Items.Add(stopItem);
 
@@ -163,8 +161,7 @@ namespace FenreLin
             restartItem.Click += RestartItem_Click;
             if (resourceStreamRestart != null) 
             {
-                var restartImage = Image.FromStream(resourceStreamRestart);
-                restartItem.Image = restartImage;
+                restartItem.Image = Image.FromStream(resourceStreamRestart);
             }
             trayMenu.Items.Add(restartItem);
             trayMenu.Items.Add("-");
@@ -176,8 +173,7 @@ namespace FenreLin
             helpItem.Click += HelpItem_Click;
             if (resourceStreamHelp != null) 
             {
-                var helpImage = Image.FromStream(resourceStreamHelp);
-                helpItem.Image = helpImage;
+                helpItem.Image = Image.FromStream(resourceStreamHelp);
             }
             trayMenu.Items.Add(helpItem);
             
@@ -193,11 +189,10 @@ namespace FenreLin
             ToolStripMenuItem exitItem = new ToolStripMenuItem();
             exitItem.Text = "Exit";
             // Closing the form triggers FormClosing, which stops a running service first.
-            exitItem.Click += menuItem1_Click;
+            exitItem.Click += ExitItem_Click;
             if (resourceStreamExit != null) 
             {
-                var exitImage = Image.FromStream(resourceStreamExit);
-                exitItem.Image = exitImage;
+                exitItem.Image = Image.FromStream(resourceStreamExit);
             }
             trayMenu.Items.Add(exitItem);
             
@@ -236,12 +231,12 @@ namespace FenreLin
 
         private void OpenItem_Click(object sender, EventArgs e)
         {
-            CallOnbHomeButtonClicked(e);
+            CallOnHomeButtonClicked(e);
         }
 
         #endregion
 
-        void menuItem1_Click(object sender, EventArgs e)
+        void ExitItem_Click(object sender, EventArgs e)
         {
             Close();
         }
@@ -435,10 +430,10 @@ namespace FenreLin
 
         void bHome_Click(object sender, EventArgs e)
         {
-            CallOnbHomeButtonClicked(e);
+            CallOnHomeButtonClicked(e);
         }
 
-        void CallOnbHomeButtonClicked(EventArgs e)
+        void CallOnHomeButtonClicked(EventArgs e)
         {
             // A local copy keeps the handler from turning null between the check and the call.
             EventHandler<EventArgs> handler = OnHomeButtonClicked;
@@ -486,8 +481,7 @@ namespace FenreLin
         void cmdItem_Click(object sender, EventArgs e)
         {
             ToolStripMenuItem cmdItem = (ToolStripMenuItem)sender;
-            string command = cmdItem.Text;
-            OnCommandReceived(command);
+            OnCommandReceived(cmdItem.Text);
         }
 
         void OnCommandReceived(string command)
