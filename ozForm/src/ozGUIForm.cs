@@ -332,62 +332,62 @@ namespace ozForm {
 				currProp.ParentName		= parentProp.Name;
 				
 				if (control is TextBoxBase) {
-					ozOptionalPropTextBoxBase ozo_proptb = new ozOptionalPropTextBoxBase();
-					ozo_proptb.Multiline        = ((System.Windows.Forms.TextBoxBase)control).Multiline;
-					ozo_proptb.ReadOnly         = ((System.Windows.Forms.TextBoxBase)control).ReadOnly;
-					currProp.OptionalProp.Add(ozo_proptb);
+					ozOptionalPropTextBoxBase optionalProp = new ozOptionalPropTextBoxBase();
+					optionalProp.Multiline        = ((System.Windows.Forms.TextBoxBase)control).Multiline;
+					optionalProp.ReadOnly         = ((System.Windows.Forms.TextBoxBase)control).ReadOnly;
+					currProp.OptionalProp.Add(optionalProp);
 					mySettings.Add(currProp.Name, currProp.Text);
 				}
 				if (control is ButtonBase) {
-					ozOptionalPropButtonBase ozo_proptb = new ozOptionalPropButtonBase();
-					ozo_proptb.TextAlign = ((System.Windows.Forms.ButtonBase)control).TextAlign;
-					currProp.OptionalProp.Add(ozo_proptb);
+					ozOptionalPropButtonBase optionalProp = new ozOptionalPropButtonBase();
+					optionalProp.TextAlign = ((System.Windows.Forms.ButtonBase)control).TextAlign;
+					currProp.OptionalProp.Add(optionalProp);
 				}
 				if (control is Label) {
-					ozOptionalPropLabel ozo_proptb = new ozOptionalPropLabel();
-					ozo_proptb.TextAlign = ((System.Windows.Forms.Label)control).TextAlign;
-					currProp.OptionalProp.Add(ozo_proptb);
+					ozOptionalPropLabel optionalProp = new ozOptionalPropLabel();
+					optionalProp.TextAlign = ((System.Windows.Forms.Label)control).TextAlign;
+					currProp.OptionalProp.Add(optionalProp);
 				}
 				if (control is CheckBox) {
-					ozOptionalPropChecked ozo_proptb = new ozOptionalPropChecked();
-					ozo_proptb.Checked        = ((System.Windows.Forms.CheckBox)control).Checked;
-					currProp.OptionalProp.Add(ozo_proptb);
-					if (ozo_proptb.Checked) {
+					ozOptionalPropChecked optionalProp = new ozOptionalPropChecked();
+					optionalProp.Checked        = ((System.Windows.Forms.CheckBox)control).Checked;
+					currProp.OptionalProp.Add(optionalProp);
+					if (optionalProp.Checked) {
 						mySettings.Add(currProp.Name, "on");
 					} else {
 						mySettings.Add(currProp.Name, "off");
 					}
 				}
 				if (control is RadioButton) {
-					ozOptionalPropChecked ozo_proptb = new ozOptionalPropChecked();
-					ozo_proptb.Checked        = ((System.Windows.Forms.RadioButton)control).Checked;
-					currProp.OptionalProp.Add(ozo_proptb);
-					if (ozo_proptb.Checked) {
+					ozOptionalPropChecked optionalProp = new ozOptionalPropChecked();
+					optionalProp.Checked        = ((System.Windows.Forms.RadioButton)control).Checked;
+					currProp.OptionalProp.Add(optionalProp);
+					if (optionalProp.Checked) {
 						mySettings.Add(parent.Name, currProp.Name);
 					}
 				}
 				if (control is ComboBox) {
-					ozOptionalPropComboBox ozo_proptb = new ozOptionalPropComboBox();
+					ozOptionalPropComboBox optionalProp = new ozOptionalPropComboBox();
 					for (int i=0; i<((ComboBox)control).Items.Count; i++) {
-						ozo_proptb.Items.Add(((ComboBox)control).Items[i]);
+						optionalProp.Items.Add(((ComboBox)control).Items[i]);
 					}
-					ozo_proptb.SelectedItem   = ((System.Windows.Forms.ComboBox)control).SelectedItem;
-					currProp.OptionalProp.Add(ozo_proptb);
-					if (ozo_proptb.SelectedItem != null) {
-						mySettings.Add(currProp.Name, ozo_proptb.SelectedItem.ToString());
+					optionalProp.SelectedItem   = ((System.Windows.Forms.ComboBox)control).SelectedItem;
+					currProp.OptionalProp.Add(optionalProp);
+					if (optionalProp.SelectedItem != null) {
+						mySettings.Add(currProp.Name, optionalProp.SelectedItem.ToString());
 					} else {
 						mySettings.Add(currProp.Name, "");
 					}
 				}
 				if (control is ListBox) {
-					ozOptionalPropListBox ozo_proptb = new ozOptionalPropListBox();
+					ozOptionalPropListBox optionalProp = new ozOptionalPropListBox();
 					for (int i=0; i<((ListBox)control).Items.Count; i++) {
-						ozo_proptb.Items.Add(((ListBox)control).Items[i]);
+						optionalProp.Items.Add(((ListBox)control).Items[i]);
 					}
-					ozo_proptb.SelectedItems  = selectedObjectCollection2StringArr(((System.Windows.Forms.ListBox)control).SelectedItems);
-					currProp.OptionalProp.Add(ozo_proptb);
-					if (ozo_proptb.SelectedItems != null) {
-						mySettings.Add(currProp.Name, ozo_proptb.SelectedItemString);
+					optionalProp.SelectedItems  = selectedObjectCollection2StringArr(((System.Windows.Forms.ListBox)control).SelectedItems);
+					currProp.OptionalProp.Add(optionalProp);
+					if (optionalProp.SelectedItems != null) {
+						mySettings.Add(currProp.Name, optionalProp.SelectedItemString);
 					} else {
 						mySettings.Add(currProp.Name, "");
 					}
@@ -489,19 +489,19 @@ namespace ozForm {
 			}
 			public string SelectedItemString {
 				get {
-						string[] itm = selectedItems;
-						if ((itm != null) && (itm.Length > 0)) {
-							string retVal = itm[0].Replace(@"\",@"\\").Replace(@";",@"\;");
-							for (int i=1; i<itm.Length; i++) {
-								retVal = retVal + ";" + itm[i].Replace(@"\",@"\\").Replace(@";",@"\;");
+						string[] items = selectedItems;
+						if ((items != null) && (items.Length > 0)) {
+							string retVal = items[0].Replace(@"\",@"\\").Replace(@";",@"\;");
+							for (int i=1; i<items.Length; i++) {
+								retVal = retVal + ";" + items[i].Replace(@"\",@"\\").Replace(@";",@"\;");
 							}
 							return retVal;
 						} else return "";
 				}
 				set {
-						string[] strt = value.Replace(@"\\",@"__BACKSLASH__").Replace(@"\;",@"__SEP__").Split(new char[]{';'});
-						for (int i=0; i<strt.Length; i++) strt[i] = strt[i].Replace(@"__BACKSLASH__",@"\").Replace(@"__SEP__",@";");
-						selectedItems = strt;
+						string[] items = value.Replace(@"\\",@"__BACKSLASH__").Replace(@"\;",@"__SEP__").Split(new char[]{';'});
+						for (int i=0; i<items.Length; i++) items[i] = items[i].Replace(@"__BACKSLASH__",@"\").Replace(@"__SEP__",@";");
+						selectedItems = items;
 				}
 			}
 			public ozOptionalPropListBox() {
@@ -644,13 +644,13 @@ namespace ozForm {
 						OzValueValidator.CheckValue(null, currGUI.ParentName, settings, null);
 						ucname = currGUI.ParentName.ToUpper(CultureInfo.InvariantCulture);
 					} else if (currGUI.Typestr == "System.Windows.Forms.ComboBox") {
-						ArrayList vo = new ArrayList();
-						vo.Add(settings["OZFORM_" + currGUI.name]);
-						OzValueValidator.CheckValue(null, currGUI.name, settings, vo, vo[0], false, false, false, new OzValueCheckType(OzValueValidator.ValueCheckGeneral), false, null);
+						ArrayList values = new ArrayList();
+						values.Add(settings["OZFORM_" + currGUI.name]);
+						OzValueValidator.CheckValue(null, currGUI.name, settings, values, values[0], false, false, false, new OzValueCheckType(OzValueValidator.ValueCheckGeneral), false, null);
 					} else if (currGUI.Typestr == "System.Windows.Forms.ListBox") {
-						ArrayList vo = new ArrayList();
-						vo.Add(settings["OZFORM_" + currGUI.name]);
-						OzValueValidator.CheckValue(null, currGUI.name, settings, vo, vo[0], false, false, false, new OzValueCheckType(OzValueValidator.ValueCheckGeneral), false, null);
+						ArrayList values = new ArrayList();
+						values.Add(settings["OZFORM_" + currGUI.name]);
+						OzValueValidator.CheckValue(null, currGUI.name, settings, values, values[0], false, false, false, new OzValueCheckType(OzValueValidator.ValueCheckGeneral), false, null);
 					} else {
 						OzValueValidator.CheckValue(null, currGUI.name, settings, null);
 					}
@@ -681,31 +681,31 @@ namespace ozForm {
 							updateCachedSettings(currGUI.Name, o.GetStringParamValue, cachedSettings);
 						}
 					} else if (currGUI.Typestr == "System.Windows.Forms.ListBox") {
-						ListBox oo = (System.Windows.Forms.ListBox)currGUI.parentControl;
+						ListBox listBox = (System.Windows.Forms.ListBox)currGUI.parentControl;
 						if (o.PossibleValues != null) {
-							if (oo != null) oo.BeginUpdate();
-							if (oo != null) oo.Items.Clear();
+							if (listBox != null) listBox.BeginUpdate();
+							if (listBox != null) listBox.Items.Clear();
 							currGUI.getOptionalPropListBox.Items.Clear();						
 							foreach (object obj in o.PossibleValues) {
 								if (!currGUI.getOptionalPropListBox.Items.Contains(obj)) currGUI.getOptionalPropListBox.Items.Add(obj);
-								if (oo != null) oo.Items.Add(obj);
+								if (listBox != null) listBox.Items.Add(obj);
 							}
-							if (oo != null) oo.EndUpdate();
+							if (listBox != null) listBox.EndUpdate();
 						}
 						
-						if (oo != null) for (int i=0; i<oo.Items.Count; i++) oo.SetSelected(i, false);
+						if (listBox != null) for (int i=0; i<listBox.Items.Count; i++) listBox.SetSelected(i, false);
 						if (o.ParamValue != null) { // Combobox je jedine, co podporuje SelectedItem... Listbox je podobny, ale osetrujeme ho pres SelectedItemString
 							currGUI.getOptionalPropListBox.SelectedItemString = o.GetStringParamValue;
 							if (currGUI.parentControl != null) {
-								string[] si = currGUI.getOptionalPropListBox.SelectedItems;
-								oo.BeginUpdate();
-								for (int i=0; i<oo.Items.Count; i++) {
-									oo.SetSelected(i, false);
-									for (int ii=0;ii<si.Length;ii++) {
-										if (si[ii]==oo.Items[i].ToString()) { oo.SetSelected(i, true); }
+								string[] selectedItems = currGUI.getOptionalPropListBox.SelectedItems;
+								listBox.BeginUpdate();
+								for (int i=0; i<listBox.Items.Count; i++) {
+									listBox.SetSelected(i, false);
+									for (int ii=0;ii<selectedItems.Length;ii++) {
+										if (selectedItems[ii]==listBox.Items[i].ToString()) { listBox.SetSelected(i, true); }
 									}
 								}
-								oo.EndUpdate();
+								listBox.EndUpdate();
 							}
 							updateCachedSettings(currGUI.Name, o.GetStringParamValue, cachedSettings);
 						}

@@ -231,8 +231,7 @@ namespace ozForm
                     tempGUIForm.BackColor = Color.FromName("Window");
                     tempGUIForm.Size = errorForm.Size;
                     tempGUIForm.Location = errorForm.Location;
-                    Size tempSize = new Size();
-                    tempSize = tempGUIForm.Size;
+                    Size tempSize = tempGUIForm.Size;
                     tempSize.Width -= 10;
                     // The error text box is shrunk by 10 px in width and 40 px in height, leaving
                     // room inside the page border. Example: a 400x300 page gives a 390x260 box.
@@ -240,10 +239,10 @@ namespace ozForm
                     tempGUIForm.Size = tempSize;
                     errorForm.childProp.Clear();
                     errorForm.childProp.Add(tempGUIForm);
-                    StringBuilder hibanincs = new StringBuilder();
+                    StringBuilder discardedErrors = new StringBuilder();
                     // A throwaway buffer is passed so that rendering the error text box adds
                     // nothing more to the shared error buffer while it is being shown.
-                    parseTabPage(errorForm, errorForm.ParentName, sb, hibanincs);
+                    parseTabPage(errorForm, errorForm.ParentName, sb, discardedErrors);
                 }
                 sb.AppendLine("<script language=\"JavaScript\" type=\"text/javascript\">");
                 // Runs after every page has registered itself in panels_<parent>, so the first
@@ -708,14 +707,14 @@ namespace ozForm
         {
             // Width is reduced by twice left, and height by top. Example: 300x200 with (36,0)
             // gives 300px by 164px.
-            return "width:" + (System.Convert.ToInt32(currGUI.Size.Width) - 2 * left).ToString() + "px;height:" + (System.Convert.ToInt32(currGUI.Size.Height) - top).ToString() + "px;";
+            return "width:" + (currGUI.Size.Width - 2 * left).ToString() + "px;height:" + (currGUI.Size.Height - top).ToString() + "px;";
         }
         //Returns the GUIForm location modified with the following amount
         private static string getLocationModified(ozGUIForm currGUI, int top, int left)
         {
             // Moves up by top and left by twice left, matching the width change in
             // getSizeModified.
-            return "position:absolute;top:" + (System.Convert.ToInt32(currGUI.Location.Y) - top).ToString() + "px;left:" + (System.Convert.ToInt32(currGUI.Location.X) - 2 * left).ToString() + "px;";
+            return "position:absolute;top:" + (currGUI.Location.Y - top).ToString() + "px;left:" + (currGUI.Location.X - 2 * left).ToString() + "px;";
         }
         //Returns the GUIForm font inline css code
         private static string getFont(ozGUIForm currGUI)
@@ -870,8 +869,7 @@ namespace ozForm
             // Escapes ampersand first so the entities added later are not escaped again; link
             // markers are turned into real tags last, so the anchor survives escaping. Example:
             // "a<b" becomes "a&lt;b", while "__nyito__/a__zaro__" becomes "</a>".
-            string s = text.Replace("&", "&amp;").Replace("  ", "&nbsp;&nbsp;").Replace("\"", "&quot;").Replace("<", "&lt;").Replace(">", "&gt;").Replace(Environment.NewLine, "<BR>").Replace("__nyito__", "<").Replace("__zaro__", ">");
-            return s;
+            return text.Replace("&", "&amp;").Replace("  ", "&nbsp;&nbsp;").Replace("\"", "&quot;").Replace("<", "&lt;").Replace(">", "&gt;").Replace(Environment.NewLine, "<BR>").Replace("__nyito__", "<").Replace("__zaro__", ">");
         }
 
     }
