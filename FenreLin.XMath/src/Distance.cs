@@ -165,14 +165,13 @@ namespace FenreLin.XMath
         {
             // Euclidean length of the axis components: {X: 3 m, Y: 4 m} gives 5 m. An empty
             // dictionary gives 0.
-            double sumb = 0;
+            double sumOfSquares = 0;
             foreach (var value in d.Values)
             {
                 double val = value.Value;
-                sumb = sumb + (val * val);
+                sumOfSquares = sumOfSquares + (val * val);
             }
-            double result = Math.Sqrt(sumb);
-            return Distance.Meter(result);
+            return Distance.Meter(Math.Sqrt(sumOfSquares));
         }
     }
 }

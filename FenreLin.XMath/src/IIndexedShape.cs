@@ -7,10 +7,10 @@ namespace FenreLin.XMath
     {
         protected IShapeWithColor shape;
         /// <summary>
-        /// The wrapped shape must also implement IShape, or reading ShapeName throws
-        /// InvalidCastException.
+        /// IShapeWithColor extends IShape, so the wrapped shape always has a ShapeName. A null
+        /// shape makes reading it throw NullReferenceException.
         /// </summary>
-        public String ShapeName {get { return ((IShape)shape).ShapeName; }}
+        public String ShapeName {get { return shape.ShapeName; }}
         public int Color { get { return OzCommonStrings.ToInt(shape.Color); } }
         public abstract void SetIndex(XDPoint p, int  index);
         public abstract int GetIndex(XDPoint p);

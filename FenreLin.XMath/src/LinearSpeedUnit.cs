@@ -67,19 +67,19 @@ namespace FenreLin.XMath
              // StepPerSec the result is 0.
              switch (from)
                 {
-                    case Name.InchPerMin: tmp = speed.Value * DistanceUnit.Inch / 60; break; 
+                    case Name.InchPerMin: tmp = speed.Value * DistanceUnit.Inch / TimeUnit.Minute; break; 
                     case Name.InchPerSec: tmp = speed.Value * DistanceUnit.Inch; break;
                     case Name.MeterPerSec: tmp = speed.Value; break;
-                    case Name.MillimeterPerMin: tmp = speed.Value * DistanceUnit.Millimeter/60; break;
+                    case Name.MillimeterPerMin: tmp = speed.Value * DistanceUnit.Millimeter/TimeUnit.Minute; break;
                     case Name.MillimeterPerSec: tmp = speed.Value * DistanceUnit.Millimeter; break;
                 }
                 
                  switch (to)
                   { 
-                      case Name.InchPerMin: return (tmp/DistanceUnit.Inch*60); 
+                      case Name.InchPerMin: return (tmp/DistanceUnit.Inch*TimeUnit.Minute); 
                       case Name.InchPerSec: return (tmp/DistanceUnit.Inch); 
                       case Name.MeterPerSec: return tmp;
-                      case Name.MillimeterPerMin: return (tmp/DistanceUnit.Millimeter*60);
+                      case Name.MillimeterPerMin: return (tmp/DistanceUnit.Millimeter*TimeUnit.Minute);
                       case Name.MillimeterPerSec: return (tmp/DistanceUnit.Millimeter); 
                   }
                  return 0.0;

@@ -88,10 +88,10 @@ namespace FenreLin.XMath
                 OzLogger.Log(XDMath.LogSource, LogLevel.Warning, "Could not fork " + t.Name + "'. " + e.Message);
             }
 
-            var locNewInstFork = new Measurement();
+            var fallback = new Measurement();
 
-            CopyTo(locNewInstFork);
-            return locNewInstFork;
+            CopyTo(fallback);
+            return fallback;
         }
         /// <summary> Значение равно нулю</summary>
         public bool IsZero()

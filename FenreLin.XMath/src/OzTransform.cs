@@ -12,10 +12,10 @@ namespace FenreLin.XMath
         public XDMatrix<Double> TransformationMatrix;
         public XDMatrix<Double> TransformationMatrixEredo;
 
-        public OzTarnsformationArgs(XDMatrix<Double> transformatinMatrix, XDMatrix<Double> transformatinMatrixEredo)
+        public OzTarnsformationArgs(XDMatrix<Double> transformationMatrix, XDMatrix<Double> transformationMatrixEredo)
         {
-            TransformationMatrix = transformatinMatrix;
-            TransformationMatrixEredo = transformatinMatrixEredo;
+            TransformationMatrix = transformationMatrix;
+            TransformationMatrixEredo = transformationMatrixEredo;
         }
     }
 
@@ -31,7 +31,7 @@ namespace FenreLin.XMath
             // transformed axis points.
             XDPoint offset = XDTransform.GetOffset(matrix);
             Double scaleFactor = XDTransform.GetScaleFactor(matrix);
-            XDOrientation orientation = XDTransform.GetOrentation(matrix, offset);
+            XDOrientation orientation = XDTransform.GetOrientation(matrix, offset);
 
             return new XDLocation(offset, orientation, scaleFactor);
         }
@@ -66,7 +66,7 @@ namespace FenreLin.XMath
         }
 
         // Forgatási transzformáció utáni érték visszalekérdezése
-        private static XDOrientation GetOrentation(XDMatrix<Double> matrix, XDPoint offset)
+        private static XDOrientation GetOrientation(XDMatrix<Double> matrix, XDPoint offset)
         {
             XDObject obj = new XDObject();
 

@@ -19,9 +19,7 @@ namespace FenreLin.XMath
         /// </summary>
         public RotationalSpeed(Rotation r, OzTime t)
         {
-            var vr = r.ToTurn();
-            var vt = t.ToSecond();
-            Value = Math.Abs(vr/vt);
+            Value = Math.Abs(r.ToTurn()/t.ToSecond());
         }
 
         public void Set(double val, RotationalSpeedUnit.Name unit)
@@ -42,31 +40,24 @@ namespace FenreLin.XMath
         /// </summary>
         public double ToStepPerSec(double degreesofstep = 1.8)
         {
-            double stepcount = 360/degreesofstep;
-
-            return _val*stepcount;
+            return _val*(360/degreesofstep);
         }
 
-        public static Rotation operator *(RotationalSpeed rpert, OzTime t)
+        public static Rotation operator *(RotationalSpeed speed, OzTime t)
         {
             // OzTime holds seconds, so turn/sec times seconds gives turns, e.g. 0.5 × 4 = 2 turns.
-            double val = t.Value*rpert.Value;
-
-            return Rotation.Turn(val);
+            return Rotation.Turn(t.Value*speed.Value);
         }
 
-        public static Rotation operator *(OzTime t, RotationalSpeed rpert)
+        public static Rotation operator *(OzTime t, RotationalSpeed speed)
         {
-            double val = t.Value*rpert.Value;
-            return Rotation.Turn(val);
+            return Rotation.Turn(t.Value*speed.Value);
         }
 
         public static OzTime operator /(Rotation r, RotationalSpeed s)
         {
             // The sign is dropped, and a zero speed gives an infinite time.
-            double val = Math.Abs(r.ToTurn()/s.Value);
-
-            return OzTime.Second(val);
+            return OzTime.Second(Math.Abs(r.ToTurn()/s.Value));
         }
 
         public override string ToString()
@@ -93,9 +84,7 @@ namespace FenreLin.XMath
 
         public void Set(double val, LinearSpeedUnit.Name unit)
         {
-            DistanceUnit.Name du = LinearSpeedUnit.GetDistanceUnitName(unit);
-            TimeUnit.Name tu = LinearSpeedUnit.GetTimeUnitName(unit);
-            Set(val, du, tu);
+            Set(val, LinearSpeedUnit.GetDistanceUnitName(unit), LinearSpeedUnit.GetTimeUnitName(unit));
         }
 
         public void Set(double val, DistanceUnit.Name distanceUnitName, TimeUnit.Name timeUnitName)
@@ -120,14 +109,12 @@ namespace FenreLin.XMath
 
         public OzTime GetTime(Distance distance)
         {
-            var val = distance.Value/_val;
-            return OzTime.Second(val);
+            return OzTime.Second(distance.Value/_val);
         }
 
         public static OzTime operator /(Distance d, LinearSpeed s) // a távolság és a sebesség hanyadosa legyen idő
         {
-            var val = d.ToMeter()/s.Value;
-            return OzTime.Second(val);
+            return OzTime.Second(d.ToMeter()/s.Value);
         }
 
         // Sebesség és szám szorzata
@@ -138,25 +125,21 @@ namespace FenreLin.XMath
             return new LinearSpeed(x.Value*y, LinearSpeedUnit.Name.MeterPerSec);
         }
 
-        public static Distance operator *(LinearSpeed rpert, OzTime t)
+        public static Distance operator *(LinearSpeed speed, OzTime t)
         {
-            double val = t.Value*rpert.Value;
-
-            return Distance.Meter(val);
+            return Distance.Meter(t.Value*speed.Value);
         }
 
-        public static Distance operator *(OzTime t, LinearSpeed rpert)
+        public static Distance operator *(OzTime t, LinearSpeed speed)
         {
-            double val = t.Value*rpert.Value;
-            return Distance.Meter(val);
+            return Distance.Meter(t.Value*speed.Value);
         }
 
         public double ToStepPerSec(double stepsPerMillimeter = 2)
         {
             // The factor 1000 turns meters into millimeters: 0.05 m/sec at 2 steps/mm gives 100
             // steps/sec.
-            var val = stepsPerMillimeter*_val;
-            return (val)*1000;
+            return (stepsPerMillimeter*_val)*1000;
         }
 
         public static LinearSpeed Zero

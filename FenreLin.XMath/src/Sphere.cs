@@ -83,8 +83,7 @@ namespace FenreLin.XMath
             // to blue. The ID is not carried over.
             XDPoint center = (XDPoint)Center.Clone();
             XDPoint other = (XDPoint)PointOnSphere.Clone();
-            Sphere cloneSphere = new Sphere(center, other);
-            return cloneSphere;
+            return new Sphere(center, other);
         }
 
         public Sphere Fork()

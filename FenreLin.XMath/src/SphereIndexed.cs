@@ -48,15 +48,15 @@ namespace FenreLin.XMath
         /// <summary>
         /// Constructor requires the sphere, the index of its center and the index of the point on its surface.
         /// </summary>
-        /// <param name="standardCircle"></param>
+        /// <param name="sphere"></param>
         /// <param name="centerindex"></param>
         /// <param name="pointindex"></param>
-        public SphereIndexed(Sphere standardCircle, int centerindex, int pointindex)
+        public SphereIndexed(Sphere sphere, int centerindex, int pointindex)
         {
-            s = standardCircle;
+            s = sphere;
             CenterIndex = centerindex;
             PointOnSphere = pointindex;
-            shape = standardCircle;
+            shape = sphere;
         }
 
         /// <summary>

@@ -35,7 +35,7 @@ namespace FenreLin.XMath
 
         /// <summary> Основной метод парсинга</summary>
         /// <param name="fullFilePath">Полный путь к файлу</param>
-        private XDObject ParseAsync(string fullFilePath)
+        private XDObject Parse(string fullFilePath)
         {
             // Runs synchronously on the calling thread.
             var obj = new XDObject();
@@ -52,10 +52,9 @@ namespace FenreLin.XMath
 
 
         /// <summary> Задача для запуска асинхронного чтения файла</summary>
-        private void ParceTask()
+        private void ParseTask()
         {
-            XDObject resultObj = ParseAsync(_filePath);
-            CallOnParsed(resultObj);
+            CallOnParsed(Parse(_filePath));
         }
 
         /// <summary> Попытка открыть файл для чтения. Асинхронная</summary>
@@ -63,7 +62,7 @@ namespace FenreLin.XMath
         {
             _filePath = fullFilePath;
             // Returns immediately. The parsed object is delivered only through FileParsed.
-            System.Threading.Tasks.Task.Factory.StartNew(ParceTask);
+            System.Threading.Tasks.Task.Factory.StartNew(ParseTask);
         }
 
 
@@ -72,7 +71,7 @@ namespace FenreLin.XMath
         /// </summary>
         public XDObject TryParse(string filePath)
         {
-            return ParseAsync(filePath);
+            return Parse(filePath);
         }
 
 
@@ -97,16 +96,16 @@ namespace FenreLin.XMath
 
             try
             {
-                var locInFi = new FileInfo(fullFilePath);
-                FileStream fileStream = locInFi.Open(FileMode.Open, FileAccess.Read, FileShare.Read);
+                var fileInfo = new FileInfo(fullFilePath);
+                FileStream fileStream = fileInfo.Open(FileMode.Open, FileAccess.Read, FileShare.Read);
                 binaryReader = new BinaryReader(fileStream, Encoding.ASCII);
                 // Binary STL layout is an 80-byte header, a little-endian uint32 triangle count,
                 // then 50 bytes per triangle (12 floats of 4 bytes plus a 2-byte attribute).
                 binaryReader.BaseStream.Seek(80, SeekOrigin.Begin);
                 // The count is used as read. If the data is shorter, ReadSingle throws
                 // EndOfStreamException, an IOException, and the read returns false.
-                uint fTriangle = binaryReader.ReadUInt32();
-                for (var i = 0; i < fTriangle; i++)
+                uint triangleCount = binaryReader.ReadUInt32();
+                for (var i = 0; i < triangleCount; i++)
                 {
 
                     // Each record starts with the facet normal: three floats, 12 bytes.
@@ -164,8 +163,8 @@ namespace FenreLin.XMath
 
             try
             {
-                var locInFi = new FileInfo(fullFilePath);
-                var fileStream = locInFi.Open(FileMode.Open, FileAccess.Read, FileShare.Read);
+                var fileInfo = new FileInfo(fullFilePath);
+                var fileStream = fileInfo.Open(FileMode.Open, FileAccess.Read, FileShare.Read);
                 textReader = new StreamReader(fileStream);
 
                 // These patterns match anywhere in a line and are case sensitive. A binary file
@@ -220,10 +219,9 @@ namespace FenreLin.XMath
                             triangle.Append(line).Append(Environment.NewLine);
                             line = textReader.ReadLine();
                         }
-                        string t = triangle.ToString();
                         // GetLines keeps the normal line and the vertex lines in file order, so
                         // p[0] is the normal and p[1] to p[3] are the vertices.
-                        List<string> lines = GetLines(t);
+                        List<string> lines = GetLines(triangle.ToString());
                         List<XDPoint> p = GetPoints(lines);
                         // Fewer than four parsed lines makes p[i] throw
                         // ArgumentOutOfRangeException, which fails the read. Extra vertex lines
@@ -246,7 +244,7 @@ namespace FenreLin.XMath
             }
             catch (Exception e)
             {
-                // Every exception, including format errors, ends as false so ParseAsync can try
+                // Every exception, including format errors, ends as false so Parse can try
                 // the binary reader.
                 OzLogger.Log(XDMath.LogSource, LogLevel.Error, "An exception occured in function FileStream. " + e.Message);
                 return false;
@@ -284,14 +282,14 @@ namespace FenreLin.XMath
                 // Written into the 4-byte slot the reader reads as uint32. This relies on Count
                 // being a 32-bit int.
                 binaryWriter.Write(stlObj.Faces.Count);
-                foreach (var et in stlObj.Faces)
+                foreach (var face in stlObj.Faces)
                 {
                     // Normal, then vertices A, B and C, then a zero attribute word: 12 + 36 + 2 =
                     // 50 bytes per face, as BinaryRead expects.
-                    WritePoint(binaryWriter, et.N.Values);
-                    WritePoint(binaryWriter, stlObj.Points[et.A].Values);
-                    WritePoint(binaryWriter, stlObj.Points[et.B].Values);
-                    WritePoint(binaryWriter, stlObj.Points[et.C].Values);
+                    WritePoint(binaryWriter, face.N.Values);
+                    WritePoint(binaryWriter, stlObj.Points[face.A].Values);
+                    WritePoint(binaryWriter, stlObj.Points[face.B].Values);
+                    WritePoint(binaryWriter, stlObj.Points[face.C].Values);
                     binaryWriter.Write((ushort)0);
                 }
             }
@@ -321,14 +319,14 @@ namespace FenreLin.XMath
                     // The solid name is fixed. TextRead only checks that the first line contains
                     // "solid".
                     streamWriter.WriteLine("solid OpenSCAD_Model");
-                    foreach (var et in xdObject.Faces)
+                    foreach (var face in xdObject.Faces)
                     {
-                        streamWriter.WriteLine(WriteNormal(et.N));
+                        streamWriter.WriteLine(WriteNormal(face.N));
                         streamWriter.WriteLine("    outer loop");
 
-                        streamWriter.WriteLine(WriteVertex(xdObject.Points[et.A]));
-                        streamWriter.WriteLine(WriteVertex(xdObject.Points[et.B]));
-                        streamWriter.WriteLine(WriteVertex(xdObject.Points[et.C]));
+                        streamWriter.WriteLine(WriteVertex(xdObject.Points[face.A]));
+                        streamWriter.WriteLine(WriteVertex(xdObject.Points[face.B]));
+                        streamWriter.WriteLine(WriteVertex(xdObject.Points[face.C]));
                         streamWriter.WriteLine("    endloop");
                         streamWriter.WriteLine("  endfacet");
                     }
@@ -393,18 +391,18 @@ namespace FenreLin.XMath
         {
             // Accepts decimals such as -1.5 and 1.0e+01. A lone "." or "-" matches and parses
             // to 0.
-            var myRegex = new Regex(@"^-?[0-9]*(?:\.[0-9]*)?(?:e[-+]?[0-9]+)?$");
+            var numberRegex = new Regex(@"^-?[0-9]*(?:\.[0-9]*)?(?:e[-+]?[0-9]+)?$");
             var p = new double[3];
             var i = 0;
             s = s.ToLower();
             // A null separator splits on any whitespace, and RemoveEmptyEntries drops runs of
             // spaces and tabs.
-            string[] lines = s.Split((string[]) null, StringSplitOptions.RemoveEmptyEntries);
-            foreach (var st in lines)
+            string[] tokens = s.Split((string[]) null, StringSplitOptions.RemoveEmptyEntries);
+            foreach (var token in tokens)
             {
-                if (myRegex.IsMatch(st))
+                if (numberRegex.IsMatch(token))
                 {
-                    p[i] = TryStringToDouble(st);
+                    p[i] = TryStringToDouble(token);
                     i++;
                 }
                 // Stops after three numbers. Missing ones stay 0.
@@ -423,21 +421,21 @@ namespace FenreLin.XMath
         private static System.Collections.Generic.List<string> GetLines(string s)
         {
             var result = new System.Collections.Generic.List<string>();
-            var regex1 = new Regex("facet normal");
-            var regex2 = new Regex("vertex");
+            var facetNormalRegex = new Regex("facet normal");
+            var vertexRegex = new Regex("vertex");
             s = s.ToLower();
             // Splits on CRLF or LF. TextRead joined the lines with Environment.NewLine.
-            var lines = s.Split((string[]) new[] {"\r\n", "\n"}, StringSplitOptions.None);
+            var lines = s.Split(new[] {"\r\n", "\n"}, StringSplitOptions.None);
             // The result keeps file order, which TextRead relies on for p[0] being the normal.
             // "outer loop" and "endloop" lines are dropped.
             foreach (var st in lines)
             {
-                if (regex2.IsMatch(st))
+                if (vertexRegex.IsMatch(st))
                 {
                     result.Add(st);
                 }
                     
-                else if (regex1.IsMatch(st))
+                else if (facetNormalRegex.IsMatch(st))
                 {
                     result.Add(st);
                 }
@@ -488,10 +486,9 @@ namespace FenreLin.XMath
             };
 
             // Builds "  facet normal x y z" with the indentation TextWrite uses for endfacet.
-            string result = content.Aggregate("  facet normal", (current, num) => current + (" " + num));
             // Convert.ToString uses the current culture, so a decimal comma is turned back into a
             // point for the file.
-            return result.Replace(",", ".");
+            return content.Aggregate("  facet normal", (current, num) => current + (" " + num)).Replace(",", ".");
         }
 
         /// <summary> Конвертация структуры XDPoint в строку для записи в файл</summary>
@@ -506,8 +503,7 @@ namespace FenreLin.XMath
                 TryDoubleToString(vertex.Get(Axs.Name.Z))
             };
             // Same format as WriteNormal, with the deeper vertex indentation.
-            string result = content.Aggregate("      vertex", (current, num) => current + (" " + num));
-            return result.Replace(",", ".");
+            return content.Aggregate("      vertex", (current, num) => current + (" " + num)).Replace(",", ".");
         }
         /// <summary> Безблокировочное преобразование double в string</summary>
         /// <param name="d">Входное вещественное число</param>

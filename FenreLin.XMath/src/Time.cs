@@ -41,7 +41,7 @@ namespace FenreLin.XMath
 
         public double ToMinute()
         {
-            return Value/60.0;
+            return Value/TimeUnit.Minute;
         }
 
         public double ToHour()

@@ -27,10 +27,10 @@ namespace FenreLin.XMath {
         public void Transform(XDMatrix<double> transformationMatrix) {
             // Replaces position, rotations and scale with those decomposed from the matrix. The
             // previous values are not combined with it.
-            XDLocation i = XDTransform.GetLocation(transformationMatrix);
-            this.Rotations = i.Rotations;
-            this.ScaleFactor = i.ScaleFactor;
-            this.Position = i.Position;
+            XDLocation location = XDTransform.GetLocation(transformationMatrix);
+            this.Rotations = location.Rotations;
+            this.ScaleFactor = location.ScaleFactor;
+            this.Position = location.Position;
         }
 
         /// <summary>

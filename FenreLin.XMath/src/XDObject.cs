@@ -76,8 +76,7 @@ namespace FenreLin.XMath {
         public double GetMinOnAxis(Axs.Name ax) {
             List<double> ret = GetPointsOnAxis(ax);
             if (ret.Count == 0) return 0;
-            double ans = ret.Min();
-            return ans;
+            return ret.Min();
         }
 
         /// <summary>
@@ -86,8 +85,7 @@ namespace FenreLin.XMath {
         public double GetMaxOnAxis(Axs.Name ax) {
             List<double> ret = GetPointsOnAxis(ax);
             if (ret.Count == 0) return 0;
-            double ans = ret.Max();
-            return ans;
+            return ret.Max();
         }
 
         #endregion
@@ -100,8 +98,7 @@ namespace FenreLin.XMath {
         /// transforming the copy leaves this object unchanged.
         /// </summary>
         public object Clone() {
-            XDObject o = new XDObject(this);
-            return o;
+            return new XDObject(this);
         }
 
         public XDObject Fork() {
@@ -190,8 +187,7 @@ namespace FenreLin.XMath {
         /// The mirror plane passes through the three points, not through the object center.
         /// </summary>
         public void Mirror(XDPoint p0, XDPoint p1, XDPoint p2) {
-            XDMatrix<double> T = XDTransform.ReflectionAboutArbitraryPlane(p0, p1, p2);
-            ApplyTransformation(T);
+            ApplyTransformation(XDTransform.ReflectionAboutArbitraryPlane(p0, p1, p2));
         }
 
         /// <summary>
@@ -212,20 +208,17 @@ namespace FenreLin.XMath {
         /// </summary>
         public void MirrorInX() {
             XDPoint center = GetCenter();
-            XDMatrix<double> T = XDTransform.MoveBy(center) * XDTransform.ReflectionAboutYZPlane() * XDTransform.MoveBy(new XDPoint(0, 0, 0) - center);
-            ApplyTransformation(T);
+            ApplyTransformation(XDTransform.MoveBy(center) * XDTransform.ReflectionAboutYZPlane() * XDTransform.MoveBy(new XDPoint(0, 0, 0) - center));
         }
 
         public void MirrorInY() {
             XDPoint center = GetCenter();
-            XDMatrix<double> T = XDTransform.MoveBy(center) * XDTransform.ReflectionAboutXZPlane() * XDTransform.MoveBy(new XDPoint(0, 0, 0) - center);
-            ApplyTransformation(T);
+            ApplyTransformation(XDTransform.MoveBy(center) * XDTransform.ReflectionAboutXZPlane() * XDTransform.MoveBy(new XDPoint(0, 0, 0) - center));
         }
 
         public void MirrorInZ() {
             XDPoint center = GetCenter();
-            XDMatrix<double> T = XDTransform.MoveBy(center) * XDTransform.ReflectionAboutXYPlane() * XDTransform.MoveBy(new XDPoint(0, 0, 0) - center);
-            ApplyTransformation(T);
+            ApplyTransformation(XDTransform.MoveBy(center) * XDTransform.ReflectionAboutXYPlane() * XDTransform.MoveBy(new XDPoint(0, 0, 0) - center));
         }
         #endregion
         #region Apply transformation
@@ -268,8 +261,7 @@ namespace FenreLin.XMath {
                 // Read right to left: move the center to the origin, rotate about Z, then Y, then
                 // X, then move to the old center plus Position. Changing the order of the
                 // rotations changes the result.
-                XDMatrix<double> T = T_fromOrigo * T_rotatex * T_rotatey * T_rotatez * T_toOrigo;
-                this.ApplyTransformation(T);
+                this.ApplyTransformation(T_fromOrigo * T_rotatex * T_rotatey * T_rotatez * T_toOrigo);
             }
         }
 

@@ -80,10 +80,8 @@ namespace FenreLin.XMath {
 
             // Each side is split into triangles that refer to the eight shared points by index.
             foreach(XDSquare sq in Sides) {
-                List<XDTriangle> tr = sq.ToTriangles();
-                foreach(XDTriangle t in tr) {
-                    XDTriangleFaceIndexed item = new XDTriangleFaceIndexed(t, Points);
-                    Faces.Add(item);
+                foreach(XDTriangle t in sq.ToTriangles()) {
+                    Faces.Add(new XDTriangleFaceIndexed(t, Points));
                 }
             }
         }

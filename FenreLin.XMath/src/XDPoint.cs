@@ -54,8 +54,7 @@ namespace FenreLin.XMath
         {
             // Takes the dictionary of a fresh clone, so this point never shares Values with
             // cloneFrom. Colour, ID and StringFormat are not carried over.
-            XDPoint clone = cloneFrom.Fork();
-            this.Values = clone.Values;
+            this.Values = cloneFrom.Fork().Values;
         }
 
         /// <summary>
@@ -720,18 +719,14 @@ namespace FenreLin.XMath
                 double x = X * X;
                 double y = Y * Y;
                 double z = Z * Z;
-                double L = Math.Sqrt(x + y + z);
-
-                return L;
+                return Math.Sqrt(x + y + z);
             }
         }
 
         public double DistanceFrom(XDPoint a)
         {
             // The difference carries every axis, but VectorLength measures only X, Y and Z.
-            XDPoint distance = a - this;
-
-            return distance.VectorLength;
+            return (a - this).VectorLength;
         }
 
         public List<XDPoint> GetPoints()

@@ -18,7 +18,7 @@ namespace FenreLin.XMath
         public Dictionary<XDPoint, int> Points = new Dictionary<XDPoint, int>();
 
         [JsonIgnore]
-        private XDPolyline S;
+        private XDPolyline polyline;
 
         /// <summary>
         /// Each point gets its position in s.Points as its index. Keys match by instance, so the
@@ -26,7 +26,7 @@ namespace FenreLin.XMath
         /// </summary>
         public XDPolylineIndexed(XDPolyline s)
         {
-            S = s;
+            polyline = s;
             int i = 0;
             foreach (var item in s.Points)
             {
@@ -55,7 +55,7 @@ namespace FenreLin.XMath
 
         public override object Clone()
         {
-            return new XDPolylineIndexed(S.Fork());
+            return new XDPolylineIndexed(polyline.Fork());
         }
 
         public XDPolylineIndexed Fork()

@@ -24,11 +24,11 @@ namespace FenreLin.XMath
         public Dictionary<XDPoint, int> Points = new Dictionary<XDPoint, int>();
 
         [JsonIgnore]
-        private XDRectangle S;
+        private XDRectangle rectangle;
 
         public XDRectangleIndexed(XDRectangle s)
         {
-            S = s;
+            rectangle = s;
             Points.Add(s.A, 0);
             Points.Add(s.B, 1);
             Points.Add(s.C, 2);
@@ -56,7 +56,7 @@ namespace FenreLin.XMath
 
         public override object Clone()
         {
-            return new XDRectangleIndexed(S.Fork());
+            return new XDRectangleIndexed(rectangle.Fork());
         }
 
         public XDRectangleIndexed Fork()

@@ -8,9 +8,9 @@ namespace FenreLin.XMath {
         public void CallOnTransform(OzObjectTransformationArgs args) {
             // The handler is copied to a local so that an unsubscribe between the null check and
             // the call cannot cause a NullReferenceException.
-            var host = OnItemTransformed;
-            if (host != null)
-                host(this, args);
+            var handler = OnItemTransformed;
+            if (handler != null)
+                handler(this, args);
         }
 
         /// <summary>

@@ -65,8 +65,7 @@ namespace FenreLin.XMath {
             XDPoint newCenter = (XDPoint)Center.Clone();
             XDPoint newPointOnCircle = (XDPoint)PointOnCircle.Clone();
 
-            XDCircle circle = new XDCircle(newCenter, newPointOnCircle);
-            return circle;
+            return new XDCircle(newCenter, newPointOnCircle);
         }
 
         public XDCircle Fork() {
@@ -191,20 +190,16 @@ namespace FenreLin.XMath {
         /// The result lies between 0 and π. Example: (1,0,0) against (0,1,0) gives π/2.
         /// </summary>
         public Rotation AngleFrom(XDLine bline) {
-            XDLine aline = bline.Normal();
-            XDPoint bpoint = aline.B;
-            return AngleFromVector(bpoint);
+            return AngleFromVector(bline.Normal().B);
         }
         public Rotation AngleFromVector(XDPoint b) {
-            XDLine aline = this.Normal();
-            XDPoint apoint = aline.B;
+            XDPoint apoint = this.Normal().B;
             b = b.GetNormal();
             // With both vectors of unit length, the dot product is the cosine of the angle between
             // them.
             double ab = apoint.X * b.X + apoint.Y * b.Y + apoint.Z * b.Z;
             double fi = Math.Acos(Math.Max(-1.0, Math.Min(1.0, ab)));
-            Rotation rot =Rotation.Radian(fi);
-            return rot;
+            return Rotation.Radian(fi);
         }
         public Rotation AngleFromXAxis {
             get { return this.MoveToOrigo().AngleFrom(XDLine.NormalX); }
@@ -237,8 +232,7 @@ namespace FenreLin.XMath {
             XDPoint newA = (XDPoint)A.Clone();
             XDPoint newB = (XDPoint)B.Clone();
 
-            XDLine Line = new XDLine(newA, newB);
-            return Line;
+            return new XDLine(newA, newB);
         }
 
         public XDLine Fork() {
@@ -374,9 +368,9 @@ namespace FenreLin.XMath {
 
         public event EventHandler OnChanged;
         public void CallOnChanged() {
-            var host = OnChanged;
-            if (host != null)
-                host(this, new EventArgs());
+            var handler = OnChanged;
+            if (handler != null)
+                handler(this, new EventArgs());
         }
 
         void B_OnPointUpdated(object sender, EventArgs e) {

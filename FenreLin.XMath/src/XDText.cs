@@ -57,10 +57,8 @@ namespace FenreLin.XMath
         public object Clone()
         {
             // Copies the text and the baseline. Colour and ID are not carried over.
-            String txt = Text;
             XDLine cloneLine = (XDLine)BaseLine.Clone();
-            XDText cloneText = new XDText(txt, cloneLine);
-            return cloneText;
+            return new XDText(Text, cloneLine);
         }
 
         public XDText Fork()

@@ -32,10 +32,7 @@ namespace FenreLin.XMath
             var U = v2 - v1;
             var V = v3 - v2;
 
-            var NormVect = XDVector<double>.CrossProduct(U, V);
-
-            var Normal = NormVect.ToPoint();
-            return Normal;
+            return XDVector<double>.CrossProduct(U, V).ToPoint();
         }
     }
 }

@@ -41,8 +41,7 @@ namespace FenreLin.XMath
             XDPoint p3 = pointList[C];
 
             //Calculate normal now.
-            var normalCalc = new XDTriangle(p1, p2, p3);
-            this.N = normalCalc.NormalVector();
+            this.N = new XDTriangle(p1, p2, p3).NormalVector();
 
         }
 
@@ -74,8 +73,7 @@ namespace FenreLin.XMath
             this.B = pointList.IndexOf(B);
             this.C = pointList.IndexOf(C);
 
-            var normalCalc = new XDTriangle(A, B, C);
-            this.N = normalCalc.NormalVector();
+            this.N = new XDTriangle(A, B, C).NormalVector();
 
         }
 

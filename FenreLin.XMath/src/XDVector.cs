@@ -149,8 +149,8 @@ namespace FenreLin.XMath
                 // The product of lengths is divided unrounded and the ratio is kept within [-1, 1]. For
                 // (1,0,0) and (0,1,0) the dot product is 0, so acos(0) gives 90 degrees.
                 double length = GetLength(a) * GetLength(b);
-                double stupne = (Math.Acos(Math.Max(-1.0, Math.Min(1.0, (double)(dot_product / length)))) * 180 / Math.PI);
-                return new Rotation(stupne, RotationUnit.Name.Degrees);
+                double degrees = (Math.Acos(Math.Max(-1.0, Math.Min(1.0, dot_product / length))) * 180 / Math.PI);
+                return new Rotation(degrees, RotationUnit.Name.Degrees);
             }
 
             //https://en.wikipedia.org/wiki/Cross_product
@@ -181,15 +181,15 @@ namespace FenreLin.XMath
             /// </summary>
             public void Normalize()
             {
-                dynamic I = this.GetLength();
-                if (I == 0)//Prevention of division by zero.
+                dynamic length = this.GetLength();
+                if (length == 0)//Prevention of division by zero.
                 {
                     OzLogger.Log(XDVectorLogger, LogLevel.Warning, "This vector can't be normalized, because it is null vector.");
                     return;
                 }
                 for (int i = 0; i < this.Values.Length; i++)
                 {
-                    this.Values[i] = this.Values[i] / I;
+                    this.Values[i] = this.Values[i] / length;
                 }
             }
         #endregion
