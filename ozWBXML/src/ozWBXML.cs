@@ -55,8 +55,8 @@ namespace ozWBXML
         // Konvertieren XML->XML
         public static string XML2XML(string sourceXMLText, string newLineString, ref string[] errorArray)
         {
-            StringBuilder neuerText = new StringBuilder();
-            ozXMLNode chl = null;
+            StringBuilder newText = new StringBuilder();
+            ozXMLNode rootNode = null;
 
             try
             {
@@ -68,20 +68,20 @@ namespace ozWBXML
                 {
                     // May replace xr during a DTD check and leaves it positioned on the root
                     // element, so the root's fromXML reads from the re-created reader.
-                    ReadFromXML(ref sourceXMLText, ref chl);
-                    // The header depends on the type of chl, so it is written only after parsing.
-                    // It is written even when chl is null, in which case the output is just the
-                    // XML declaration.
-                    createXMLStart(neuerText, ref chl, newLineString);
+                    ReadFromXML(ref sourceXMLText, ref rootNode);
+                    // The header depends on the type of rootNode, so it is written only after
+                    // parsing. It is written even when rootNode is null, in which case the output
+                    // is just the XML declaration.
+                    createXMLStart(newText, ref rootNode, newLineString);
 
-                    if (chl != null)
+                    if (rootNode != null)
                     {
-                        chl.toXML(neuerText, newLineString); // neues XML
+                        rootNode.toXML(newText, newLineString); // neues XML
                     }
 				}
                 catch (Exception ex)
                 {
-                    ozXMLError err = new ozXMLError(0, ex.Message);
+                    ozXMLError err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_UNKNOWN, ex.Message);
                     errorList.Add(err);
                 }
                 finally
@@ -93,20 +93,20 @@ namespace ozWBXML
 			}
             catch(Exception ex)
 			{
-                ozXMLError err = new ozXMLError(0, ex.Message);
+                ozXMLError err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_UNKNOWN, ex.Message);
                 errorList.Add(err);
 			}
 
 			// Returns null when there were no errors, not an empty array; callers must test for
 			// null.
 			errorArray = makeErrorArray();
-			return neuerText.ToString();
+			return newText.ToString();
 		}
         // Konvertieren XML->WBXML
         public static string XML2WBXML(string sourceXMLText, ref string[] errorArray)
         {
-            StringBuilder neuerText = new StringBuilder();
-            ozXMLNode chl = null;
+            StringBuilder newText = new StringBuilder();
+            ozXMLNode rootNode = null;
 
             try
             {
@@ -114,43 +114,43 @@ namespace ozWBXML
 
                 try
                 {
-                    ReadFromXML(ref sourceXMLText, ref chl);
+                    ReadFromXML(ref sourceXMLText, ref rootNode);
 
                     // Binary output is produced only when parsing left no errors; otherwise the
                     // result stays empty and only errors are returned.
-                    if (chl != null && errorList.Count == 0 && chl.nodename == "WV-CSP-Message")
+                    if (rootNode != null && errorList.Count == 0 && rootNode.nodename == "WV-CSP-Message")
                     {   // Hauptinfostructure ist Wireless Village
                         // The shared code page state must be reset, or a page switch left over
                         // from an earlier conversion would change the emitted tokens.
                         ozBaseThingsForWBXML.currentCodePage = 0;
                         // Writes the WBXML header; the second and third arguments select the
                         // header values for this document type.
-                        ozBaseThingsForWBXML.startWBXMLCode(neuerText, 3, 1);
-                        ((ozXMLNodeWVNode)chl).toWBXML(neuerText, errorList);
+                        ozBaseThingsForWBXML.startWBXMLCode(newText, 3, 1);
+                        rootNode.toWBXML(newText, errorList);
                     }
-                    else if (chl != null && errorList.Count == 0 && chl.nodename == "wap-provisioningdoc")
+                    else if (rootNode != null && errorList.Count == 0 && rootNode.nodename == "wap-provisioningdoc")
                     {   // Hauptinfostructure ist WAP Provisioning Doc
                         ozBaseThingsForWBXML.currentCodePage = 0;
-                        ozBaseThingsForWBXML.startWBXMLCode(neuerText, 3, 11);
-                        ((ozXMLNodeWPDNode)chl).toWBXML(neuerText, errorList);
+                        ozBaseThingsForWBXML.startWBXMLCode(newText, 3, 11);
+                        rootNode.toWBXML(newText, errorList);
                     }
-                    else if (chl != null && errorList.Count == 0)
+                    else if (rootNode != null && errorList.Count == 0)
                     {   // Hauptinfostructure ist SyncML
                         // Unlike the other branches, this one does not reset currentCodePage
                         // before writing.
-                        ozBaseThingsForWBXML.startWBXMLCode(neuerText, 1, 1);
-                        chl.toWBXML(neuerText, errorList);
+                        ozBaseThingsForWBXML.startWBXMLCode(newText, 1, 1);
+                        rootNode.toWBXML(newText, errorList);
                     }
-                    else if (chl != null && errorList.Count == 0 && chl.nodename == "si")
+                    else if (rootNode != null && errorList.Count == 0 && rootNode.nodename == "si")
                     {   // Hauptinfostructure ist Service Indicator
                         ozBaseThingsForWBXML.currentCodePage = 0;
-                        ozBaseThingsForWBXML.startWBXMLCode(neuerText, 2, 5);
-                        ((ozXMLNodeSINode)chl).toWBXML(neuerText, errorList);
+                        ozBaseThingsForWBXML.startWBXMLCode(newText, 2, 5);
+                        rootNode.toWBXML(newText, errorList);
                     }
                 }
 				catch(Exception ex)
                 {
-                    ozXMLError err = new ozXMLError(0, ex.Message);
+                    ozXMLError err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_UNKNOWN, ex.Message);
                     errorList.Add(err);
                 }
                 finally
@@ -160,16 +160,16 @@ namespace ozWBXML
 			}
             catch(Exception ex)
 			{
-                ozXMLError err = new ozXMLError(0, ex.Message);
+                ozXMLError err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_UNKNOWN, ex.Message);
                 errorList.Add(err);
 			};
 
 			errorArray = makeErrorArray();
-			return neuerText.ToString();
+			return newText.ToString();
 		}
 
         // Lesen vom XML-Reader
-        protected static void ReadFromXML(ref string sourceXmlText, ref ozXMLNode chl)
+        protected static void ReadFromXML(ref string sourceXmlText, ref ozXMLNode rootNode)
 		{
 			// DTDs herausfiltern
             string sXMLTextWoDTD = sourceXmlText;
@@ -188,13 +188,13 @@ namespace ozWBXML
                     // Only this root name is compared without regard to case.
                     if (xr.Name.ToUpper() == "CHARACTERISTIC-LIST")
                     {   // Root ist SyncML
-						chl = new ozXMLNodeCharacteristicList();
-						chl.fromXML(xr, errorList);
+						rootNode = new ozXMLNodeCharacteristicList();
+						rootNode.fromXML(xr, errorList);
 					}
                     else if (xr.Name == "SyncSettings")
                     {   // Root ist SyncSettings
-						chl = new ozXMLNodeSMLSyncSettings();
-						chl.fromXML(xr, errorList);
+						rootNode = new ozXMLNodeSMLSyncSettings();
+						rootNode.fromXML(xr, errorList);
 					}
 					else if(xr.Name == "WV-CSP-Message")
 					{	// Root ist WV-CSP-Message
@@ -215,10 +215,10 @@ namespace ozWBXML
 							return;
 
 						// ozXMLNodeWVNode erzeugen
-						chl = new ozXMLNodeWVNode("WV-CSP-Message",
+						rootNode = new ozXMLNodeWVNode("WV-CSP-Message",
 													ref nodeInfoListByCodePage,
 													ref valueInfoListByCodePage);
-						chl.fromXML(xr, errorList);
+						rootNode.fromXML(xr, errorList);
 					}
                     else if (xr.Name == "wap-provisioningdoc")
                     {	// Root ist wap-provisioningdoc
@@ -242,11 +242,11 @@ namespace ozWBXML
 						if(provDataModel == null) return;
 
 						// ozXMLNodeWPDNode erzeugen
-						chl = new ozXMLNodeWPDNode("wap-provisioningdoc",
+						rootNode = new ozXMLNodeWPDNode("wap-provisioningdoc",
 													ref nodeInfoListByCodePage,
 													ref valueInfoListByCodePage,
 													ref provDataModel);
-						chl.fromXML(xr, errorList);
+						rootNode.fromXML(xr, errorList);
 					}
 					else
 					{
@@ -254,7 +254,7 @@ namespace ozWBXML
                             "Root element (" + xr.Name + ") is not supported!";
                         // Unknown roots are recorded as errors but the loop keeps reading, so one
                         // document can report this error more than once.
-                        ozXMLError err = new ozXMLError(1, errorText);
+                        ozXMLError err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_UNKNOWN_TAG, errorText);
                         errorList.Add(err);
 					};
 					break;
@@ -361,7 +361,7 @@ namespace ozWBXML
 			{
 				// Level 3 marks a setup or validation failure as distinct from a content error.
 				// dtdError stays false on this path, so ReadFromXML goes on parsing.
-				ozXMLError err = new ozXMLError(3, ex.Message);
+				ozXMLError err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, ex.Message);
 				errorList.Add(err);
 				return false;
 			}
@@ -405,7 +405,7 @@ namespace ozWBXML
             }
             catch (Exception ex)
             {
-                ozXMLError err = new ozXMLError(3, ex.Message);
+                ozXMLError err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, ex.Message);
                 errorList.Add(err);
                 return false;
             }
@@ -449,7 +449,7 @@ namespace ozWBXML
             }
             catch (Exception ex)
             {
-                ozXMLError err = new ozXMLError(3, ex.Message);
+                ozXMLError err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, ex.Message);
                 errorList.Add(err);
                 return false;
             }
@@ -460,7 +460,7 @@ namespace ozWBXML
 		{
 			// Validation problems are logged at level 1, the same level as unsupported-root
 			// errors.
-			errorList.Add(new ozXMLError(1, e.Message));
+			errorList.Add(new ozXMLError(ozXMLError.OZ_ERROR_TYPE_UNKNOWN_TAG, e.Message));
 
 			closeXMLTextReader();
 			dtdError = true;
@@ -517,24 +517,24 @@ namespace ozWBXML
 			// Each close is guarded on its own because any of rd, xr or ms may be null (rd before
 			// any DTD check) or already closed; one failure must not skip the others.
 			try{rd.Close();}
-            catch (Exception ex) { String s = ex.Message; } 
+            catch (Exception) { } 
 			try{xr.Close();}
-            catch (Exception ex) { String s = ex.Message; } 
+            catch (Exception) { } 
 			try{ms.Close();}
-            catch (Exception ex) { String s = ex.Message; } 
+            catch (Exception) { } 
 		}
 
         // XML-Kopf aufbauen
-        protected static void createXMLStart(StringBuilder sb, ref ozXMLNode chl, string newLineString)
+        protected static void createXMLStart(StringBuilder sb, ref ozXMLNode rootNode, string newLineString)
 		{
             sb.Append(xmlStartString);
 			sb.Append(newLineString);
-			if(chl is ozXMLNodeCharacteristicList)
+			if(rootNode is ozXMLNodeCharacteristicList)
 			{
 				sb.Append(doctypeString);
 				sb.Append(newLineString);
             }
-            else if (chl is ozXMLNodeWPDNode)
+            else if (rootNode is ozXMLNodeWPDNode)
             {
                 sb.Append(doctypeStringWPD);
                 sb.Append(newLineString);
@@ -565,8 +565,8 @@ namespace ozWBXML
 		// Konvertieren WBXML->XML
         public static string WBXML2XML(string sourceWBXMLText, string newLineString, ref string[] errorArray)
 		{
-			StringBuilder neuerText = new StringBuilder();
-			ozXMLNode chl = null;
+			StringBuilder newText = new StringBuilder();
+			ozXMLNode rootNode = null;
 
 			try
 			{
@@ -581,40 +581,39 @@ namespace ozWBXML
 				{
                     // WBXML-Codepage zurücksetzten
                     ozBaseThingsForWBXML.currentCodePage = 0;
-                    ReadFromWBXML(sr, ref chl);
-                    createXMLStart(neuerText, ref chl, newLineString);
+                    ReadFromWBXML(sr, ref rootNode);
+                    createXMLStart(newText, ref rootNode, newLineString);
 
-                    if (chl != null)
+                    if (rootNode != null)
                     {
-                        chl.toXML(neuerText, newLineString); // neues XML
+                        rootNode.toXML(newText, newLineString); // neues XML
                     }
                 }
                 catch (Exception ex)
                 {
-                    string s = "";
-                    ozXMLError err = new ozXMLError(0, ex.Message + "\n" + s);
+                    ozXMLError err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_UNKNOWN, ex.Message + "\n");
                     errorList.Add(err);
                 }
                 finally
                 {
                     try { sr.Close(); }
-                    catch (Exception ex) { String s = ex.Message; } 
+                    catch (Exception) { } 
                     try { ms.Close(); }
-                    catch (Exception ex) { String s = ex.Message; } 
+                    catch (Exception) { } 
                 }
             }
             catch(Exception ex)
 			{
-                ozXMLError err = new ozXMLError(0, ex.Message);
+                ozXMLError err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_UNKNOWN, ex.Message);
                 errorList.Add(err);
 			}
 
 			errorArray = makeErrorArray();
-			return neuerText.ToString();
+			return newText.ToString();
 		}
 
         // Lesen vom WBXML-Reader
-        protected static void ReadFromWBXML(StreamReader sr, ref ozXMLNode chl)
+        protected static void ReadFromWBXML(StreamReader sr, ref ozXMLNode rootNode)
 		{
             int code;
             int newPublicID = -1;
@@ -647,14 +646,14 @@ namespace ozWBXML
             if (newPublicID != 11 &&
                 (code == 0x5 || code == 0x85 || code == 0x45 || code == 0xC5))
             {
-                chl = new ozXMLNodeCharacteristicList(code);
-                chl.fromWBXML(sr, errorList);
+                rootNode = new ozXMLNodeCharacteristicList(code);
+                rootNode.fromWBXML(sr, errorList);
             }
             // Root ist SyncSettings
             else if (code == 0x55)
             {
-                chl = new ozXMLNodeSMLSyncSettings();
-                chl.fromWBXML(sr, errorList);
+                rootNode = new ozXMLNodeSMLSyncSettings();
+                rootNode.fromWBXML(sr, errorList);
             }
             // Root ist WirelessVillage
             else if (code == 0xC9)
@@ -667,8 +666,8 @@ namespace ozWBXML
 
                 // ozXMLNodeWVNode erzeugen
                 ozBaseThingsForWBXML.currentCodePage = 0;
-                chl = new ozXMLNodeWVNode(code, ref nodeInfoListByCodePage, ref valueInfoListByCodePage);
-                chl.fromWBXML(sr, errorList);
+                rootNode = new ozXMLNodeWVNode(code, ref nodeInfoListByCodePage, ref valueInfoListByCodePage);
+                rootNode.fromWBXML(sr, errorList);
             }
             // Root ist WAPProvisioning
             else if (newPublicID == 11 && ((code == 0x5) || (code == 0x45) || (code == 0x85) || (code == 0xc5)))
@@ -686,15 +685,15 @@ namespace ozWBXML
 
                 // ozXMLNodeWPDNode erzeugen
                 ozBaseThingsForWBXML.currentCodePage = 0;
-                chl = new ozXMLNodeWPDNode(code, ref nodeInfoListByCodePage, ref valueInfoListByCodePage, ref provDataModel);
-                chl.fromWBXML(sr, errorList);
+                rootNode = new ozXMLNodeWPDNode(code, ref nodeInfoListByCodePage, ref valueInfoListByCodePage, ref provDataModel);
+                rootNode.fromWBXML(sr, errorList);
             }
             else
             {
                 // Example: code 0x7 gives "07" in the message.
                 string sCode = String.Format("{0:X2}", code);
                 string errorText = "Code " + sCode + " like root element is not supported in this context!";
-                ozXMLError err = new ozXMLError(4, errorText);
+                ozXMLError err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_NOT_OK_ELEMENT, errorText);
                 errorList.Add(err);
                 return;
             };
@@ -717,10 +716,10 @@ namespace ozWBXML
             // CodePages holen
             try
             {
-                string wpdFileName = Assembly.GetExecutingAssembly().GetName().Name
+                string nodesFileName = Assembly.GetExecutingAssembly().GetName().Name
                     + ".infofiles.WirelessVillageNodes.txt";
                 StreamReader sr = new StreamReader(
-                    Assembly.GetExecutingAssembly().GetManifestResourceStream(wpdFileName));
+                    Assembly.GetExecutingAssembly().GetManifestResourceStream(nodesFileName));
 
                 while (sr.EndOfStream == false)
                 {
@@ -771,11 +770,10 @@ namespace ozWBXML
                 }
                 sr.Close();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                String s = ex.Message;
                 // On failure valueInfoListByCodePage stays null, which callers treat as "stop".
-                ozXMLError err = new ozXMLError(3, "WirelessVilageNodes.txt has bad file format!");
+                ozXMLError err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, "WirelessVilageNodes.txt has bad file format!");
                 errorList.Add(err);
                 return;
             }
@@ -788,10 +786,10 @@ namespace ozWBXML
             codePage = 0;
             try
             {
-                string spdFileName = Assembly.GetExecutingAssembly().GetName().Name
+                string valuesFileName = Assembly.GetExecutingAssembly().GetName().Name
                     + ".infofiles.WirelessVillageValues.txt";
                 StreamReader sr = new StreamReader(
-                    Assembly.GetExecutingAssembly().GetManifestResourceStream(spdFileName));
+                    Assembly.GetExecutingAssembly().GetManifestResourceStream(valuesFileName));
 
                 while (sr.EndOfStream == false)
                 {
@@ -809,10 +807,9 @@ namespace ozWBXML
                 valueInfoListByCodePage[codePage].Add(Values);
                 valueInfoListByCodePage[codePage].Add(Bytecodes);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                String s = ex.Message;
-                ozXMLError err = new ozXMLError(3, "WirelessVillageValues.txt has bad file format!");
+                ozXMLError err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, "WirelessVillageValues.txt has bad file format!");
                 errorList.Add(err);
                 return;
             } 
@@ -882,10 +879,9 @@ namespace ozWBXML
                     ChTypesNameAndBytecode[codePage].Add(ChTypeBytecodes);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                String s = ex.Message;
-                ozXMLError err = new ozXMLError(3, "WAPProvCharacteristicTypes.txt has bad file format!");
+                ozXMLError err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, "WAPProvCharacteristicTypes.txt has bad file format!");
                 errorList.Add(err);
                 return;
             }
@@ -1018,10 +1014,9 @@ namespace ozWBXML
                     ParmNamesBytecodesLengthAndPossibleValuesBytecodes[codePage].Add(CharParmPVAL);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                String s = ex.Message;
-                ozXMLError err = new ozXMLError(3, "WAPProvParmNames.txt has bad file format!");
+                ozXMLError err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, "WAPProvParmNames.txt has bad file format!");
                 errorList.Add(err);
             }
         }
@@ -1042,10 +1037,10 @@ namespace ozWBXML
             // CodePages holen
             try
             {
-                string wpdFileName = Assembly.GetExecutingAssembly().GetName().Name
+                string nodesFileName = Assembly.GetExecutingAssembly().GetName().Name
                     + ".infofiles.SINodes.txt";
                 StreamReader sr = new StreamReader(
-                    Assembly.GetExecutingAssembly().GetManifestResourceStream(wpdFileName));
+                    Assembly.GetExecutingAssembly().GetManifestResourceStream(nodesFileName));
 
                 while (sr.EndOfStream == false)
                 {
@@ -1095,7 +1090,7 @@ namespace ozWBXML
             }
             catch (Exception)
             {
-                ozXMLError err = new ozXMLError(3, "SINodes.txt has bad file format!");
+                ozXMLError err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, "SINodes.txt has bad file format!");
                 errorList.Add(err);
                 return;
             }
@@ -1113,10 +1108,10 @@ namespace ozWBXML
             List<int> PostrBytecode = new List<int>();
             try
             {
-                string spdFileName = Assembly.GetExecutingAssembly().GetName().Name
+                string attrTokensFileName = Assembly.GetExecutingAssembly().GetName().Name
                     + ".infofiles.SIAttrTokens.txt";
                 StreamReader sr = new StreamReader(
-                    Assembly.GetExecutingAssembly().GetManifestResourceStream(spdFileName));
+                    Assembly.GetExecutingAssembly().GetManifestResourceStream(attrTokensFileName));
 
                 codePage = -1;
                 while (sr.EndOfStream == false)
@@ -1217,7 +1212,7 @@ namespace ozWBXML
             }
             catch (Exception)
             {
-                ozXMLError err = new ozXMLError(3, "SIAttrTokens.txt has bad file format!");
+                ozXMLError err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, "SIAttrTokens.txt has bad file format!");
                 errorList.Add(err);
             }
         }
@@ -1249,10 +1244,9 @@ namespace ozWBXML
                 }
                 sr.Close();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                String s = ex.Message;
-                ozXMLError err = new ozXMLError(3, "WAPProvDataModel.txt has bad file format!");
+                ozXMLError err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, "WAPProvDataModel.txt has bad file format!");
                 errorList.Add(err);
                 return;
             }

@@ -306,9 +306,9 @@ namespace ozWBXML
         {
             // Both keys are seeded with empty strings so the ToString calls below never meet a
             // missing key.
-            Hashtable containatorOfAttributes = new Hashtable();
-            containatorOfAttributes.Add("NAME", "");
-            containatorOfAttributes.Add("VALUE", "");
+            Hashtable parmAttributes = new Hashtable();
+            parmAttributes.Add("NAME", "");
+            parmAttributes.Add("VALUE", "");
             ozXMLError xe = null;
             if (!xr.IsEmptyElement)
             {
@@ -331,7 +331,7 @@ namespace ozWBXML
                                 xe = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, "PARM must contain only one (" + xr.Name + ") attribute in this context!");
                                 errorList.Add(xe);
                             }
-                            containatorOfAttributes["NAME"] = xr.Value.ToUpper();
+                            parmAttributes["NAME"] = xr.Value.ToUpper();
                             wasName = true;
                             break;
                         }
@@ -342,7 +342,7 @@ namespace ozWBXML
                                 xe = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, "PARM must contain only one (" + xr.Name + ") attribute in this context!");
                                 errorList.Add(xe);
                             }
-                            containatorOfAttributes["VALUE"] = xr.Value.Trim();
+                            parmAttributes["VALUE"] = xr.Value.Trim();
                             wasValue = true;
                             break;
                         }
@@ -362,52 +362,52 @@ namespace ozWBXML
                 return null;
             }
             // NAME was upper-cased above, so name="bearer" also selects the BEARER class.
-            switch (containatorOfAttributes["NAME"].ToString())//Which object we need?
+            switch (parmAttributes["NAME"].ToString())//Which object we need?
             {
                 case "BEARER":
-                    return new ozXMLNodeParmBearer(containatorOfAttributes["VALUE"].ToString(),true);
+                    return new ozXMLNodeParmBearer(parmAttributes["VALUE"].ToString(),true);
                 case "PPP_AUTHTYPE":
-                    return new ozXMLNodeParmPPPAuthtype(containatorOfAttributes["VALUE"].ToString(), true);
+                    return new ozXMLNodeParmPPPAuthtype(parmAttributes["VALUE"].ToString(), true);
                 case "PPP_AUTHNAME":
-                    return new ozXMLNodeParmPPPAuthname(containatorOfAttributes["VALUE"].ToString(), true);
+                    return new ozXMLNodeParmPPPAuthname(parmAttributes["VALUE"].ToString(), true);
                 case "PPP_AUTHSECRET":
-                    return new ozXMLNodeParmPPPAuthsecret(containatorOfAttributes["VALUE"].ToString(), true);
+                    return new ozXMLNodeParmPPPAuthsecret(parmAttributes["VALUE"].ToString(), true);
                 case "PPP_LOGINTYPE":
-                    return new ozXMLNodeParmPPPLogintype(containatorOfAttributes["VALUE"].ToString(), true);
+                    return new ozXMLNodeParmPPPLogintype(parmAttributes["VALUE"].ToString(), true);
                 case "PROXY":
-                    return new ozXMLNodeParmProxy(containatorOfAttributes["VALUE"].ToString(), true);
+                    return new ozXMLNodeParmProxy(parmAttributes["VALUE"].ToString(), true);
                 case "PROXY_TYPE":
-                    return new ozXMLNodeParmProxyType(containatorOfAttributes["VALUE"].ToString(), true);
+                    return new ozXMLNodeParmProxyType(parmAttributes["VALUE"].ToString(), true);
                 case "PROXY_AUTHNAME":
-                    return new ozXMLNodeParmProxyAuthname(containatorOfAttributes["VALUE"].ToString(), true);
+                    return new ozXMLNodeParmProxyAuthname(parmAttributes["VALUE"].ToString(), true);
                 case "PROXY_AUTHSECRET":
-                    return new ozXMLNodeParmProxyAuthsecret(containatorOfAttributes["VALUE"].ToString(), true);
+                    return new ozXMLNodeParmProxyAuthsecret(parmAttributes["VALUE"].ToString(), true);
                 case "PROXY_LOGINTYPE":
-                    return new ozXMLNodeParmProxyLogintype(containatorOfAttributes["VALUE"].ToString(), true);
+                    return new ozXMLNodeParmProxyLogintype(parmAttributes["VALUE"].ToString(), true);
                 case "PORT":
-                    return new ozXMLNodeParmPort(containatorOfAttributes["VALUE"].ToString(), true);
+                    return new ozXMLNodeParmPort(parmAttributes["VALUE"].ToString(), true);
                 case "CSD_DIALSTRING":
-                    return new ozXMLNodeParmCSDDialstring(containatorOfAttributes["VALUE"].ToString(), true);
+                    return new ozXMLNodeParmCSDDialstring(parmAttributes["VALUE"].ToString(), true);
                 case "CSD_CALLTYPE":
-                    return new ozXMLNodeParmCSDCallType(containatorOfAttributes["VALUE"].ToString(), true);
+                    return new ozXMLNodeParmCSDCallType(parmAttributes["VALUE"].ToString(), true);
                 case "CSD_CALLSPEED":
-                    return new ozXMLNodeParmCSDCallspeed(containatorOfAttributes["VALUE"].ToString(), true);
+                    return new ozXMLNodeParmCSDCallspeed(parmAttributes["VALUE"].ToString(), true);
                 case "ISP_NAME":
-                    return new ozXMLNodeParmISPName(containatorOfAttributes["VALUE"].ToString(), true);
+                    return new ozXMLNodeParmISPName(parmAttributes["VALUE"].ToString(), true);
                 case "SMS_SMSC_ADDRESS":
-                    return new ozXMLNodeParmSMSSMSCAddress(containatorOfAttributes["VALUE"].ToString(), true);
+                    return new ozXMLNodeParmSMSSMSCAddress(parmAttributes["VALUE"].ToString(), true);
                 case "USSD_SERVICE_CODE":
-                    return new ozXMLNodeParmUSSDServiceCode(containatorOfAttributes["VALUE"].ToString(), true);
+                    return new ozXMLNodeParmUSSDServiceCode(parmAttributes["VALUE"].ToString(), true);
                 case "GPRS_ACCESSPOINTNAME":
-                    return new ozXMLNodeParmGPRSAccessPointName(containatorOfAttributes["VALUE"].ToString(), true);
+                    return new ozXMLNodeParmGPRSAccessPointName(parmAttributes["VALUE"].ToString(), true);
                 case "NAME":
                     // The NAME PARM takes the TYPE of this characteristic. TYPE is present here
                     // because fromXML only reads PARMs after AttributeCheck succeeded.
-                    return new ozXMLNodeParmName(attributes["TYPE"].ToString(), containatorOfAttributes["VALUE"].ToString(), true);
+                    return new ozXMLNodeParmName(attributes["TYPE"].ToString(), parmAttributes["VALUE"].ToString(), true);
                 case ozXMLNodeCharacteristic.WAP_OTA_characteristic_type_is_url_string:
-                    return new ozXMLNodeParmURL(containatorOfAttributes["VALUE"].ToString(), true);
+                    return new ozXMLNodeParmURL(parmAttributes["VALUE"].ToString(), true);
                 default://something is wrong
-                    xe = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, "PARM has unknown NAME value (" + containatorOfAttributes["NAME"].ToString() + ") in this context!");
+                    xe = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, "PARM has unknown NAME value (" + parmAttributes["NAME"].ToString() + ") in this context!");
                     errorList.Add(xe);
                     return null;
             }//End switch
@@ -538,7 +538,7 @@ namespace ozWBXML
             }
             // 0x01 closes the attribute list. For the allowed-children types the element END comes
             // after the PARMs, below.
-            sb.Append((char)0x01);//it contains parm so no END at this poin we have END tag
+            sb.Append((char)ozBaseThingsForWBXML.END);//it contains parm so no END at this poin we have END tag
             // For URL and MMSURL no PARMs and no element END are written after the attribute list.
             if (canHaveChildType)
             {
@@ -604,7 +604,7 @@ namespace ozWBXML
                             case ozXMLNodeCharacteristic.WAP_OTA_characteristic_type_is_mmsurl://MMSURL
                                 fromWBXMLAddAndSetAttributesURLMMSURL(sr, "TYPE", ozXMLNodeCharacteristic.WAP_OTA_characteristic_type_is_mmsurl_string, errorList);
                                 break;
-                            case 0x01://reached the end of characteristic!
+                            case ozBaseThingsForWBXML.END://reached the end of characteristic!
                                 end = true;
                                 break;
                             // 0x7E and any unrecognised byte in the attribute list are skipped
@@ -650,14 +650,14 @@ namespace ozWBXML
                             case 0xC7://PARM with attribute(s) AND content(s)
                                 fromWBXMLCreateAndAddChildNode(true, true, sr, errorList);
                                 break;
-                            case 0x01://reached the end of characteristic!
+                            case ozBaseThingsForWBXML.END://reached the end of characteristic!
                                 end = true;
                                 break;
                             // An unexpected byte is reported and skipped, and reading carries on
                             // with the next byte.
                             default://something is wrong
-                                string ozLookINTO = string.Format("{0:X2}", continuedByteVal);
-                                ozXMLError xe = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_NOT_OK_ELEMENT, "Code " + ozLookINTO + " is not PARM element!");
+                                string hexCode = string.Format("{0:X2}", continuedByteVal);
+                                ozXMLError xe = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_NOT_OK_ELEMENT, "Code " + hexCode + " is not PARM element!");
                                 errorList.Add(xe);
                                 break;
                         }//End switch		
@@ -734,10 +734,10 @@ namespace ozWBXML
                 {
                     // Bytes are read until 0x01 closes the PARM attribute list. Any byte other
                     // than 0x01 or 0x11 is taken as a value token, and the last one wins.
-                    int whichValueDo = sr.Read();
-                    switch (whichValueDo)
+                    int attrByte = sr.Read();
+                    switch (attrByte)
                     {
-                        case 0x01://reached the end of PARM so nothing to do!
+                        case ozBaseThingsForWBXML.END://reached the end of PARM so nothing to do!
                             end = true;
                             break;
                         case 0x11://HERE we must read next IF statement IS inline.
@@ -747,7 +747,7 @@ namespace ozWBXML
                                 // After 0x11, only an inline string (0x03, then text ended by a
                                 // 0x00 byte) is accepted. Anything else aborts this PARM without
                                 // creating it.
-                                if (sr.Read() == 0x03)//inline string
+                                if (sr.Read() == ozBaseThingsForWBXML.STR_I)//inline string
                                 {
                                     mInlineValue = ozBaseThingsForWBXML.fromWBXMLInlineStringReader(sr, errorList);
                                 }
@@ -760,7 +760,7 @@ namespace ozWBXML
                             }//End peek
                             break;
                         default://here we have VALUE attribute
-                            mParmValue = whichValueDo;
+                            mParmValue = attrByte;
                             break;
                     }//End switch
                     if (end)
@@ -908,7 +908,7 @@ namespace ozWBXML
                 {
                     if (sr.Peek() >= 0)
                     {
-                        if (sr.Read() == 0x03)// The URL is an Inline-String. So there is no variable.
+                        if (sr.Read() == ozBaseThingsForWBXML.STR_I)// The URL is an Inline-String. So there is no variable.
                         {
                             addAndSetAttributes("VALUE", ozBaseThingsForWBXML.fromWBXMLInlineStringReader(sr, errorList));// Save the address.
                         }
@@ -1150,19 +1150,19 @@ namespace ozWBXML
             // Mandatory and optional PARM names come from tables on the anchor PARM, keyed by that
             // PARM's VALUE attribute. So for an ADDRESS, the allowed siblings depend on which
             // BEARER value was given.
-            List<string> temp = (List<string>)nodeParm.mandatoryParmNames[nodeParm.attributes["VALUE"]];
-            List<string> temp2 = (List<string>)nodeParm.optionalParmNames[nodeParm.attributes["VALUE"]];
+            List<string> mandatoryNames = (List<string>)nodeParm.mandatoryParmNames[nodeParm.attributes["VALUE"]];
+            List<string> optionalNames = (List<string>)nodeParm.optionalParmNames[nodeParm.attributes["VALUE"]];
             List<string> childrenNames = new List<string>();
             for (int i = 0; i < children.Count; i++)
             {//create List and add PARM NAME of direct children (convert to upper)
                 childrenNames.Add(((ozXMLNodeParm)children[i]).GetNameOfName());
             }
             // Only the first missing mandatory partner is reported before returning.
-            for (int i = 0; i < temp.Count; i++)
+            for (int i = 0; i < mandatoryNames.Count; i++)
             {//mandatory parms must be inside! all mandatory parm is inside!
-                if (!childrenNames.Contains(temp[i]))
+                if (!childrenNames.Contains(mandatoryNames[i]))
                 {
-                    ozXMLError xe = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, "PARM attribute name is " + nodeParm.GetNameOfName() + ", attribute value is " + nodeParm.GetValueOfValue() + " but does not cointain a mandatory PARM (" + temp[i] + ") of CHARACTERISTIC!");
+                    ozXMLError xe = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, "PARM attribute name is " + nodeParm.GetNameOfName() + ", attribute value is " + nodeParm.GetValueOfValue() + " but does not cointain a mandatory PARM (" + mandatoryNames[i] + ") of CHARACTERISTIC!");
                     errorList.Add(xe);
                     return false;
                 }
@@ -1172,12 +1172,12 @@ namespace ozWBXML
             for (int i = 0; i < children.Count; i++)//for children (PARM(s)) under the Characteristic!! (not under#parm)
             {
                 bool found = false;
-                if (temp.Contains(childrenNames[i]))
-                {//search this in the mandatory parms (temp)
+                if (mandatoryNames.Contains(childrenNames[i]))
+                {//search this in the mandatory parms (mandatoryNames)
                     found = true;
                 }
-                if (temp2.Contains(childrenNames[i]))
-                {//search this in the optional parms (temp2)
+                if (optionalNames.Contains(childrenNames[i]))
+                {//search this in the optional parms (optionalNames)
                     found = true;
                 }
                 // The anchor PARM itself is exempt, because its own NAME (e.g. BEARER) need not

@@ -65,7 +65,7 @@ namespace ozWBXML
                 // first we don't allow empty tag
                 if (xr.IsEmptyElement)
                 {
-                    ozXMLError newErr = new ozXMLError(1, nodename
+                    ozXMLError newErr = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_UNKNOWN_TAG, nodename
                                 + " mustn't be empty tag!");
                     errorList.Add(newErr);
                     return;
@@ -83,7 +83,7 @@ namespace ozWBXML
                     // hasAttribute is still set when the element is rejected, so a later toWBXML
                     // would emit the attribute flag.
                     hasAttribute = true;
-                    ozXMLError newErr = new ozXMLError(3, nodename
+                    ozXMLError newErr = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, nodename
                                 + " mustn't be more attributes than "
                                 + maxAttributeCount + "!");
                     errorList.Add(newErr);
@@ -116,7 +116,7 @@ namespace ozWBXML
                             {
                                 // Unknown tags are reported but not skipped, so their content is
                                 // still read and checked in this loop.
-                                ozXMLError newErr = new ozXMLError(1,
+                                ozXMLError newErr = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_UNKNOWN_TAG,
                                         "Unknown XML tag in this context: "
                                         + xr.Name + "!");
                                 errorList.Add(newErr);
@@ -141,7 +141,7 @@ namespace ozWBXML
                 //check atLeastChildCHARACTERISTIC
                 if (!atLeastChildCHARACTERISTIC)
                 {
-                    ozXMLError newErr = new ozXMLError(1, nodename
+                    ozXMLError newErr = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_UNKNOWN_TAG, nodename
                                 + " mustn't be empty!");
                     errorList.Add(newErr);
                 }
@@ -151,12 +151,12 @@ namespace ozWBXML
                 // pass message from other exception handling
                 if (e is IOException)
                 {
-                    ozXMLError newErr = new ozXMLError(2, e.Message);
+                    ozXMLError newErr = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_IO_EXCEPTION, e.Message);
                     errorList.Add(newErr);
                 }
                 else
                 {
-                    ozXMLError newErr = new ozXMLError(0, e.Message);
+                    ozXMLError newErr = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_UNKNOWN, e.Message);
                     errorList.Add(newErr);
                 }
             }
@@ -201,12 +201,12 @@ namespace ozWBXML
                             break;
                         // Byte 1 closes this list; any other byte is reported and skipped, and
                         // reading continues.
-                        case 1:
+                        case ozBaseThingsForWBXML.END:
                             endReached = true;
                             break;
                         default:
                             string byteReadHex = String.Format("{0:X2}", intReadByte);
-                            ozXMLError newErr = new ozXMLError(4, "Code " + byteReadHex + " is not CHARACTERISTIC element!");
+                            ozXMLError newErr = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_NOT_OK_ELEMENT, "Code " + byteReadHex + " is not CHARACTERISTIC element!");
                             errorList.Add(newErr);
                             break;
                     }
@@ -217,7 +217,7 @@ namespace ozWBXML
                 }
                 if (!endReached)
                 {
-                    ozXMLError newErr = new ozXMLError(4, "No end for " + nodename + "!");
+                    ozXMLError newErr = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_NOT_OK_ELEMENT, "No end for " + nodename + "!");
                     errorList.Add(newErr);
                 }
             }
@@ -226,12 +226,12 @@ namespace ozWBXML
                 // pass message from other exception handling
                 if (e is IOException)
                 {
-                    ozXMLError newErr = new ozXMLError(2, e.Message);
+                    ozXMLError newErr = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_IO_EXCEPTION, e.Message);
                     errorList.Add(newErr);
                 }
                 else
                 {
-                    ozXMLError newErr = new ozXMLError(0, e.Message);
+                    ozXMLError newErr = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_UNKNOWN, e.Message);
                     errorList.Add(newErr);
                 }
             }

@@ -72,10 +72,9 @@ namespace ozWBXML
             {
                 // Length is counted in bytes, not characters. maxLengthInBytes defaults to 0 when
                 // a subclass sets neither a table nor a limit.
-                bool isTooLong = !ozBaseThingsForWBXML.isGoodStringLengthInBytes(attributes["VALUE"].ToString(), maxLengthInBytes);
-                if (isTooLong)
+                if (!ozBaseThingsForWBXML.isGoodStringLengthInBytes(attributes["VALUE"].ToString(), maxLengthInBytes))
                 {
-                    ozXMLError newErr = new ozXMLError(3, "\""
+                    ozXMLError newErr = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, "\""
                                 + attributes["VALUE"].ToString() +
                                 "\"" + " is longer than "
                                 + maxLengthInBytes + " byte(s)!");
@@ -93,7 +92,7 @@ namespace ozWBXML
                 if (!possibleAttributeValuesAndItsByteCodes
                                     .ContainsKey(attributes["VALUE"].ToString()))
                 {
-                    ozXMLError newErr = new ozXMLError(3, "VALUE=\"" +
+                    ozXMLError newErr = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, "VALUE=\"" +
                                 attributes["VALUE"].ToString() +
                                 "\" in not possible in " +
                                 attributes["NAME"].ToString() +

@@ -119,7 +119,7 @@ namespace ozWBXML
                         }
                         else
                         {
-                            myerror = new ozXMLError(1, nodename + " mustn't have child element!");
+                            myerror = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_UNKNOWN_TAG, nodename + " mustn't have child element!");
                             errorList.Add(myerror);
                             return;
                         }
@@ -132,7 +132,7 @@ namespace ozWBXML
                     case XmlNodeType.Text:
                         if (canHaveChild)
                         {
-                            myerror = new ozXMLError(1, nodename + " mustn't contain text!");
+                            myerror = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_UNKNOWN_TAG, nodename + " mustn't contain text!");
                             errorList.Add(myerror);
                             return;
                         }
@@ -222,7 +222,7 @@ namespace ozWBXML
                     return new ozXMLNodeSMLVersion();
 
                 default:
-                    ozXMLError myerror = new ozXMLError(1, nodename + " contains not respectable element (" + childElementName + ")!");
+                    ozXMLError myerror = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_UNKNOWN_TAG, nodename + " contains not respectable element (" + childElementName + ")!");
                     errorList.Add(myerror);
                     return null;
             }
@@ -251,7 +251,7 @@ namespace ozWBXML
                 // name.
                 if (!currentSMLChildren.Contains(namesOfMandatorySMLChildren[i]))
                 {
-                    ozXMLError myerror = new ozXMLError(3, nodename + " does not contain a mandatory element: " + namesOfMandatorySMLChildren[i] + "!");
+                    ozXMLError myerror = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, nodename + " does not contain a mandatory element: " + namesOfMandatorySMLChildren[i] + "!");
                     errorList.Add(myerror);
                     return false;
                 }
@@ -261,7 +261,7 @@ namespace ozWBXML
             {
                 if ((!namesOfMandatorySMLChildren.Contains(currentSMLChildren[i])) && (!namesOfOptionalSMLChildren.Contains(currentSMLChildren[i])))
                 {
-                    ozXMLError myerror = new ozXMLError(3, nodename + " contains a not usable element: " + currentSMLChildren[i] + "!");
+                    ozXMLError myerror = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, nodename + " contains a not usable element: " + currentSMLChildren[i] + "!");
                     errorList.Add(myerror);
                     return false;
                 }
@@ -280,7 +280,7 @@ namespace ozWBXML
 
             if (!rx.IsMatch(sb.ToString()))
             {
-                ozXMLError myerror = new ozXMLError(3, nodename + " contains format error!");
+                ozXMLError myerror = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, nodename + " contains format error!");
                 errorList.Add(myerror);
                 return false;
             }
@@ -311,7 +311,7 @@ namespace ozWBXML
             // being undefined.
             if ((possibleContents.Count != 0) && (!possibleContents.Contains(content)))
             {
-                ozXMLError myerror = new ozXMLError(3, nodename + ": " + content + " is not a predefined value!");
+                ozXMLError myerror = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, nodename + ": " + content + " is not a predefined value!");
                 errorList.Add(myerror);
                 return false;
             }
@@ -325,7 +325,7 @@ namespace ozWBXML
         {
             if ((maxLengthInBytes != 0) && (content.Length > maxLengthInBytes))
             {
-                ozXMLError myerror = new ozXMLError(3, nodename + ": " + content + " length (" + content.Length + ") is greater than " + maxLengthInBytes + "!");
+                ozXMLError myerror = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, nodename + ": " + content + " length (" + content.Length + ") is greater than " + maxLengthInBytes + "!");
                 errorList.Add(myerror);
                 return false;
             }
@@ -372,15 +372,15 @@ namespace ozWBXML
                 switch (byteChar)
                 {
                     // 0x01 ends the current element; the children check is not run on this path.
-                    case 0x01: 
+                    case ozBaseThingsForWBXML.END: 
                         myNodeEnds = true;
                         break;
 
                     // 0x03 starts an inline string, read by the helper through its terminator.
-                    case 0x03:
+                    case ozBaseThingsForWBXML.STR_I:
                         if (canHaveChild)
                         {
-                            myerror = new ozXMLError(1, nodename + " mustn't contain text!");
+                            myerror = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_UNKNOWN_TAG, nodename + " mustn't contain text!");
                             errorList.Add(myerror);
                             return;
                         }
@@ -411,7 +411,7 @@ namespace ozWBXML
                             // ChildSwitcherFromWBXML, which reports it after the 64 offset is
                             // taken away.
                             string errorByteCode = String.Format("{0:X2}", byteChar);
-                            myerror = new ozXMLError(4, errorByteCode + " is not correct element code!");
+                            myerror = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_NOT_OK_ELEMENT, errorByteCode + " is not correct element code!");
                             errorList.Add(myerror);
                             return;
                         }
@@ -497,7 +497,7 @@ namespace ozWBXML
 
                 default:
                     string errorByteCode = String.Format("{0:X2}", childElementRealByteCode);
-                    ozXMLError myerror = new ozXMLError(4, errorByteCode + " is not correct element code!");
+                    ozXMLError myerror = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_NOT_OK_ELEMENT, errorByteCode + " is not correct element code!");
                     errorList.Add(myerror);
                     return null;             
             }

@@ -236,8 +236,7 @@ namespace ozWBXML
             // node.
             while (xr.Read())
             {
-                XmlNodeType nodeType = xr.NodeType;
-                switch (nodeType)
+                switch (xr.NodeType)
                 {
                     case XmlNodeType.Element:
                         ozXMLNodeWPDNode child = new ozXMLNodeWPDNode(xr.Name, ref chInfo, ref pInfo, ref dmwp);
@@ -293,7 +292,7 @@ namespace ozWBXML
                     }
                     break;
                 default:
-                    err = new ozXMLError(3, "In node " + nodename + " there is an unsupported attribute: " + name + "!");
+                    err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, "In node " + nodename + " there is an unsupported attribute: " + name + "!");
                     errorList.Add(err);
                     return false;
             }
@@ -325,7 +324,7 @@ namespace ozWBXML
 
             if (!isKnownChType)
             {
-                ozXMLError err = new ozXMLError(3, "In node " + nodename + " there is an unsupported attribute value: " + chType + "!");
+                ozXMLError err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, "In node " + nodename + " there is an unsupported attribute value: " + chType + "!");
                 errorList.Add(err);
             }
 
@@ -603,7 +602,6 @@ namespace ozWBXML
                                 if (((ArrayList[])(pInfo[i][4] as ArrayList)[ind])[j] != null)
                                 {
                                     List<string> pVals = ((ArrayList[])(pInfo[i][4] as ArrayList)[ind])[j][0] as List<string>;
-                                    List<int> pValsInt = ((ArrayList[])(pInfo[i][4] as ArrayList)[ind])[j][1] as List<int>;
 
                                    if (pVals.Contains(pValue))
                                     {
@@ -670,7 +668,6 @@ namespace ozWBXML
                                 if (((ArrayList[])(pInfo[i][4] as ArrayList)[ind])[j] != null)
                                 {
                                     List<string> pVals = ((ArrayList[])(pInfo[i][4] as ArrayList)[ind])[j][0] as List<string>;
-                                    List<int> pValsInt = ((ArrayList[])(pInfo[i][4] as ArrayList)[ind])[j][1] as List<int>;
 
                                     if (pVals.Contains(pValue))
                                     {
@@ -784,7 +781,7 @@ namespace ozWBXML
 
             // Only elements with content get an END byte. An empty element ends with its attribute
             // list.
-            if (hasContent) sb.Append((char)0x01);
+            if (hasContent) sb.Append((char)ozBaseThingsForWBXML.END);
         
         }
 
@@ -850,9 +847,9 @@ namespace ozWBXML
                         ozBaseThingsForWBXML.changeCodePageIfNecessary(sb, pCp);
                         sb.Append((char)getParmNameBytecode(pName));
                     }
-                    // isProblemWithParmToWBXML writes the value itself for AAUTHTYPE and typed
-                    // names, then returns true. Only plain names reach the branches below.
-                    if (pValue != null && !isProblemWithParmToWBXML(pName, pValue, sb))
+                    // isSpecialParmValueWrittenToWBXML writes the value itself for AAUTHTYPE and
+                    // typed names, then returns true. Only plain names reach the branches below.
+                    if (pValue != null && !isSpecialParmValueWrittenToWBXML(pName, pValue, sb))
                     {
                         if (isPossibleParmValue(pName, pValue))
                         {
@@ -875,12 +872,12 @@ namespace ozWBXML
                     break;
             }
             // Closes the attribute list in every case, including for names without a value.
-            sb.Append((char)(0x01));
+            sb.Append((char)(ozBaseThingsForWBXML.END));
 
         }
 
         // Checks if value of WBXML parameter is multiple or hex
-        private bool isProblemWithParmToWBXML(string pname, string pval, StringBuilder sb)
+        private bool isSpecialParmValueWrittenToWBXML(string pname, string pval, StringBuilder sb)
         {
             string myType = getParmValueType(pname);
 
@@ -892,7 +889,7 @@ namespace ozWBXML
                 StringBuilder sbParmName = new StringBuilder();
                 // The first written item writes 0x06 (plus a page switch when known), and the rest
                 // of the list follows it.
-                bool valTagSet = true;
+                bool valueTagPending = true;
                 for (int i = 0; i < pval.Length; i++)
                 {
                     if (pval[i] != ',')
@@ -906,12 +903,12 @@ namespace ozWBXML
 
                         if (pValBytecode != -1)
                         {
-                            if (valTagSet)
+                            if (valueTagPending)
                             {
                                 int possPValCp = getPossibleParmValueCodePage(pname, sbParmName.ToString());
                                 ozBaseThingsForWBXML.changeCodePageIfNecessary(sb, possPValCp);
                                 sb.Append((char)(0x06));
-                                valTagSet = false;
+                                valueTagPending = false;
                             }
                             sb.Append((char)pValBytecode);
                             sbParmName = new StringBuilder();
@@ -923,21 +920,21 @@ namespace ozWBXML
 
                         if (pValBytecode != -1)
                         {
-                            if (valTagSet)
+                            if (valueTagPending)
                             {
                                 int possPValCp = getPossibleParmValueCodePage(pname, sbParmName.ToString());
                                 ozBaseThingsForWBXML.changeCodePageIfNecessary(sb, possPValCp);
                                 sb.Append((char)(0x06));
-                                valTagSet = false;
+                                valueTagPending = false;
                             }
                             sb.Append((char)pValBytecode);
                         }
                         else if (sbParmName.Length !=0 )    // We have string, and that is common attribute for this tag.
                         {                   
-                            if (valTagSet)
+                            if (valueTagPending)
                             {
                                 sb.Append((char)(0x06));
-                                valTagSet = false;
+                                valueTagPending = false;
                             }
                             ozBaseThingsForWBXML.inlineString2WBXML(sb, sbParmName.ToString());
                         }
@@ -953,21 +950,21 @@ namespace ozWBXML
 
                     if (pValBytecode != -1)
                     {
-                        if (valTagSet)
+                        if (valueTagPending)
                         {
                             int possPValCp = getPossibleParmValueCodePage(pname, sbParmName.ToString());
                             ozBaseThingsForWBXML.changeCodePageIfNecessary(sb, possPValCp);
                             sb.Append((char)(0x06));
-                            valTagSet = false;
+                            valueTagPending = false;
                         }
                         sb.Append((char)pValBytecode);
                     }
                     else
                     {                   
-                        if (valTagSet)
+                        if (valueTagPending)
                         {
                             sb.Append((char)(0x06));
-                            valTagSet = false;
+                            valueTagPending = false;
                         }
                         ozBaseThingsForWBXML.inlineString2WBXML(sb, sbParmName.ToString());
                     }
@@ -1058,13 +1055,13 @@ namespace ozWBXML
                     int val = sr.Read();
                     switch (val)
                     {
-                        case 0x00: // change code page
+                        case ozBaseThingsForWBXML.SWITCH_PAGE: // change code page
                             if (sr.Peek() >= 0)
                             {
                                 ozBaseThingsForWBXML.currentCodePage = sr.Read();
                             }
                             break;
-                        case 0x01:
+                        case ozBaseThingsForWBXML.END:
                             // 0x01 ends the attribute list. After it come either the children or
                             // nothing.
                             return;
@@ -1081,19 +1078,16 @@ namespace ozWBXML
                                         if (sr.Peek() >= 0)
                                         {
                                             val = sr.Read();
-                                            string verVal;
                                             switch (val)
                                             {
-                                                case 0x03:
-                                                    verVal = ozBaseThingsForWBXML.fromWBXMLInlineStringReader(sr, errorList);
-                                                    addAndSetAttributes("version", verVal);
+                                                case ozBaseThingsForWBXML.STR_I:
+                                                    addAndSetAttributes("version", ozBaseThingsForWBXML.fromWBXMLInlineStringReader(sr, errorList));
                                                     break;
-                                                case 0x83:
-                                                    verVal = ozBaseThingsForWBXML.getStringFromStringTable(sr);
-                                                    addAndSetAttributes("version", verVal);
+                                                case ozBaseThingsForWBXML.STR_T:
+                                                    addAndSetAttributes("version", ozBaseThingsForWBXML.getStringFromStringTable(sr));
                                                     break;
                                                 default:
-                                                    err = new ozXMLError(4, string.Format("In {0}({1:X2}) there is missing inline string for attribute!", nodename, byteval));
+                                                    err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_NOT_OK_ELEMENT, string.Format("In {0}({1:X2}) there is missing inline string for attribute!", nodename, byteval));
                                                     errorList.Add(err);
                                                     return;
                                             }
@@ -1104,7 +1098,7 @@ namespace ozWBXML
                                     string chType = getCharacteristicTypeName(val);
                                     if (chType == null)
                                     {
-                                        err = new ozXMLError(4, string.Format("In {0} ({1:X2}) there is unsupported name of attribute {2} ({3:X2})!", nodename, byteval, "type", val));
+                                        err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_NOT_OK_ELEMENT, string.Format("In {0} ({1:X2}) there is unsupported name of attribute {2} ({3:X2})!", nodename, byteval, "type", val));
                                         errorList.Add(err);
                                         return;
                                     }
@@ -1125,7 +1119,7 @@ namespace ozWBXML
                                             if (sr.Peek() >= 0)
                                             {
                                                 val = sr.Read();
-                                                if (val == 0x03)
+                                                if (val == ozBaseThingsForWBXML.STR_I)
                                                 {
                                                     pName = ozBaseThingsForWBXML.fromWBXMLInlineStringReader(sr, errorList);
                                                     addAndSetAttributes("name", pName);
@@ -1134,7 +1128,7 @@ namespace ozWBXML
                                         }
                                         else
                                         {
-                                            err = new ozXMLError(4, string.Format("In {0} ({1:X2}) there is unsupported name of attribute {2} ({3:X2})!", nodename, byteval, "name", val));
+                                            err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_NOT_OK_ELEMENT, string.Format("In {0} ({1:X2}) there is unsupported name of attribute {2} ({3:X2})!", nodename, byteval, "name", val));
                                             errorList.Add(err);
                                             return;
                                         }
@@ -1151,7 +1145,7 @@ namespace ozWBXML
                                         // Both value readers also consume the 0x01 that ends the
                                         // attribute list and then return -1. That return is the
                                         // normal way out, not only an error.
-                                        if (getParmValueInProblemCaseFromWBXML(sr, pName, myType, errorList) == -1)
+                                        if (getParmValueInSpecialCaseFromWBXML(sr, pName, myType, errorList) == -1)
                                         {
                                             return;
                                         }
@@ -1180,11 +1174,11 @@ namespace ozWBXML
             {
                 int val = sr.Read();
                 // An 0x01 before 0x06 means the parm had no value.
-                if (val == 0x01)
+                if (val == ozBaseThingsForWBXML.END)
                 {
                     return -1;
                 }
-                else if (val == 0x00) // change code page
+                else if (val == ozBaseThingsForWBXML.SWITCH_PAGE) // change code page
                 {
                     if (sr.Peek() >= 0)
                     {
@@ -1201,20 +1195,20 @@ namespace ozWBXML
 
                         switch (val)
                         {
-                            case 0x00:
+                            case ozBaseThingsForWBXML.SWITCH_PAGE:
                                 if (sr.Peek() >= 0)
                                 {
                                     ozBaseThingsForWBXML.currentCodePage = sr.Read();
                                 }
                                 break;
 
-                            case 0x03:
+                            case ozBaseThingsForWBXML.STR_I:
                                 pVal = ozBaseThingsForWBXML.fromWBXMLInlineStringReader(sr, errorList);
                                 break;
-                            case 0x01:
+                            case ozBaseThingsForWBXML.END:
                                 return -1;
 
-                            case 0x83:
+                            case ozBaseThingsForWBXML.STR_T:
                                 pVal = ozBaseThingsForWBXML.getStringFromStringTable(sr);
                                 break;
                             default:  // Not known value in known atribute ???
@@ -1223,7 +1217,7 @@ namespace ozWBXML
                                 pVal = getPossibleParmValueName(pName, val);
                                 if (pVal == null)
                                 {
-                                    err = new ozXMLError(4, string.Format("In {0} ({1:X2}) there is unsupported name of attribute {2} ({3:X2})!", nodename, byteval, "value", val));
+                                    err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_NOT_OK_ELEMENT, string.Format("In {0} ({1:X2}) there is unsupported name of attribute {2} ({3:X2})!", nodename, byteval, "value", val));
                                     errorList.Add(err);
                                     return -1;
                                 }
@@ -1243,18 +1237,18 @@ namespace ozWBXML
         }
 
         // Gets attribute stored in other way (not predefined atribute name)
-        protected int getParmValueInProblemCaseFromWBXML(StreamReader sr, string pName, string myType, ArrayList errorList)
+        protected int getParmValueInSpecialCaseFromWBXML(StreamReader sr, string pName, string myType, ArrayList errorList)
         {
             ozXMLError err = null;
 
             while (sr.Peek() >= 0)
             {
                 int val = sr.Read();
-                if (val == 0x01)
+                if (val == ozBaseThingsForWBXML.END)
                 {
                     return -1;
                 }
-                else if (val == 0x00) // change code page
+                else if (val == ozBaseThingsForWBXML.SWITCH_PAGE) // change code page
                 {
                     if (sr.Peek() >= 0)
                     {
@@ -1277,30 +1271,30 @@ namespace ozWBXML
 
                             switch (val)
                             {
-                                case 0x00:
+                                case ozBaseThingsForWBXML.SWITCH_PAGE:
                                     if (sr.Peek() >= 0)
                                     {
                                         ozBaseThingsForWBXML.currentCodePage = sr.Read();
                                     }
                                     break;
 
-                                case 0x03:
+                                case ozBaseThingsForWBXML.STR_I:
                                     pVal = ozBaseThingsForWBXML.fromWBXMLInlineStringReader(sr, errorList);
                                     break;
-                                case 0x01:
+                                case ozBaseThingsForWBXML.END:
                                     // For AAUTHTYPE, 0x01 ends both the value and the attribute
                                     // list.
                                     fin = true;
                                     break;
 
-                                case 0x83:
+                                case ozBaseThingsForWBXML.STR_T:
                                     pVal = ozBaseThingsForWBXML.getStringFromStringTable(sr);
                                     break;
                                 default:  // Not known value in known atribute ???
                                     pVal = getPossibleParmValueName(pName, val);
                                     if (pVal == null)
                                     {
-                                        err = new ozXMLError(4, string.Format("In {0} ({1:X2}) there is unsupported name of attribute {2} ({3:X2})!", nodename, byteval, "value", val));
+                                        err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_NOT_OK_ELEMENT, string.Format("In {0} ({1:X2}) there is unsupported name of attribute {2} ({3:X2})!", nodename, byteval, "value", val));
                                         errorList.Add(err);
                                         return -1;
                                     }
@@ -1330,10 +1324,10 @@ namespace ozWBXML
                                         bool fin = false;
                                         switch (val)
                                         {
-                                            case 0x01:
+                                            case ozBaseThingsForWBXML.END:
                                                 fin = true;
                                                 break;
-                                            case 0x03:
+                                            case ozBaseThingsForWBXML.STR_I:
                                                 myVal = ozBaseThingsForWBXML.fromWBXMLInlineStringReader(sr, errorList);
                                                 break;
                                             default:
@@ -1369,7 +1363,7 @@ namespace ozWBXML
 
                 switch (val)
                 {
-                    case 0x00: // change code page
+                    case ozBaseThingsForWBXML.SWITCH_PAGE: // change code page
                         if (sr.Peek() >= 0)
                         {
                             ozBaseThingsForWBXML.currentCodePage = sr.Read();
@@ -1377,7 +1371,7 @@ namespace ozWBXML
                         // Page switches between children update the shared page, so the next tag
                         // byte is resolved on that page.
                         continue;
-                    case 0x01:
+                    case ozBaseThingsForWBXML.END:
                         return;
                     default:
                         // Any other byte is taken as a child tag byte. An unknown code throws from

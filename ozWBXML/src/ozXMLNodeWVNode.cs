@@ -126,7 +126,7 @@ namespace ozWBXML
                 hasAttribute = true;
                 if (xr.Name != attrName() || attrName() == "" || !xr.Value.StartsWith(attrPrefix()))
                 {
-                    ozXMLError err = new ozXMLError(3, "In node " + nodename + " there is an unsupported attribute: " + xr.Name + "=\"" + xr.Value + "\"!");
+                    ozXMLError err = new ozXMLError(ozXMLError.OZ_ERROR_TYPE_ERROR_IN_SEMANTICS, "In node " + nodename + " there is an unsupported attribute: " + xr.Name + "=\"" + xr.Value + "\"!");
                     errorList.Add(err);
                     return;
                 }
@@ -206,7 +206,7 @@ namespace ozWBXML
                         ozBaseThingsForWBXML.inlineString2WBXML(sb, rest);
                     }
                 }
-                sb.Append((char)0x01);
+                sb.Append((char)ozBaseThingsForWBXML.END);
             }
 
             if (!hasContent) return;
@@ -259,7 +259,7 @@ namespace ozWBXML
                         int ind = (valueInfo[0][1] as List<int>).IndexOf(index);
                         if (ind == -1)
                         {
-                            errorList.Add(new ozXMLError(4, string.Format("In {0} there is an unknown value token {1:X2}!", nodename, index)));
+                            errorList.Add(new ozXMLError(ozXMLError.OZ_ERROR_TYPE_NOT_OK_ELEMENT, string.Format("In {0} there is an unknown value token {1:X2}!", nodename, index)));
                             return;
                         }
                         content = (valueInfo[0][0] as List<string>)[ind];
@@ -271,7 +271,7 @@ namespace ozWBXML
                         break;
                 }
             }
-            errorList.Add(new ozXMLError(4, "No end for " + nodename + "!"));
+            errorList.Add(new ozXMLError(ozXMLError.OZ_ERROR_TYPE_NOT_OK_ELEMENT, "No end for " + nodename + "!"));
         }
 
         // Gets attributes from WBXML up to the 0x01 that ends the list
@@ -301,7 +301,7 @@ namespace ozWBXML
                         string attr = val < 0x80 ? attrByToken(val) : null;
                         if (attr == null)
                         {
-                            errorList.Add(new ozXMLError(4, string.Format("In {0} ({1:X2}) there is an unsupported attribute ({2:X2})!", nodename, byteval, val)));
+                            errorList.Add(new ozXMLError(ozXMLError.OZ_ERROR_TYPE_NOT_OK_ELEMENT, string.Format("In {0} ({1:X2}) there is an unsupported attribute ({2:X2})!", nodename, byteval, val)));
                             return false;
                         }
                         if (name != null) addAndSetAttributes(name, value.ToString());
@@ -311,7 +311,7 @@ namespace ozWBXML
                         break;
                 }
             }
-            errorList.Add(new ozXMLError(4, "No end of the attributes of " + nodename + "!"));
+            errorList.Add(new ozXMLError(ozXMLError.OZ_ERROR_TYPE_NOT_OK_ELEMENT, "No end of the attributes of " + nodename + "!"));
             return false;
         }
     }
