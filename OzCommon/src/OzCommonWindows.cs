@@ -254,15 +254,15 @@ namespace OzCommon
 
 		public static bool OzCreateDirIfNe(string dirname)
 		{
-			string errorg;
-			return OzCreateDirIfNe(dirname, out errorg);
+			string errormsg;
+			return OzCreateDirIfNe(dirname, out errormsg);
 		}
 
 
         public static bool OzDeleteDirIfE(string dirname)
         {
-            string errorg;
-            return OzDeleteDirIfE(dirname, out errorg);
+            string errormsg;
+            return OzDeleteDirIfE(dirname, out errormsg);
         }
 
         public static bool OzDeleteDirIfE(string dirname, out string errormsg)
@@ -305,8 +305,7 @@ namespace OzCommon
 
 		public static bool OzFileExists(string filename)
 		{
-			System.IO.FileInfo f = new FileInfo(filename);
-			return f.Exists;
+			return new FileInfo(filename).Exists;
 		}
 
 

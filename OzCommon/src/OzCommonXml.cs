@@ -11,8 +11,7 @@ namespace OzCommon
 			int i, len = inXmlNode.ChildNodes.Count;
 			for (i=0; i<len; i++)
 			{
-				string nodeName = inXmlNode.ChildNodes[i].Name;
-				outNameList.Add(nodeName, i);
+				outNameList.Add(inXmlNode.ChildNodes[i].Name, i);
 			}
 		}
 

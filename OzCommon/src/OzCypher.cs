@@ -29,8 +29,7 @@ namespace OzCommon
             tdes.Mode = CipherMode.ECB;
             tdes.Padding = PaddingMode.PKCS7;
 
-            ICryptoTransform cTransform = tdes.CreateEncryptor();
-            byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+            byte[] resultArray = tdes.CreateEncryptor().TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
             tdes.Clear();
             return Convert.ToBase64String(resultArray, 0, resultArray.Length);
         }
@@ -38,7 +37,7 @@ namespace OzCommon
         public static string Decrypt(string cipherString, bool useHashing)
         {
             byte[] keyArray;
-            byte[] toEncryptArray = Convert.FromBase64String(cipherString);
+            byte[] toDecryptArray = Convert.FromBase64String(cipherString);
 
             if (useHashing)
             {
@@ -56,8 +55,7 @@ namespace OzCommon
             tdes.Mode = CipherMode.ECB;
             tdes.Padding = PaddingMode.PKCS7;
 
-            ICryptoTransform cTransform = tdes.CreateDecryptor();
-            byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+            byte[] resultArray = tdes.CreateDecryptor().TransformFinalBlock(toDecryptArray, 0, toDecryptArray.Length);
             tdes.Clear();
             return UTF8Encoding.UTF8.GetString(resultArray);
         } 

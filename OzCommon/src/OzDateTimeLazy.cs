@@ -78,8 +78,6 @@ namespace OzCommon
         static OzDateTimeLazy()
         {
             lastUpdate = Environment.TickCount;
-
-            lastUpdate = Environment.TickCount;
             dateTimeString = DateTime.Now.ToString(CultureInfo.InvariantCulture);
             totalSeconds = (int)OzCommonDate.DateTimeToUnix(DateTime.UtcNow);
         }

@@ -9,7 +9,7 @@ namespace OzCommon
 	public class OzDisplayTable {
 		public void AddColumn(string colname) {
 			columns .Add(colname);
-			columnSize.Add(((string) colname).Length);
+			columnSize.Add(colname.Length);
 		}
 
 		public void Add(int row, int col, string data) {

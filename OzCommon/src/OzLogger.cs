@@ -209,8 +209,8 @@ namespace OzCommon
 			// encode existing newlines
 			logmessage = logmessage.Replace(Environment.NewLine, @"__NL__");
 			// reencode cr and nl if not encoded
-			logmessage = logmessage.Replace(("\r").ToString(), @"__NL__");
-			logmessage = logmessage.Replace(("\n").ToString(), @"__NL__");
+			logmessage = logmessage.Replace("\r", @"__NL__");
+			logmessage = logmessage.Replace("\n", @"__NL__");
 			// restore newlines as Environment.NewLine
 			logmessage = logmessage.Replace(@"__NL__", Environment.NewLine);
 
@@ -224,12 +224,12 @@ namespace OzCommon
 			return dt + " - " + prefix + logmessage;
 		}
 
-		public void LogReadLogCacheToHtml(StringBuilder messageParam1, int? messageParam2 = -1)
+		public void LogReadLogCacheToHtml(StringBuilder sb, int? maxLines = -1)
 		{
-			if (messageParam2 == null || (int)messageParam2 < 0)
-				ReadLogCache(LogFormat.Html, messageParam1);
+			if (maxLines == null || (int)maxLines < 0)
+				ReadLogCache(LogFormat.Html, sb);
 			else
-				ReadLogCache(LogFormat.Html, messageParam1, (int)messageParam2);
+				ReadLogCache(LogFormat.Html, sb, (int)maxLines);
 		}
 
 		protected override void OnMessage(OzThreadMessage threadMessage)
@@ -250,9 +250,7 @@ namespace OzCommon
 					LogReadLogCacheToHtml((StringBuilder)threadMessage.MessageParam1, (int)threadMessage.MessageParam2);
 					break;
 				case WM_LOG_READ_LOGCACHE:
-					StringBuilder sb = (StringBuilder)threadMessage.MessageParam1;
-					int n = (int)threadMessage.MessageParam2;
-					LogReadLogCache(sb, n);
+					LogReadLogCache((StringBuilder)threadMessage.MessageParam1, (int)threadMessage.MessageParam2);
 					break;
 				default:
 					base.OnMessage(threadMessage); 
@@ -434,9 +432,9 @@ namespace OzCommon
 			string ext = useZip ? ".zip" : "";
 			// The oldest slot is named with the zip extension only when zipping, so a plain file
 			// left in that slot from a run without zipping is not deleted here.
-			string fn = Filename + "." + LogHistoryCount + ext;
-			if (File.Exists(fn))
-				DeleteFile(fn);
+			string oldestFile = Filename + "." + LogHistoryCount + ext;
+			if (File.Exists(oldestFile))
+				DeleteFile(oldestFile);
 			// Walk the history from the oldest kept slot down, so each file moves into a slot that
 			// was just emptied. With LogHistoryCount 8, .7 goes to .8 first and .1 to .2 last, so
 			// nothing is overwritten before it has moved.
@@ -892,12 +890,12 @@ namespace OzCommon
 			PostMessage(this, WM_LOG_SETHEADER, headerString, null, false);
 		}
 
-		public void LogReadLogCache(StringBuilder messageParam1, int? messageParam2 = -1)
+		public void LogReadLogCache(StringBuilder sb, int? maxLines = -1)
 		{
-			if (messageParam2 == null || (int)messageParam2 < 0)
-				ReadLogCache(LogFormat.Text, messageParam1);
+			if (maxLines == null || (int)maxLines < 0)
+				ReadLogCache(LogFormat.Text, sb);
 			else
-				ReadLogCache(LogFormat.Text, messageParam1, (int)messageParam2);
+				ReadLogCache(LogFormat.Text, sb, (int)maxLines);
 		}
 
 		string logFileHeader = "";
