@@ -39,7 +39,7 @@ namespace ozDrvCybeRio
             }
             catch (Exception ex)
             {
-                Main.Instance.Error.Report(5686, "MSG", ex.Message);
+                Main.Instance.Error.Report(OzError.OZDRVCYBERIO_ERROR_ERRORWHILERECEIVING, "MSG", ex.Message);
             }
         }
     }

@@ -7,15 +7,13 @@ namespace ozDrvCybeRio
         public static EmxSendSmsResponse SendSmsText(EmxSendSmsRequest request, string url)
         {
             SmsImplSendSms smsSendText = new SmsImplSendSms("TEXT") {Url = url, PreAuthenticate = true};
-            EmxSendSmsResponse response = smsSendText.SendSMS(request);
-            return response;
+            return smsSendText.SendSMS(request);
         }
 
         public static EmxSendVoiceResponse SendSmsVoice()
         {
             SmsImplSendSms smsSendVoice = new SmsImplSendSms("VOICE");
-            EmxSendVoiceResponse response = smsSendVoice.SendVoice(null);
-            return response;
+            return smsSendVoice.SendVoice(null);
         }
     }
 }

@@ -178,18 +178,18 @@ namespace ozDrvCybeRio
                                                 };
                 
                 // Optional parameters
-                int res;
+                int intValue;
                 // When the setting does not parse and empty values are included, TryParse has
-                // already set res to 0, so 0 is what gets sent.
-                if (int.TryParse(this._customerId, out res) || this._includeEmptyParams)
+                // already set intValue to 0, so 0 is what gets sent.
+                if (int.TryParse(this._customerId, out intValue) || this._includeEmptyParams)
                 {
                     // The flag is initialised to true in OnInit and CheckValueOnOffOn gives it an
                     // On default, so unset values are sent unless the setting is turned off.
-                    request.customerId = res;
+                    request.customerId = intValue;
                 }
-                if (int.TryParse(this._serviceId, out res) || this._includeEmptyParams)
+                if (int.TryParse(this._serviceId, out intValue) || this._includeEmptyParams)
                 {
-                    request.serviceId = res;
+                    request.serviceId = intValue;
                 }
                 
                 string messagePart = sms.MessageData;
@@ -217,28 +217,28 @@ namespace ozDrvCybeRio
                     };
 
                     // Optional parameters
-                    if (int.TryParse(this._costCentreId, out res) || this._includeEmptyParams)
+                    if (int.TryParse(this._costCentreId, out intValue) || this._includeEmptyParams)
                     {
-                        request.txSmsMessageDetails[i].txSmsAttributes.costCentreId = res;
+                        request.txSmsMessageDetails[i].txSmsAttributes.costCentreId = intValue;
                         request.txSmsMessageDetails[i].txSmsAttributes.costCentreIdSpecified = true;
                     }
-                    // Content type and receipt method reuse res2, so each value is assigned before
-                    // the next TryParse overwrites it.
-                    byte res2;
-                    if (byte.TryParse(this._contentType, out res2) || this._includeEmptyParams)
+                    // Content type and receipt method reuse byteValue, so each value is assigned
+                    // before the next TryParse overwrites it.
+                    byte byteValue;
+                    if (byte.TryParse(this._contentType, out byteValue) || this._includeEmptyParams)
                     {
-                        request.txSmsMessageDetails[i].txSmsAttributes.contentType = res2;
+                        request.txSmsMessageDetails[i].txSmsAttributes.contentType = byteValue;
                         request.txSmsMessageDetails[i].txSmsAttributes.contentTypeSpecified = true;
                     }
-                    short res3;
-                    if (short.TryParse(this._pricePoint, out res3) || this._includeEmptyParams)
+                    short shortValue;
+                    if (short.TryParse(this._pricePoint, out shortValue) || this._includeEmptyParams)
                     {
-                        request.txSmsMessageDetails[i].txSmsAttributes.pricePoint = res3;
+                        request.txSmsMessageDetails[i].txSmsAttributes.pricePoint = shortValue;
                         request.txSmsMessageDetails[i].txSmsAttributes.pricePointSpecified = true;
                     }
-                    if (byte.TryParse(this._receiptMethod, out res2) || this._includeEmptyParams)
+                    if (byte.TryParse(this._receiptMethod, out byteValue) || this._includeEmptyParams)
                     {
-                        request.txSmsMessageDetails[i].txSmsAttributes.receiptMethod = res2;
+                        request.txSmsMessageDetails[i].txSmsAttributes.receiptMethod = byteValue;
                         request.txSmsMessageDetails[i].txSmsAttributes.receiptMethodSpecified = true;
                     }
                     if (!string.IsNullOrEmpty(this._submitAt) || this._includeEmptyParams)
@@ -263,17 +263,17 @@ namespace ozDrvCybeRio
                     }
                 }
 
-                this.Error.Report(5696, "MSGID", sms.MessageId, "MSG", sms.Receiver + ";" + sms.MessageData);
-                // A null response falls through to the final return 1 without setting errorCode or
-                // errorMessage.
+                this.Error.Report(OzError.OZDRVCYBERIO_INFO_MSGSENDING, "MSGID", sms.MessageId, "MSG", sms.Receiver + ";" + sms.MessageData);
+                // A null response falls through to the final ProtocolError return without setting
+                // errorCode or errorMessage.
                 EmxSendSmsResponse response = ImplSmsSend.SendSmsText(request, this._sendUrl);
                 if (response != null)
                 {
                     if (response.txSmsMessageResult == null)
                     {
-                        errorMessage = this.Error.Report(5685);
+                        errorMessage = this.Error.Report(OzError.OZDRVCYBERIO_ERROR_NORESULT);
                         errorCode = OzError.OZDRVCYBERIO_ERROR_NORESULT;
-                        return 1;
+                        return (int)OzQueueItemResultCode.ProtocolError;
                     }
                     
                     // The first rejected part, else the first part, decides the result.
@@ -284,24 +284,24 @@ namespace ozDrvCybeRio
                     {
                         errorMessage = this.Error.Report(OzError.OZDRVCYBERIO_ERROR_NEGATIVERESULT, "MSGID", responseResult.status.value.ToString(), "MSG", responseResult.status.code + " " + responseResult.status.text);
                         errorCode = OzError.OZDRVCYBERIO_ERROR_NEGATIVERESULT;
-                        return 1;
+                        return (int)OzQueueItemResultCode.ProtocolError;
                     }
 
-                    this.Error.Report(5697, "MSGID", responseResult.status.value.ToString(), "MSG", responseResult.status.code + " " + responseResult.status.text);
+                    this.Error.Report(OzError.OZDRVCYBERIO_INFO_MSGSENDINGSUCCESS, "MSGID", responseResult.status.value.ToString(), "MSG", responseResult.status.code + " " + responseResult.status.text);
                     // The service's mtMessageId becomes the callback id, written with the
                     // invariant culture so the digits do not depend on the locale.
                     sms.CallbackId = responseResult.mtMessageId.ToString(CultureInfo.InvariantCulture);
-                    return 0;
+                    return (int)OzQueueItemResultCode.OK;
                 }
             }
             catch (Exception e)
             {
                 // Any exception, including a parse failure or a missing status, is turned into the
-                // sending error and the method returns 1.
+                // sending error and the method returns ProtocolError.
                 errorMessage = this.Error.Report(OzError.OZDRVCYBERIO_ERROR_ERRORWHILESENDING, "MSG", e.Message);
                 errorCode = OzError.OZDRVCYBERIO_ERROR_ERRORWHILESENDING;
             }
-            return 1;
+            return (int)OzQueueItemResultCode.ProtocolError;
         }
 
         /// <summary>

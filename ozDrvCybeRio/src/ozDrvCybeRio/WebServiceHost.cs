@@ -38,9 +38,9 @@ namespace ozDrvCybeRio
                 specUrl += "/";
                 i = specUrl.Length - 1;
             }
-            string s1 = specUrl.Substring(0, i + 1);
+            string baseUrl = specUrl.Substring(0, i + 1);
             endpointname = specUrl.Substring(i + 1);
-            baseAddress = new Uri(s1);
+            baseAddress = new Uri(baseUrl);
         }
 
         public void Start()
@@ -59,23 +59,21 @@ namespace ozDrvCybeRio
 
                 running = true;
 
-                Error.Report(5698, "MSG", url);
+                Error.Report(OzError.OZDRVCYBERIO_INFO_SERVICEHOSTSTARTED, "MSG", url);
             }
             catch (Exception ex)
             {
                 running = false;
                 host?.Abort();
-                Error.Report(5683, "MSG", ex.Message);
+                Error.Report(OzError.OZDRVCYBERIO_ERROR_ERRORSTARTINGSERVICEHOST, "MSG", ex.Message);
             }
         }
 
         private void HostWithServiceHost(Uri shBaseAddress)
         {
             host = new ServiceHost(impl, shBaseAddress);
-            BasicHttpBinding httpBinding = new BasicHttpBinding();
-            host.AddServiceEndpoint(intf, httpBinding, endpointname);
-            ServiceMetadataBehavior smBehavior = new ServiceMetadataBehavior { HttpGetEnabled = true };
-            host.Description.Behaviors.Add(smBehavior);
+            host.AddServiceEndpoint(intf, new BasicHttpBinding(), endpointname);
+            host.Description.Behaviors.Add(new ServiceMetadataBehavior { HttpGetEnabled = true });
 
             ServiceDebugBehavior debug = host.Description.Behaviors.Find<ServiceDebugBehavior>();
             if (debug == null)
@@ -106,11 +104,11 @@ namespace ozDrvCybeRio
                     host.Close();
                     running = false;
                 }
-                Error.Report(5699);
+                Error.Report(OzError.OZDRVCYBERIO_INFO_SERVICEHOSTSTOPPED);
             }
             catch (Exception ex)
             {
-                Error.Report(5684, "MSG", ex.Message);
+                Error.Report(OzError.OZDRVCYBERIO_ERROR_ERRORSTOPPINGSERVICEHOST, "MSG", ex.Message);
             }
         }
     }

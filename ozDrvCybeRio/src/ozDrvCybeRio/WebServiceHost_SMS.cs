@@ -33,7 +33,7 @@ namespace ozDrvCybeRio
             }
             catch (Exception e)
             {
-                Main.Instance.Error.Report(5686, "MSG", e.Message);
+                Main.Instance.Error.Report(OzError.OZDRVCYBERIO_ERROR_ERRORWHILERECEIVING, "MSG", e.Message);
             }
         }
     }
@@ -62,10 +62,10 @@ namespace ozDrvCybeRio
                 return;
             }
             url = specUrl;
-            int beg = specUrl.LastIndexOf('/');
-            string a = specUrl.Substring(0, beg + 1);
-            endpointname = specUrl.Substring(beg + 1);
-            baseAddress = new Uri(a);
+            int i = specUrl.LastIndexOf('/');
+            string baseUrl = specUrl.Substring(0, i + 1);
+            endpointname = specUrl.Substring(i + 1);
+            baseAddress = new Uri(baseUrl);
         }
 
         public void Start()
@@ -77,14 +77,14 @@ namespace ozDrvCybeRio
                 intf = typeof(SmsNotification);
                 HostWithServiceHost(baseAddress);
                 running = true;
-                Error.Report(5698, "MSG", url);
+                Error.Report(OzError.OZDRVCYBERIO_INFO_SERVICEHOSTSTARTED, "MSG", url);
             }
             catch (Exception ex)
             {
                 running = false;
                 if (host != null)
                     host.Abort();
-                Error.Report(5683, "MSG", ex.Message);
+                Error.Report(OzError.OZDRVCYBERIO_ERROR_ERRORSTARTINGSERVICEHOST, "MSG", ex.Message);
             }
         }
 
@@ -109,11 +109,11 @@ namespace ozDrvCybeRio
                     host.Close();
                     running = false;
                 }
-                Error.Report(5699);
+                Error.Report(OzError.OZDRVCYBERIO_INFO_SERVICEHOSTSTOPPED);
             }
             catch (Exception e)
             {
-                Error.Report(5684, "MSG", e.Message);
+                Error.Report(OzError.OZDRVCYBERIO_ERROR_ERRORSTOPPINGSERVICEHOST, "MSG", e.Message);
             }
         }
 
