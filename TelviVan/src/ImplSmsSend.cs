@@ -9,11 +9,11 @@ namespace telviVan
     {
         public static SendSmsService.sendSmsResponse SendSms(SendSmsService.sendSms sms, string url, SendSmsService.RequestSOAPHeader header, Main mainInstance)
         {
-            SendSmsService.SendSmsService service = new ImplSmsService();
+            ImplSmsService service = new ImplSmsService();
             service.Url = url;
             service.PreAuthenticate = true;
             service.header = header;
-            ((ImplSmsService)service).MainInstance = mainInstance;
+            service.MainInstance = mainInstance;
             return service.sendSms(sms);
         }
     }
@@ -69,8 +69,7 @@ namespace telviVan
                     }
                     if (match.Success)
                     {
-                        string statusdescription = match.Groups[1].ToString();
-                        throw new System.Exception("SMSC returned the following error: " + statusdescription);
+                        throw new System.Exception("SMSC returned the following error: " + match.Groups[1].ToString());
                     }
                     throw new System.Exception("Internal Server Error returned by SMSC");
                 }

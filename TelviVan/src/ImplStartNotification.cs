@@ -9,21 +9,21 @@ namespace telviVan
     {
         public static SmsNotificationManagerService.startSmsNotificationResponse SendStartNotification(SmsNotificationManagerService.startSmsNotification notification, string url, SendSmsService.RequestSOAPHeader header, Main mainInstance)
         {
-            SmsNotificationManagerService.SmsNotificationManagerService service = new ImplStartNotificationService();
+            ImplStartNotificationService service = new ImplStartNotificationService();
             service.Url = url;
             service.header = header;
             service.PreAuthenticate = true;
-            ((ImplStartNotificationService)service).MainInstance = mainInstance;
+            service.MainInstance = mainInstance;
             return service.startSmsNotification(notification);
         }
 
         public static SmsNotificationManagerService.stopSmsNotificationResponse SendStopNotification(SmsNotificationManagerService.stopSmsNotification notification, string url, SendSmsService.RequestSOAPHeader header, Main mainInstance)
         {
-            SmsNotificationManagerService.SmsNotificationManagerService service = new ImplStartNotificationService();
+            ImplStartNotificationService service = new ImplStartNotificationService();
             service.Url = url;
             service.header = header;
             service.PreAuthenticate = true;
-            ((ImplStartNotificationService)service).MainInstance = mainInstance;
+            service.MainInstance = mainInstance;
             return service.stopSmsNotification(notification);
         }
     }
@@ -72,8 +72,7 @@ namespace telviVan
                     System.Text.RegularExpressions.Match match = System.Text.RegularExpressions.Regex.Match(content, "<faultstring>(.*)</faultstring>");
                     if (match.Success)
                     {
-                        string statusdescription = match.Groups[1].ToString();
-                        throw new System.Exception("SMSC returned the following error: " + statusdescription);
+                        throw new System.Exception("SMSC returned the following error: " + match.Groups[1].ToString());
                     }
                     throw new System.Exception("Internal Server Error returned by SMSC");
                 }

@@ -232,17 +232,17 @@ namespace TelviVan
                 sms.MessageId = ToIntID(sms.MessageId);
                 sms.CallbackId = sms.MessageId;
 
-				SendSmsService.sendSms notification = new SendSmsService.sendSms();
-				notification.addresses = new string[] { String.Format("tel:{0}", sms.Receiver) };
-				notification.message = sms.MessageData;
+				SendSmsService.sendSms request = new SendSmsService.sendSms();
+				request.addresses = new string[] { String.Format("tel:{0}", sms.Receiver) };
+				request.message = sms.MessageData;
 				
 				if (_useUserSenderName)
 				{
-					notification.senderName = sms.Username;
+					request.senderName = sms.Username;
 				}
 				else if (!string.IsNullOrEmpty(_senderName))
 				{
-					notification.senderName = _senderName;
+					request.senderName = _senderName;
 				}
                 if (_appendChargingInformation)
                 {
@@ -250,7 +250,7 @@ namespace TelviVan
                     {
                         errorMessage = Error.Report(5708);//Appendchargingoption on, but no description provided.
                         errorCode = 5708;
-                        return 1;
+                        return (int)OzQueueItemResultCode.ProtocolError;
                     }
                     SendSmsService.ChargingInformation charging = new SendSmsService.ChargingInformation();
                     charging.description = _description;
@@ -258,7 +258,7 @@ namespace TelviVan
                     charging.amountSpecified = (_amount > 0);
                     charging.code = _code;
                     charging.currency = _currency;
-                    notification.charging = charging;
+                    request.charging = charging;
                 }
 
                 if (_requestDeliveryReport)
@@ -267,7 +267,7 @@ namespace TelviVan
                     reference.correlator = sms.MessageId;
                     reference.endpoint = _receiveNotificationUrl;
                     reference.interfaceName = "SmsNotification";
-                    notification.receiptRequest = reference;
+                    request.receiptRequest = reference;
                 }
 
                 string timeStamp = TimeStamp;
@@ -280,7 +280,7 @@ namespace TelviVan
                 header.FA = String.IsNullOrEmpty(_paymentAddress) ? String.Format("tel:{0}", sms.Receiver) : String.Format("tel:{0}", _paymentAddress);
                 header.linkid = _linkId;
 
-                SendSmsService.sendSmsResponse result = ImplSmsSend.SendSms(notification, _sendUrl, header, this);
+                SendSmsService.sendSmsResponse result = ImplSmsSend.SendSms(request, _sendUrl, header, this);
                 if (result != null)
                 {
                     if (!String.IsNullOrEmpty(result.result))
@@ -288,27 +288,27 @@ namespace TelviVan
 						sms.TagOptional = result.result;
                         errorMessage = Error.Report(5733, "MSG", result.result);
                         errorCode = 5733;
-                        return 0; //Ok
+                        return (int)OzQueueItemResultCode.OK; //Ok
                     }
                     else
                     {
 						errorMessage = Error.Report(5709, "MSG", "Unknown error has occured.");
                         errorCode = 5709;
-                        return 1; //try later, because result is unknown
+                        return (int)OzQueueItemResultCode.ProtocolError; //try later, because result is unknown
                     }
                 }
                 else
                 {
                     errorMessage = Error.Report(5709, "MSG", "Empty response received from server.");
                     errorCode = 5709;
-                    return 1; //try later
+                    return (int)OzQueueItemResultCode.ProtocolError; //try later
                 }
             }
             catch (Exception e)
             {
                 errorMessage = Error.Report(5709, "MSG", e.Message);
                 errorCode = 5709;
-                return 1; //try later
+                return (int)OzQueueItemResultCode.ProtocolError; //try later
             }
         }
         

@@ -279,17 +279,17 @@ namespace TelviVan
 				sms.MessageId = ToIntID(sms.MessageId);
 				sms.CallbackId = sms.MessageId;
 
-				sendSms sendsmsobj = new sendSms();
-				sendsmsobj.addresses = new string[] { string.Format("tel:{0}", sms.Receiver) };
-				sendsmsobj.message = sms.MessageData;
+				sendSms request = new sendSms();
+				request.addresses = new string[] { string.Format("tel:{0}", sms.Receiver) };
+				request.message = sms.MessageData;
 
 				if (_useUserSenderName)
 				{
-					sendsmsobj.senderName = sms.Username;
+					request.senderName = sms.Username;
 				}
 				else if (!String.IsNullOrEmpty(_senderName))
 				{
-					sendsmsobj.senderName = _senderName;
+					request.senderName = _senderName;
 				}
 
 				if (_appendChargingInformation)
@@ -308,7 +308,7 @@ namespace TelviVan
 					chargingInformation.code = _code;
 					chargingInformation.currency = _currency;
 
-					sendsmsobj.charging = chargingInformation;
+					request.charging = chargingInformation;
 				}
 
 				if (_requestDeliveryReport)
@@ -318,30 +318,30 @@ namespace TelviVan
 					deliveryNotificationReference.endpoint = _receiveNotificationUrl;
 					deliveryNotificationReference.interfaceName = "SmsNotification";
 
-					sendsmsobj.receiptRequest = deliveryNotificationReference;
+					request.receiptRequest = deliveryNotificationReference;
 				}
 
 				string timeStamp = TimeStamp;
 
-				telviVan.SendSmsService.RequestSOAPHeader header1 = new telviVan.SendSmsService.RequestSOAPHeader();
-				header1.spId = _spId;
-				header1.spPassword = CalculateMd5Hash(_spId + _spPassword + timeStamp);
-				header1.serviceId = _serviceId;
-				header1.timeStamp = timeStamp;
+				telviVan.SendSmsService.RequestSOAPHeader header = new telviVan.SendSmsService.RequestSOAPHeader();
+				header.spId = _spId;
+				header.spPassword = CalculateMd5Hash(_spId + _spPassword + timeStamp);
+				header.serviceId = _serviceId;
+				header.timeStamp = timeStamp;
 
-				header1.OA = string.IsNullOrEmpty(_serviceSubscriptionAddress) ? string.Format("tel:{0}", sms.Receiver) : string.Format("tel:{0}", _serviceSubscriptionAddress);
-				header1.FA = string.IsNullOrEmpty(_paymentAddress) ? string.Format("tel:{0}", sms.Receiver) : string.Format("tel:{0}", _paymentAddress);
-				header1.linkid = _linkId;
+				header.OA = string.IsNullOrEmpty(_serviceSubscriptionAddress) ? string.Format("tel:{0}", sms.Receiver) : string.Format("tel:{0}", _serviceSubscriptionAddress);
+				header.FA = string.IsNullOrEmpty(_paymentAddress) ? string.Format("tel:{0}", sms.Receiver) : string.Format("tel:{0}", _paymentAddress);
+				header.linkid = _linkId;
 
 				//Do the actual send
-				sendSmsResponse sendsmsresponse = telviVan.ImplSmsSend.SendSms(sendsmsobj, _sendUrl, header1, this);
+				sendSmsResponse response = telviVan.ImplSmsSend.SendSms(request, _sendUrl, header, this);
 
-				if (sendsmsresponse != null)
+				if (response != null)
 				{
-					if (!String.IsNullOrEmpty(sendsmsresponse.result))
+					if (!String.IsNullOrEmpty(response.result))
 					{
-						sms.TagOptional = sendsmsresponse.result;
-						errorMessage = Error.Report(5733, "MSG", sendsmsresponse.result);
+						sms.TagOptional = response.result;
+						errorMessage = Error.Report(5733, "MSG", response.result);
 						errorCode = 5733;
 
 						return (int)OzQueueItemResultCode.OK;
@@ -525,14 +525,10 @@ namespace TelviVan
 		private string ToIntID(string strMessageID)
 		{
 			string strRet = "";
-			char ch, cn;
 			foreach (char c in strMessageID)
 			{
-				// hex char
-				ch = c;
-				// decimal char
-				cn = (char)((int)ch % 10);
-				strRet += (int)cn;
+				// decimal digit
+				strRet += c % 10;
 			}
 			// leading should not be zero
 			if ((strRet.Length > 0) && strRet[0] == '0') strRet = "1" + strRet.Substring(1);

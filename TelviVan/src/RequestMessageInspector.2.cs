@@ -41,8 +41,8 @@ namespace telviVan
                 {
                     if (request.Headers[i].Name.ToLower().Equals("linkid"))
                     {
-                        string s = request.Headers.GetHeader<string>(i);
-                        MainInstance.SetLinkId(s);
+                        string linkId = request.Headers.GetHeader<string>(i);
+                        MainInstance.SetLinkId(linkId);
                         break;
                     }
                     else if (request.Headers[i].Name.Equals("NotifySOAPHeader"))
@@ -61,9 +61,8 @@ namespace telviVan
                     }
                 }
             }
-            catch (System.Exception e)
+            catch (System.Exception)
             {
-                string errorMessage = e.Message;
             }
             return null;
         }

@@ -40,8 +40,7 @@ namespace telviVan
 				{
 					if (request.Headers[i].Name.ToLower().Equals("linkid"))
 					{
-						string linkId = request.Headers.GetHeader<string>(i);
-						MainInstance.SetLinkId(linkId);
+						MainInstance.SetLinkId(request.Headers.GetHeader<string>(i));
 						break;
 					}
 					else if (request.Headers[i].Name.Equals("NotifySOAPHeader"))
@@ -52,8 +51,7 @@ namespace telviVan
 						{
 							if (reader.LocalName.Equals("linkid"))
 							{
-								string id = reader.ReadElementContentAsString();
-								MainInstance.SetLinkId(id);
+								MainInstance.SetLinkId(reader.ReadElementContentAsString());
 
 								break;
 							}
@@ -63,9 +61,8 @@ namespace telviVan
 					}
 				}
 			}
-			catch (System.Exception ex)
+			catch (System.Exception)
 			{
-				string msg = ex.Message;
 			}
 
 			return null;

@@ -39,8 +39,7 @@ namespace telviVan
 				{
 					foreach (EndpointDispatcher epDispatcher in cDispatcher.Endpoints)
 					{
-						RequestMessageInspector messageInspector = new RequestMessageInspector(this.MainInstance);
-						epDispatcher.DispatchRuntime.MessageInspectors.Add(messageInspector);
+						epDispatcher.DispatchRuntime.MessageInspectors.Add(new RequestMessageInspector(this.MainInstance));
 					}
 				}
 			}
