@@ -60,7 +60,7 @@ namespace ozDrvSunrise
         private bool forceWait;
         private int forceWaitSeconds;
         private object objectLock;
-        private int subbmittedMessages;
+        private int submittedMessages;
         private DateTime lastSent;
         private string smAdditionalParameters;
 
@@ -110,7 +110,7 @@ namespace ozDrvSunrise
                 // The event starts signalled, so nothing is blocked until throttling resets it.
                 this.waitEvent = new ManualResetEvent(true);
                 this.objectLock = new object();
-                this.subbmittedMessages = 0;
+                this.submittedMessages = 0;
             }
         }
 
@@ -282,7 +282,7 @@ namespace ozDrvSunrise
         {
             // Throttling applies only after at least one message has gone out since the counter
             // was last cleared. The very first message is never delayed.
-            if (this.forceWait && this.subbmittedMessages > 0)
+            if (this.forceWait && this.submittedMessages > 0)
             {
                 this.SetEventLock(this.forceWaitSeconds);
             }
@@ -293,7 +293,7 @@ namespace ozDrvSunrise
                 // reads a matching pair.
                 lock (this.objectLock)
                 {
-                    this.subbmittedMessages++;
+                    this.submittedMessages++;
                     this.lastSent = DateTime.Now;
                 }
             }
@@ -447,7 +447,7 @@ namespace ozDrvSunrise
             // lastSent, which the following message is measured against.
             lock (this.objectLock)
             {
-                this.subbmittedMessages = 0;
+                this.submittedMessages = 0;
             }
 
             this.waitEvent.Set();

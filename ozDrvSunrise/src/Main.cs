@@ -81,7 +81,7 @@ namespace ozDrvSunrise
                 Instances = Instances ?? new Dictionary<string, Main>();
                 waitEvent = new System.Threading.ManualResetEvent(true);
                 objectLock = new object();
-                subbmittedMessages = 0;
+                submittedMessages = 0;
             }
         }
 
@@ -94,114 +94,114 @@ namespace ozDrvSunrise
         ///
         public override void OnConfigure(ozHashtable settings, System.Text.StringBuilder error)
         {
-            var codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "UsernameHTTP", settings, "username", error);
-            userName = codentifier.GetStringParamValue;
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "PasswordHTTP", settings, "password", error);
-            password = codentifier.GetStringParamValue;
+            var prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "UsernameHTTP", settings, "username", error);
+            userName = prop.GetStringParamValue;
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "PasswordHTTP", settings, "password", error);
+            password = prop.GetStringParamValue;
             if (string.IsNullOrEmpty(userName) || string.IsNullOrEmpty(password))
             {
                 myError.Report(5519);
             }
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "SubmitURL", settings,
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "SubmitURL", settings,
                                                             "https://api01.sunrise.ch/PUBLIC_MAIN_SmsLink_0_1v0_WS/SendSmsBinding", error);
-            sendUrl = codentifier.GetStringParamValue;
+            sendUrl = prop.GetStringParamValue;
 
             //Receive Message section
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "ReceiveMessageUrl", settings, "http://0.0.0.0:2500/notifySmsReception",
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "ReceiveMessageUrl", settings, "http://0.0.0.0:2500/notifySmsReception",
                                                             error);
-            receiveMessageUrl = codentifier.GetStringParamValue;
+            receiveMessageUrl = prop.GetStringParamValue;
 
             //Receive Notification Section
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "ReceiveNotificationUrl", settings,
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "ReceiveNotificationUrl", settings,
                                                             "http://0.0.0.0:2501/notifySmsDeliveryReceipt", error);
-            receiveNotificationUrl = codentifier.GetStringParamValue;
+            receiveNotificationUrl = prop.GetStringParamValue;
 
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "PHONENUMBER", settings, "+441234567",
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "PHONENUMBER", settings, "+441234567",
                                                             error);
-            senderID = codentifier.GetStringParamValue;
+            senderID = prop.GetStringParamValue;
 
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tCollerator", settings, "Correlator",
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tCollerator", settings, "Correlator",
                                                             error);
-            correlator = codentifier.GetStringParamValue;
+            correlator = prop.GetStringParamValue;
 
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tDescription", settings, null, error);
-            chDescription = codentifier.GetStringParamValue;
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tDescription", settings, null, error);
+            chDescription = prop.GetStringParamValue;
 
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tAmount", settings, null, error);
-            chAmount = codentifier.GetStringParamValue;
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tAmount", settings, null, error);
+            chAmount = prop.GetStringParamValue;
 
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tCode", settings, null, error);
-            chCode = codentifier.GetStringParamValue;
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tCode", settings, null, error);
+            chCode = prop.GetStringParamValue;
 
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tSourceAddrTon", settings, null, error);
-            smSourceAddrTon = codentifier.GetStringParamValue;
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tSourceAddrTon", settings, null, error);
+            smSourceAddrTon = prop.GetStringParamValue;
 
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tSourceAddrNpi", settings, null, error);
-            smSourceAddrNpi = codentifier.GetStringParamValue;
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tSourceAddrNpi", settings, null, error);
+            smSourceAddrNpi = prop.GetStringParamValue;
 
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tDestAddrTon", settings, null, error);
-            smDestAddrTon = codentifier.GetStringParamValue;
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tDestAddrTon", settings, null, error);
+            smDestAddrTon = prop.GetStringParamValue;
 
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tDestAddrNpi", settings, null, error);
-            smDestAddrNpi = codentifier.GetStringParamValue;
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tDestAddrNpi", settings, null, error);
+            smDestAddrNpi = prop.GetStringParamValue;
 
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tEsmClass", settings, null, error);
-            smEsmClass = codentifier.GetStringParamValue;
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tEsmClass", settings, null, error);
+            smEsmClass = prop.GetStringParamValue;
 
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tProtocolId", settings, null, error);
-            smProtocolId = codentifier.GetStringParamValue;
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tProtocolId", settings, null, error);
+            smProtocolId = prop.GetStringParamValue;
 
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tPriorityFlag", settings, null, error);
-            smPriorityFlag = codentifier.GetStringParamValue;
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tPriorityFlag", settings, null, error);
+            smPriorityFlag = prop.GetStringParamValue;
 
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tScheduleDeliveryTime", settings, null, error);
-            smScheduleDeliveryTime = codentifier.GetStringParamValue;
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tScheduleDeliveryTime", settings, null, error);
+            smScheduleDeliveryTime = prop.GetStringParamValue;
 
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tDataCoding", settings, null, error);
-            smDataCoding = codentifier.GetStringParamValue;
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tDataCoding", settings, null, error);
+            smDataCoding = prop.GetStringParamValue;
 
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tSmDefaultMsgId", settings, null, error);
-            smSmDefaultMsgId = codentifier.GetStringParamValue;
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tSmDefaultMsgId", settings, null, error);
+            smSmDefaultMsgId = prop.GetStringParamValue;
 
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tReceiptedMessageId", settings, null, error);
-            smReceiptedMessageId = codentifier.GetBoolParamValue;
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tReceiptedMessageId", settings, null, error);
+            smReceiptedMessageId = prop.GetBoolParamValue;
 
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tServiceType", settings, null, error);
-            smServiceType = codentifier.GetStringParamValue;
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tServiceType", settings, null, error);
+            smServiceType = prop.GetStringParamValue;
 
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tValidityPeriod", settings, null, error);
-            smValidityPeriod = codentifier.GetStringParamValue;
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tValidityPeriod", settings, null, error);
+            smValidityPeriod = prop.GetStringParamValue;
 
-            codentifier = OzValueValidator.CheckValueOnOffOff(SmsServer.Logwriter, "IncludeSmppParameters", settings, error);
-            includeSmppParameters = codentifier.GetBoolParamValue;
+            prop = OzValueValidator.CheckValueOnOffOff(SmsServer.Logwriter, "IncludeSmppParameters", settings, error);
+            includeSmppParameters = prop.GetBoolParamValue;
 
-            codentifier = OzValueValidator.CheckValueOnOffOff(SmsServer.Logwriter, "RequestDeliveryReports", settings, error);
-            requestDeliveryReport = codentifier.GetBoolParamValue;
+            prop = OzValueValidator.CheckValueOnOffOff(SmsServer.Logwriter, "RequestDeliveryReports", settings, error);
+            requestDeliveryReport = prop.GetBoolParamValue;
 
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tAdditionalSmppParameters", settings, null, error);
-            smAdditionalParameters = codentifier.GetStringParamValue;
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tAdditionalSmppParameters", settings, null, error);
+            smAdditionalParameters = prop.GetStringParamValue;
 
-            codentifier = OzValueValidator.CheckValueOnOffOff(SmsServer.Logwriter, "IDOVERRIDE", settings, error);
-            senderIdOverride = codentifier.GetBoolParamValue;
+            prop = OzValueValidator.CheckValueOnOffOff(SmsServer.Logwriter, "IDOVERRIDE", settings, error);
+            senderIdOverride = prop.GetBoolParamValue;
 
-            codentifier = OzValueValidator.CheckValueOnOffOff(SmsServer.Logwriter, "tForceWait", settings, error);
-            forceWait = codentifier.GetBoolParamValue;
+            prop = OzValueValidator.CheckValueOnOffOff(SmsServer.Logwriter, "tForceWait", settings, error);
+            forceWait = prop.GetBoolParamValue;
 
-            codentifier = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tForceWaitSeconds", settings, null, error);
-            forceWaitSeconds = codentifier.GetInt32ParamValue;
+            prop = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tForceWaitSeconds", settings, null, error);
+            forceWaitSeconds = prop.GetInt32ParamValue;
 
             receiveMessageHost.SetBaseaddress(receiveMessageUrl);
             receiveNotificationHost.SetBaseaddress(receiveNotificationUrl);
 
-            var instances = new List<string>
+            var keys = new List<string>
                             {
                                 userName,
                                 SmsServer.PhoneNum,
                                 Regex.Replace(SmsServer.PhoneNum, "^[0-9]", "")
                             };
-            foreach (var ins in instances.Where(key => !Instances.ContainsKey(key)))
+            foreach (var key in keys.Where(key => !Instances.ContainsKey(key)))
             {
-                Instances.Add(ins, this);
+                Instances.Add(key, this);
             }
 
             base.OnConfigure(settings, error);
@@ -252,7 +252,7 @@ namespace ozDrvSunrise
         /// <returns>1 on error, 0 on success</returns>
         public override int OnSubmit(OzConnectionSMS env, ref int errorCode, ref string errorMessage)
         {
-            if (forceWait && subbmittedMessages > 0)
+            if (forceWait && submittedMessages > 0)
             {
                 SetEventLock(forceWaitSeconds);
             }
@@ -261,7 +261,7 @@ namespace ozDrvSunrise
             {
                 lock (objectLock)
                 {
-                    subbmittedMessages++;
+                    submittedMessages++;
                     lastSent = DateTime.Now;
                 }
             }
@@ -328,26 +328,26 @@ namespace ozDrvSunrise
 
             if (!includeSmppParameters)
             {
-                parameters.RemoveAll(new Predicate<SmppParam>((item) => { return string.IsNullOrEmpty(item.@string); }));
+                parameters.RemoveAll(item => string.IsNullOrEmpty(item.@string));
             }
             try
             {
-                var reponse = ImplSmsSend.sendSms(this, userName, password, sendUrl, recipients, senderStr, ci, messageText, correlator, requestDeliveryReport, parameters.ToArray())[0];
-                if (reponse.messageInfo[0].submitResult == "OK")
+                var result = ImplSmsSend.sendSms(this, userName, password, sendUrl, recipients, senderStr, ci, messageText, correlator, requestDeliveryReport, parameters.ToArray())[0];
+                if (result.messageInfo[0].submitResult == "OK")
                 {
-                    myError.Report(5527, "MSGID", env.MessageId, "MSG", reponse.messageInfo[0].submitResultDesc);
-                    return 0;
+                    myError.Report(5527, "MSGID", env.MessageId, "MSG", result.messageInfo[0].submitResultDesc);
+                    return (int)OzQueueItemResultCode.OK;
                 }
-                errorMessage = myError.Report(5528, "MSGID", env.MessageId, "MSG", reponse.messageInfo[0].submitResultDesc);
+                errorMessage = myError.Report(5528, "MSGID", env.MessageId, "MSG", result.messageInfo[0].submitResultDesc);
                 errorCode = 5528;
-                return 1;
+                return (int)OzQueueItemResultCode.ProtocolError;
             }
             catch (Exception ex)
             {
                 myError.Report(5506, "MSGID", env.MessageId, "MSG", ex.Message);
                 errorMessage = ex.Message;
                 errorCode = 5506;
-                return 1;
+                return (int)OzQueueItemResultCode.ProtocolError;
             }
         }
 
@@ -364,7 +364,7 @@ namespace ozDrvSunrise
             lock (objectLock)
             {
 
-                subbmittedMessages = 0;
+                submittedMessages = 0;
             }
 
             waitEvent.Set();
@@ -408,7 +408,7 @@ namespace ozDrvSunrise
         private bool forceWait;
         private int forceWaitSeconds;
         private object objectLock;
-        private int subbmittedMessages;
+        private int submittedMessages;
         private DateTime lastSent;
 
         public static Main Instance;
