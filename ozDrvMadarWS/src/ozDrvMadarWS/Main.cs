@@ -7,7 +7,7 @@ namespace ozDrvMadarWS
 {
     public class Main : OzConnectionEventsImpl
     {
-        private OzDrvMadarWsConfigForm form1;
+        private OzDrvMadarWsConfigForm configForm;
         private OzError myError;
         private string targetUrl;
         private string username;
@@ -21,11 +21,11 @@ namespace ozDrvMadarWS
         public override System.Windows.Forms.Form OnGetConfigformControl()
         {
             // The config form is made once and reused on later calls.
-            if (form1 == null)
+            if (configForm == null)
             {
-                form1 = new OzDrvMadarWsConfigForm();
+                configForm = new OzDrvMadarWsConfigForm();
             }
-            return form1;
+            return configForm;
         }
 
         public override string OnGetConfigFormControlName()
@@ -92,19 +92,19 @@ namespace ozDrvMadarWS
                 // and Logoff depend on. Returns 1 when connected and 0 when not.
                 if (SMSService.Login(username, password, ref sk, ref fn, ref uid))
                 {
-                    myError.Report(4705, "SK", sk, "FN", fn, "UID", uid.ToString());
+                    myError.Report(OzError.OZDRVMADARWS_INFO_CONNECTED, "SK", sk, "FN", fn, "UID", uid.ToString());
                     return 1;
                 }
                 else
                 {
-                    myError.Report(4701, "MSG", "Login function returned false. This reason could be an invalid username or password.");
+                    myError.Report(OzError.OZDRVMADARWS_ERROR_LOGINFAILED, "MSG", "Login function returned false. This reason could be an invalid username or password.");
                     return 0;
 
                 }
             }
             catch (System.Exception ex)
             {
-                myError.Report(4701, "MSG", ex.Message);
+                myError.Report(OzError.OZDRVMADARWS_ERROR_LOGINFAILED, "MSG", ex.Message);
                 return 0;
             }
         }
@@ -138,13 +138,13 @@ namespace ozDrvMadarWS
                 // from Login must be present, so this runs only after a successful connect.
                 if (SMSService.SendSMSToPhones(env.Receiver, env.MessageData, env.Sender, "", "", 1, sk))
                 {
-                    return 0;
+                    return (int)OzQueueItemResultCode.OK;
                 }
                 else
                 {
-                    errorCode = 4702;
-                    errorMessage = myError.GetMessage(4702, "MSG", "SendSMSToPhones function returned a 'false' response.");
-                    return 1;
+                    errorCode = OzError.OZDRVMADARWS_ERROR_SENDFAILED;
+                    errorMessage = myError.GetMessage(OzError.OZDRVMADARWS_ERROR_SENDFAILED, "MSG", "SendSMSToPhones function returned a 'false' response.");
+                    return (int)OzQueueItemResultCode.ProtocolError;
 
                 }
             }
@@ -153,9 +153,9 @@ namespace ozDrvMadarWS
                 // An exception, unlike a false reply, also asks the server to drop the connection,
                 // so a fresh connect logs in again and gets a new session key.
                 SmsServer.RequestDisconnection();
-                errorCode = 4702;
-                errorMessage = myError.GetMessage(4702, "MSG", ex.Message);
-                return 1;
+                errorCode = OzError.OZDRVMADARWS_ERROR_SENDFAILED;
+                errorMessage = myError.GetMessage(OzError.OZDRVMADARWS_ERROR_SENDFAILED, "MSG", ex.Message);
+                return (int)OzQueueItemResultCode.ProtocolError;
             }
 
         }
