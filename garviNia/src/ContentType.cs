@@ -22,12 +22,12 @@ namespace garviNia
         public static System.Collections.ICollection GetValues()
         {
             System.Type type = typeof(ContentType);
-            System.Reflection.FieldInfo[] properties = type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
+            System.Reflection.FieldInfo[] fields = type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
             System.Collections.Generic.List<String> values = new System.Collections.Generic.List<String>();
-            foreach (System.Reflection.FieldInfo prop in properties)
+            foreach (System.Reflection.FieldInfo field in fields)
             {
-                ContentType tmpl = (ContentType)type.GetField(prop.Name).GetValue(null);
-                values.Add(tmpl.Value);
+                ContentType contentType = (ContentType)type.GetField(field.Name).GetValue(null);
+                values.Add(contentType.Value);
             }
             return values;
         }

@@ -161,16 +161,14 @@ namespace garviNia
             _listenUrl = param.GetStringParamValue;
 
             // Select template paraméter - Selected template
-            ArrayList templates = new ArrayList(Template.GetValues());
             param = OzValueValidator.CheckValue(SmsServer.Logwriter, "tSelectedTemplate", settings,
-            templates, "None", true, false, false,
+            new ArrayList(Template.GetValues()), "None", true, false, false,
             OzValueValidator.ValueCheckGeneral, false, error);
             CurrentTemplate = Template.Parse(param.GetStringParamValue);
 
             // Authentication method paraméter - Selected authentication type
-            ArrayList authenticationTypes = new ArrayList(AuthenticationType.GetValues());
             param = OzValueValidator.CheckValue(SmsServer.Logwriter, "tAuthMethod", settings,
-            authenticationTypes, "None", true, false, false,
+            new ArrayList(AuthenticationType.GetValues()), "None", true, false, false,
             OzValueValidator.ValueCheckGeneral, false, error);
             _authenticationType = param.GetStringParamValue;
 
@@ -285,13 +283,10 @@ namespace garviNia
             error);
             OutgoingRequest = param.GetStringParamValue;
 
-            // String list of actual parameters
-            string parameterMapping = string.Empty;
-
             // Dinamic mapping list paraméter - described parameters with the syntax NAME = VALUE
             param = OzValueValidator.CheckValueOptDef(SmsServer.Logwriter, "tParameterMapping",
             settings, "", error);
-            parameterMapping = param.GetStringParamValue;
+            string parameterMapping = param.GetStringParamValue;
 
             // Process the string and create the database
             FillParameterMapping(parameterMapping);
@@ -317,13 +312,13 @@ namespace garviNia
             // Validation
             if (CurrentTemplate == Template.None)
             {
-                Error.Report(5581);
+                Error.Report(OzError.GARVINIASP_WARN_NONESCHEMASELECTED);
             }
             if (_authenticationType == AuthenticationType.Basic.Value)
             {
                 if (string.IsNullOrEmpty(_userName) || string.IsNullOrEmpty(_password))
                 {
-                    Error.Report(5582);
+                    Error.Report(OzError.GARVINIASP_WARN_BASICAUTHNOCREDENTIAL);
                 }
             }
             if (!string.IsNullOrEmpty(_proxy))
@@ -331,7 +326,7 @@ namespace garviNia
                 if (string.IsNullOrEmpty(_proxyUsername) || string.IsNullOrEmpty(_proxyPassword) ||
                 _proxyPort == 0)
                 {
-                    Error.Report(5583);
+                    Error.Report(OzError.GARVINIASP_WARN_PROXYNOCREDENTIAL);
                 }
             }
 
@@ -342,7 +337,7 @@ namespace garviNia
             }
             catch (Exception ex)
             {
-                Error.Report(5549, "MSG", ex.Message);
+                Error.Report(OzError.GARVINIASP_ERROR_HTTPHOSTCONFIG, "MSG", ex.Message);
             }
             _httpSender.Configure(this, _timeout);
 
@@ -385,7 +380,7 @@ namespace garviNia
             }
             catch (Exception ex)
             {
-                Error.Report(5553, "MSG", ex.Message);
+                Error.Report(OzError.GARVINIASP_ERROR_INVALIDMAPPING, "MSG", ex.Message);
             }
         }
 
@@ -400,11 +395,11 @@ namespace garviNia
             try
             {
                 _httpHost.Start();
-                Error.Report(5621, "MSG", _listenUrl);
+                Error.Report(OzError.GARVINIASP_INFO_LISTENERSTARTED, "MSG", _listenUrl);
             }
             catch (Exception ex)
             {
-                Error.Report(5541, "MSG", ex.Message);
+                Error.Report(OzError.GARVINIASP_ERROR_COULDNOTSTARTLISTENER, "MSG", ex.Message);
             }
 
             return base.OnConnect();
@@ -415,11 +410,11 @@ namespace garviNia
             try
             {
                 _httpHost.Stop();
-                Error.Report(5622);
+                Error.Report(OzError.GARVINIASP_INFO_LISTENERSTOPPED);
             }
             catch (Exception ex)
             {
-                Error.Report(5542, "MSG", ex.Message);
+                Error.Report(OzError.GARVINIASP_ERROR_COULDNOTSTOPLISTENER, "MSG", ex.Message);
             }
             base.OnDisconnect();
         }
@@ -446,10 +441,10 @@ namespace garviNia
         {
             if (CurrentTemplate == Template.None)
             {
-                errorMessage = Error.Report(5543);
-                errorCode = 5543;
+                errorMessage = Error.Report(OzError.GARVINIASP_ERROR_NONESCHEMASELECTED);
+                errorCode = OzError.GARVINIASP_ERROR_NONESCHEMASELECTED;
 
-                return 1;
+                return (int)OzQueueItemResultCode.ProtocolError;
             }
 
             #region Issue login request
@@ -458,7 +453,7 @@ namespace garviNia
             {
                 if (string.IsNullOrEmpty(_loginUrl))
                 {
-                    Error.Report(5551);
+                    Error.Report(OzError.GARVINIASP_ERROR_NOLOGINURL);
                 }
                 else if (string.IsNullOrEmpty(_sessionId)) // If we have not issued a login request
                 {
@@ -478,9 +473,9 @@ namespace garviNia
             string message = CreateRequestBody(sms, out contentType);
             if (string.IsNullOrEmpty(message))
             {
-                errorMessage = Error.Report(5546);
-                errorCode = 5546;
-                return 1;
+                errorMessage = Error.Report(OzError.GARVINIASP_ERROR_BODYPARSINGFAILED);
+                errorCode = OzError.GARVINIASP_ERROR_BODYPARSINGFAILED;
+                return (int)OzQueueItemResultCode.ProtocolError;
             }
 
             #endregion
@@ -494,29 +489,28 @@ namespace garviNia
 
             if (!string.IsNullOrEmpty(error))
             {
-                errorMessage = Error.Report(5544, "MSG", error);
-                errorCode = 5544;
-                return 1;
+                errorMessage = Error.Report(OzError.GARVINIASP_ERROR_ERRORWHILESENDING, "MSG", error);
+                errorCode = OzError.GARVINIASP_ERROR_ERRORWHILESENDING;
+                return (int)OzQueueItemResultCode.ProtocolError;
             }
 
             // Parse the response
             string parsedMessage;
-            var success = ParseResponseSuccess(response, out parsedMessage);
-            if (success)
+            if (ParseResponseSuccess(response, out parsedMessage))
             {
-                Error.Report(5623, "MSG", parsedMessage);
+                Error.Report(OzError.GARVINIASP_INFO_SENDINGSUCCESSFULL, "MSG", parsedMessage);
                 int idIndex = parsedMessage.IndexOf(", ID=");
                 sms.CallbackId = idIndex < 0 ? sms.MessageId : parsedMessage.Substring(idIndex + 5);
-                Error.Report(5623, "MSG", sms.CallbackId);
-                return 0;
+                Error.Report(OzError.GARVINIASP_INFO_SENDINGSUCCESSFULL, "MSG", sms.CallbackId);
+                return (int)OzQueueItemResultCode.OK;
             }
 
-            errorMessage = Error.Report(5545, "MSG", parsedMessage);
-            errorCode = 5545;
+            errorMessage = Error.Report(OzError.GARVINIASP_ERROR_PARSEORFAILERROR, "MSG", parsedMessage);
+            errorCode = OzError.GARVINIASP_ERROR_PARSEORFAILERROR;
 
             #endregion
 
-            return 1;
+            return (int)OzQueueItemResultCode.ProtocolError;
         }
 
         private void ContextReceived(object sender, HttpContext httpContext)
@@ -524,14 +518,13 @@ namespace garviNia
             string response;
             string body = _encodeIncoming ? System.Web.HttpUtility.HtmlDecode(httpContext.HttpBody) : httpContext.HttpBody;
             // Parse the response
-            bool success = ParseIncomingRequest(body, out response);
-            if (!success)
+            if (!ParseIncomingRequest(body, out response))
             {
-                Error.Report(5547, "MSG", response);
+                Error.Report(OzError.GARVINIASP_ERROR_INCOMINGPARSINGFAILED, "MSG", response);
                 return;
             }
 
-            Error.Report(5625, "MSG", response);
+            Error.Report(OzError.GARVINIASP_INFO_RECEIVED, "MSG", response);
         }
 
         #endregion Connection implementation
@@ -611,7 +604,7 @@ namespace garviNia
 
                     if (attach == null)
                     {
-                        Error.Report(5548);
+                        Error.Report(OzError.GARVINIASP_ERROR_NOMMSATTACHMENT);
                         contentType = null;
                         return null;
                     }
@@ -631,11 +624,11 @@ namespace garviNia
 
                     var serializer = new HttpTemplateSerializer<Infoblast_SendRequest>(SerializeType.AMPERSAND, _encodeOutgoing);
 
-                    string requestXml = serializer.Serialize(request);
+                    string requestBody = serializer.Serialize(request);
 
                     // Add response to multipart message
                     multipartMessage.Append(string.Format("Content-Type: {0}; charset=\"{1}\"\r\n\r\n", OutgoingRequest, "utf-8"))
-                                    .Append(requestXml).Append("\r\n")
+                                    .Append(requestBody).Append("\r\n")
                                     .Append(string.Format("--{0}\r\n", boundarySeparator));
 
                     // Add attachment part
@@ -687,7 +680,7 @@ namespace garviNia
 
                     if (string.IsNullOrEmpty(request.User.Username) || string.IsNullOrEmpty(request.User.Password))
                     {
-                        Error.Report(5552, "MSG", "Username or Password");
+                        Error.Report(OzError.GARVINIASP_ERROR_NOPARAMETER, "MSG", "Username or Password");
                         return null;
                     }
 
@@ -700,13 +693,11 @@ namespace garviNia
                     }
 
                     // Create request string
-                    string body = "InforuXML=" + message;
-
-                    return body;
+                    return "InforuXML=" + message;
                 }
                 catch (Exception ex)
                 {
-                    Error.Report(5554, "MSG", ex.Message);
+                    Error.Report(OzError.GARVINIASP_ERROR_ERRORWHILEBUILDING, "MSG", ex.Message);
                     return null;
                 }
             }
@@ -984,7 +975,7 @@ namespace garviNia
         {
             try
             {
-                Error.Report(5624, "MSG", _loginUrl);
+                Error.Report(OzError.GARVINIASP_INFO_ISSUEINGLOGIN, "MSG", _loginUrl);
                 // Infoblast method
                 if (CurrentTemplate == Template.InfoBlast)
                 {
@@ -998,25 +989,25 @@ namespace garviNia
 
                     string message = serializer.Serialize(request);
 
-                    string parseError;
+                    string sendError;
 
                     string response = _httpSender.SendRequest(_loginUrl, GetHttpMethod(),
                     "text/html", _authenticationType, _userName, _password,
                     _proxy, _proxyUsername,
-                    _proxyPassword, _proxyPort, _certFile, _certPass, _customHeaders, message, null, out parseError);
+                    _proxyPassword, _proxyPort, _certFile, _certPass, _customHeaders, message, null, out sendError);
 
                     if (!string.IsNullOrEmpty(response) && response.Contains("ok"))
                     {
-                        var desrialzer = new HttpTemplateSerializer<SessionId>(SerializeType.XML, true);
+                        var deserializer = new HttpTemplateSerializer<SessionId>(SerializeType.XML, true);
 
-                        SessionId sessionId = desrialzer.Deserialize(response);
+                        SessionId sessionId = deserializer.Deserialize(response);
                         return sessionId.sessionid;
                     }
                 }
             }
             catch (Exception ex)
             {
-                Error.Report(5550, "MSGID", _loginUrl, "MSG", ex.Message);
+                Error.Report(OzError.GARVINIASP_ERROR_ERRORWHILELOGIN, "MSGID", _loginUrl, "MSG", ex.Message);
             }
 
             return null;

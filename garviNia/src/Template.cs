@@ -22,11 +22,11 @@ namespace garviNia
         public static System.Collections.ICollection GetValues()
         {
             System.Type type = typeof(Template);
-            System.Reflection.FieldInfo[] properties = type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
+            System.Reflection.FieldInfo[] fields = type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
             System.Collections.Generic.List<String> values = new System.Collections.Generic.List<String>();
-            foreach (System.Reflection.FieldInfo prop in properties)
+            foreach (System.Reflection.FieldInfo field in fields)
             {
-                Template tmpl = (Template)type.GetField(prop.Name).GetValue(null);
+                Template tmpl = (Template)type.GetField(field.Name).GetValue(null);
                 values.Add(tmpl.Value);
             }
             return values;
@@ -39,10 +39,10 @@ namespace garviNia
         public static Template Parse(string str)
         {
             System.Type type = typeof(Template);
-            System.Reflection.FieldInfo[] properties = type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
-            foreach (System.Reflection.FieldInfo prop in properties)
+            System.Reflection.FieldInfo[] fields = type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
+            foreach (System.Reflection.FieldInfo field in fields)
             {
-                Template tmpl = (Template)type.GetField(prop.Name).GetValue(null);
+                Template tmpl = (Template)type.GetField(field.Name).GetValue(null);
                 if (tmpl.Value == str) return tmpl;
             }
             return new Template(str);

@@ -34,15 +34,15 @@ namespace garviNia.TemplateDir
         /// </summary>
         public void SetProperty(string propertyName, string propertyValue)
         {
-            PropertyInfo[] pModels = typeof(BezeqSendRequest).GetProperties();
+            PropertyInfo[] sections = typeof(BezeqSendRequest).GetProperties();
             try
             {
-                foreach (PropertyInfo pModel in pModels)
+                foreach (PropertyInfo section in sections)
                 {
-                    PropertyInfo pInfo = pModel.PropertyType.GetProperty(propertyName);
-                    if (pInfo != null)
+                    PropertyInfo property = section.PropertyType.GetProperty(propertyName);
+                    if (property != null)
                     {
-                        pInfo.SetValue(pModel.GetValue(this, null), propertyValue, null);
+                        property.SetValue(section.GetValue(this, null), propertyValue, null);
                         break; // do not set property of the same name twice if two or more contain it.
                     }
                 }
