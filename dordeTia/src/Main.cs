@@ -143,8 +143,8 @@ namespace dordeTia
             this.TargetUrlbin = valueprops.GetStringParamValue;
 
             //RequestMethod
-            ArrayList valrange2     = new ArrayList(new object[]{"Get", "Post"});
-            valueprops              = OzValueValidator.CheckValue(SmsServer.Logwriter, "RequestMethod", settings, valrange2, "Get", false, false, false, OzValueValidator.ValueCheckGeneral, false, error);
+            ArrayList methodRange   = new ArrayList(new object[]{"Get", "Post"});
+            valueprops              = OzValueValidator.CheckValue(SmsServer.Logwriter, "RequestMethod", settings, methodRange, "Get", false, false, false, OzValueValidator.ValueCheckGeneral, false, error);
             // The value is stored in lowercase. OnSubmit compares it against "post".
             this.RequestMethod      = valueprops.GetStringParamValue.ToLower();
 
@@ -157,9 +157,9 @@ namespace dordeTia
             this.Proxy              = valueprops.GetStringParamValue;
 
             //ProxyPort
-            ArrayList valrange3     = new ArrayList(new object[]{0, 65535});
+            ArrayList portRange     = new ArrayList(new object[]{0, 65535});
             // The port is limited to 0..65535 and defaults to 8080.
-            valueprops              = OzValueValidator.CheckValue(SmsServer.Logwriter, "ProxyPort", settings, valrange3, 8080, true, true, false, OzValueValidator.ValueCheckBypassInt32MinMax, true, error);
+            valueprops              = OzValueValidator.CheckValue(SmsServer.Logwriter, "ProxyPort", settings, portRange, 8080, true, true, false, OzValueValidator.ValueCheckBypassInt32MinMax, true, error);
             this.ProxyPort          = valueprops.GetInt32ParamValue;
 
             //ProxyUser
@@ -171,8 +171,8 @@ namespace dordeTia
             this.ProxyPassword      = valueprops.GetStringParamValue;
 
             //HTTPAuthorizationMethod
-            ArrayList valrange4     = new ArrayList(new object[]{"", "Basic", "Digest"});
-            valueprops              = OzValueValidator.CheckValue(SmsServer.Logwriter, "HTTPAuthorizationMethod", settings, valrange4, "", true, false, false, OzValueValidator.ValueCheckGeneral, false, error);
+            ArrayList authMethodRange = new ArrayList(new object[]{"", "Basic", "Digest"});
+            valueprops              = OzValueValidator.CheckValue(SmsServer.Logwriter, "HTTPAuthorizationMethod", settings, authMethodRange, "", true, false, false, OzValueValidator.ValueCheckGeneral, false, error);
             // The value is lowercased and any "none" is removed, so "None" and the empty string
             // both mean no authorization.
             this.HttpAuthorizationMethod= valueprops.GetStringParamValue.ToLower().Replace("none", "");
@@ -198,17 +198,17 @@ namespace dordeTia
             this.respFailed         = valueprops.GetStringParamValue;
 
             // Not neccessary with this driver
-            ArrayList valrange8     = new ArrayList(new object[] {0});
-            OzValueValidator.CheckValue(SmsServer.Logwriter, "PollInterval", settings, valrange8, 2, false, false, false, OzValueValidator.ValueCheckBypassInt32Greater, true, error);
+            ArrayList pollIntervalRange = new ArrayList(new object[] {0});
+            OzValueValidator.CheckValue(SmsServer.Logwriter, "PollInterval", settings, pollIntervalRange, 2, false, false, false, OzValueValidator.ValueCheckBypassInt32Greater, true, error);
             SmsServer.DeliveryReportRequest = false;
 
             //EncodingCharset
             // (HTTP body) payload de/encoding for 8-Bit encoded short messages
-            ArrayList valrange9     = OzCommonStrings.CharsetNames(OzCommonStrings.CharsetInfo.Encoder);
+            ArrayList charsetNames  = OzCommonStrings.CharsetNames(OzCommonStrings.CharsetInfo.Encoder);
             // The charset names are sorted so that the allowed-value list passed to the validator
             // is in alphabetical order.
-            valrange9.Sort();
-            valueprops              = OzValueValidator.CheckValue(SmsServer.Logwriter, "EncodingCharset", settings, valrange9, "utf-8", true, false, false, OzValueValidator.ValueCheckGeneral, false, error);
+            charsetNames.Sort();
+            valueprops              = OzValueValidator.CheckValue(SmsServer.Logwriter, "EncodingCharset", settings, charsetNames, "utf-8", true, false, false, OzValueValidator.ValueCheckGeneral, false, error);
             this.EncodingCharset    = valueprops.GetStringParamValue;
             // An unknown charset name falls back to UTF-8. The error is reported unless the name
             // was exactly "utf8".
@@ -217,7 +217,7 @@ namespace dordeTia
             catch {
                 if(EncodingCharset !=   "utf8")
                 {
-                    MyError.Report(4602, "ENCNAME", EncodingCharset);
+                    MyError.Report(OzError.ERROR_INVALID_ENCODING, "ENCNAME", EncodingCharset);
                 }
                 this.EncodingSelected = Encoding.UTF8;}
 
@@ -258,10 +258,10 @@ namespace dordeTia
             this.clientCertPass     = valueprops.GetStringParamValue;
 
             //SubmitTimeout
-            ArrayList valrange      = new ArrayList(new object[] { 3 });
+            ArrayList submitTimeoutRange = new ArrayList(new object[] { 3 });
             // The submit timeout is a whole number of seconds above 3 and defaults to 20. OnSubmit
             // multiplies it by 1000 for milliseconds.
-            valueprops              = OzValueValidator.CheckValue(SmsServer.Logwriter, "SubmitTimeout", settings, valrange, 20, true, false, false, OzValueValidator.ValueCheckBypassInt32Greater, true, error);
+            valueprops              = OzValueValidator.CheckValue(SmsServer.Logwriter, "SubmitTimeout", settings, submitTimeoutRange, 20, true, false, false, OzValueValidator.ValueCheckBypassInt32Greater, true, error);
             this.submitTimeOut      = valueprops.GetInt32ParamValue;
 
             //cbUseHTTP10
@@ -316,8 +316,8 @@ namespace dordeTia
         /// </summary>
         public override int OnSubmit(OzConnectionSMS env, ref int errorCode, ref string errorMessage)
         {
-            HttpWebRequest zstrHTTPWebRequest       = null;
-            HttpWebResponse zstrHTTPWebResp         = null;
+            HttpWebRequest request                  = null;
+            HttpWebResponse response                = null;
             string strResponse                      = "";
             string targeturl;
             StringBuilder requestParams             = new StringBuilder();
@@ -348,7 +348,7 @@ namespace dordeTia
 
             string httpPostContent = "";
             int result;
-            bool selectedCert = false;
+            bool responseReceived = false;
             try
             {
                 String address = targeturl;
@@ -356,71 +356,71 @@ namespace dordeTia
                 // body and every other value sends GET.
                 if (RequestMethod.ToLower() == "post")
                 {
-                    zstrHTTPWebRequest = (HttpWebRequest)WebRequest.Create(address);
+                    request = (HttpWebRequest)WebRequest.Create(address);
                     if (useHttpV10)
                     {
-                        zstrHTTPWebRequest.ProtocolVersion = HttpVersion.Version10;
-                        zstrHTTPWebRequest.SendChunked = false;
+                        request.ProtocolVersion = HttpVersion.Version10;
+                        request.SendChunked = false;
                     }
-                    zstrHTTPWebRequest.Method = RequestMethod.ToUpper();
-                    zstrHTTPWebRequest.ContentType = PostDataContentType;
-                    zstrHTTPWebRequest.ContentLength = requestParams.Length;
-                    zstrHTTPWebRequest.KeepAlive = false;
+                    request.Method = RequestMethod.ToUpper();
+                    request.ContentType = PostDataContentType;
+                    request.ContentLength = requestParams.Length;
+                    request.KeepAlive = false;
 
-                    Stream zstrStream = zstrHTTPWebRequest.GetRequestStream();
+                    Stream requestStream = request.GetRequestStream();
                     // The body is the substituted parameter string itself. The same text is kept
                     // in httpPostContent for the communication log.
                     byte[] postData = OzCommonStrings.StringToByteArray(requestParams.ToString());
-                    zstrStream.Write(postData, 0, postData.Length);
-                    zstrStream.Close();
+                    requestStream.Write(postData, 0, postData.Length);
+                    requestStream.Close();
                     httpPostContent = requestParams.ToString();
                 }
                 else
                 {
                     // The query is appended after "?". Empty parameters still leave a trailing
                     // "?".
-                    zstrHTTPWebRequest = (HttpWebRequest)(WebRequest.Create(address + "?" + requestParams));
+                    request = (HttpWebRequest)(WebRequest.Create(address + "?" + requestParams));
                     if (useHttpV10)
                     {
-                        zstrHTTPWebRequest.ProtocolVersion = HttpVersion.Version10;
-                        zstrHTTPWebRequest.SendChunked = false;
+                        request.ProtocolVersion = HttpVersion.Version10;
+                        request.SendChunked = false;
                     }
-                    zstrHTTPWebRequest.Method = RequestMethod.ToUpper();
-                    zstrHTTPWebRequest.KeepAlive = false;
-                    zstrHTTPWebRequest.ContentType = PostDataContentType;
+                    request.Method = RequestMethod.ToUpper();
+                    request.KeepAlive = false;
+                    request.ContentType = PostDataContentType;
                 }
 
                 // Intialize HTTP authorization/authentication
                 if (HttpAuthorizationMethod.ToLower() == "basic")
                 {
-                    SetBasicAuthHeader(zstrHTTPWebRequest);
+                    SetBasicAuthHeader(request);
                 }
-                zstrHTTPWebRequest.Timeout = submitTimeOut * 1000;
+                request.Timeout = submitTimeOut * 1000;
                 // A client certificate is attached only for https addresses when UseCert is on. An
                 // empty password loads the file without a password.
                 if (address.ToLowerInvariant().StartsWith("https:") == true && UseCert == true)
                 {
 
-                    X509Certificate2 myX509Cert = null;
+                    X509Certificate2 clientCert = null;
                     if (clientCertPass == "")
                     {
-                        myX509Cert = new X509Certificate2(CertFile);
+                        clientCert = new X509Certificate2(CertFile);
                     }
                     else
                     {
-                        myX509Cert = new X509Certificate2(CertFile, clientCertPass);
+                        clientCert = new X509Certificate2(CertFile, clientCertPass);
                     }
                     // Validate the server certificate
                     System.Net.ServicePointManager.ServerCertificateValidationCallback -= ValidateServerCertificate;
                     System.Net.ServicePointManager.ServerCertificateValidationCallback += ValidateServerCertificate;
 
-                    zstrHTTPWebRequest.ClientCertificates.Add(myX509Cert);
+                    request.ClientCertificates.Add(clientCert);
                 }
 
 
                 // The 'User-Agent:' header of HTTP request will be initalized with:
                 // COM-Server product name + version + website
-                zstrHTTPWebRequest.UserAgent = UserAgent;
+                request.UserAgent = UserAgent;
 
                 // If Proxy is used, initialize settings
                 if (!string.IsNullOrEmpty(Proxy))
@@ -431,24 +431,24 @@ namespace dordeTia
                     WebProxy webproxy = new WebProxy(Proxy, ProxyPort);
                     webproxy.BypassProxyOnLocal = true;
                     webproxy.Credentials = networkCredential;
-                    zstrHTTPWebRequest.Proxy = webproxy;
+                    request.Proxy = webproxy;
                 }
 
                 
                 //send out http request and receive answer
-                zstrHTTPWebResp = (HttpWebResponse)zstrHTTPWebRequest.GetResponse();
+                response = (HttpWebResponse)request.GetResponse();
                 // This is set only once GetResponse has returned. The finally block uses it to
                 // decide whether a response body exists to read.
-                selectedCert = true;
+                responseReceived = true;
 
                 // HTTP Status 200 is "Ok"
-                if (zstrHTTPWebResp.StatusCode == HttpStatusCode.OK || zstrHTTPWebResp.StatusCode == HttpStatusCode.Accepted)
+                if (response.StatusCode == HttpStatusCode.OK || response.StatusCode == HttpStatusCode.Accepted)
                 {
-                    result = 0;
+                    result = (int)OzQueueItemResultCode.OK;
                 }
                 else
                 {
-                    result = 1;
+                    result = (int)OzQueueItemResultCode.ProtocolError;
                 }
             }
 
@@ -460,36 +460,36 @@ namespace dordeTia
                 {
                     // Timeout on PostRequest() access
                     case WebExceptionStatus.Timeout:
-                        errorCode = 4601;
-                        errorMessage = "ERROR " + 4601.ToString() +
+                        errorCode = OzError.ERROR_HTTPREQUEST;
+                        errorMessage = "ERROR " + OzError.ERROR_HTTPREQUEST.ToString() +
                             ": HTTP request timeout. [" + TargetUrlBase + "?" + requestParams + "]";
                         // A timeout returns the server's configured timeout action instead of a
                         // plain failure, so the caller can choose a retry behaviour.
                         result = SmsServer.SubmitTimeoutAct;
                         break;
                     case WebExceptionStatus.ConnectFailure:
-                        errorCode = 4601;
-                        errorMessage = "ERROR " + 4601.ToString() +
+                        errorCode = OzError.ERROR_HTTPREQUEST;
+                        errorMessage = "ERROR " + OzError.ERROR_HTTPREQUEST.ToString() +
                             ": HTTP request error: Cannot connect to server.";
-                        result = 1;
+                        result = (int)OzQueueItemResultCode.ProtocolError;
                         break;
                     case WebExceptionStatus.ProtocolError:
-                        errorCode = 4601;
-                        errorMessage = "ERROR " + 4601.ToString() +
+                        errorCode = OzError.ERROR_HTTPREQUEST;
+                        errorMessage = "ERROR " + OzError.ERROR_HTTPREQUEST.ToString() +
                             ": HTTP request error: " + webEx.Message;
-                        result = 1;
+                        result = (int)OzQueueItemResultCode.ProtocolError;
                         break;
                     case WebExceptionStatus.RequestCanceled:
-                        errorCode = 4601;
-                        errorMessage = "ERROR " + 4601.ToString() +
+                        errorCode = OzError.ERROR_HTTPREQUEST;
+                        errorMessage = "ERROR " + OzError.ERROR_HTTPREQUEST.ToString() +
                             ": HTTP request was canceled.";
-                        result = 1;
+                        result = (int)OzQueueItemResultCode.ProtocolError;
                         break;
                     default:
-                        errorCode = 4601;
-                        errorMessage = "ERROR " + 4601.ToString() +
+                        errorCode = OzError.ERROR_HTTPREQUEST;
+                        errorMessage = "ERROR " + OzError.ERROR_HTTPREQUEST.ToString() +
                             ": HTTP request exception." + webEx.Message;
-                        result = 1;
+                        result = (int)OzQueueItemResultCode.ProtocolError;
                         break;
                 }
             }
@@ -500,17 +500,17 @@ namespace dordeTia
 
                 if (ozEx is TimeoutException)
                 {
-                    errorCode = 4601;
-                    errorMessage = "ERROR " + 4601.ToString() +
+                    errorCode = OzError.ERROR_HTTPREQUEST;
+                    errorMessage = "ERROR " + OzError.ERROR_HTTPREQUEST.ToString() +
                         ": Request Timeout.";
                     result = SmsServer.SubmitTimeoutAct;
                 }
                 else
                 {
-                    errorCode = 4601;
-                    errorMessage = "ERROR " + 4601.ToString() +
+                    errorCode = OzError.ERROR_HTTPREQUEST;
+                    errorMessage = "ERROR " + OzError.ERROR_HTTPREQUEST.ToString() +
                         ": Exception." + ozEx.Message;
-                    result = 1;
+                    result = (int)OzQueueItemResultCode.ProtocolError;
                 }
             }
 
@@ -522,18 +522,18 @@ namespace dordeTia
                 {
                     StringBuilder headerProtocol = new StringBuilder();
                     // When WebRequest.Create itself failed, nothing is logged here.
-                    if (zstrHTTPWebRequest != null)
+                    if (request != null)
                     {
                         if (SmsServer.CanLogMsgs || SmsServer.CanLogComm)
                         {
-                            MyError.Report(4608, "URL", targeturl);
+                            MyError.Report(OzError.INFO_REQUEST_SENT, "URL", targeturl);
                         }
                         if (SmsServer.CanLogComm)
                         {
                             headerProtocol.Remove(0, headerProtocol.Length);
-                            headerProtocol.Append(zstrHTTPWebRequest.Method + " " + zstrHTTPWebRequest.RequestUri.PathAndQuery
-                                + " HTTP/" + zstrHTTPWebRequest.ProtocolVersion + Environment.NewLine);
-                            headerProtocol.Append(zstrHTTPWebRequest.Headers.ToString());
+                            headerProtocol.Append(request.Method + " " + request.RequestUri.PathAndQuery
+                                + " HTTP/" + request.ProtocolVersion + Environment.NewLine);
+                            headerProtocol.Append(request.Headers.ToString());
                             SmsServer.Logwriter.Log("-> ", headerProtocol.ToString());
                             headerProtocol.Remove(0, headerProtocol.Length);
                             if (httpPostContent != "")
@@ -547,23 +547,23 @@ namespace dordeTia
                         }
 
                         // The body is read only after a successful GetResponse, because
-                        // zstrHTTPWebResp is still null when an exception occurred.
-                        if (selectedCert)
+                        // response is still null when an exception occurred.
+                        if (responseReceived)
                         {
-                            using (StreamReader reader = new StreamReader(zstrHTTPWebResp.GetResponseStream()))
+                            using (StreamReader reader = new StreamReader(response.GetResponseStream()))
                             {
                                 strResponse = reader.ReadToEnd();
                             }
                             if (SmsServer.CanLogMsgs || SmsServer.CanLogComm)
                             {
-                                MyError.Report(4609, "URL", targeturl);
+                                MyError.Report(OzError.INFO_RESPONSE_RECEIVED, "URL", targeturl);
                             }
                             if (SmsServer.CanLogComm)
                             {
                                 headerProtocol.Remove(0, headerProtocol.Length);
-                                headerProtocol.Append("HTTP/" + zstrHTTPWebResp.ProtocolVersion + " " + (int)zstrHTTPWebResp.StatusCode + " "
-                                    + zstrHTTPWebResp.StatusDescription + Environment.NewLine);
-                                headerProtocol.Append(zstrHTTPWebResp.Headers.ToString());
+                                headerProtocol.Append("HTTP/" + response.ProtocolVersion + " " + (int)response.StatusCode + " "
+                                    + response.StatusDescription + Environment.NewLine);
+                                headerProtocol.Append(response.Headers.ToString());
                                 SmsServer.Logwriter.Log("<- ", headerProtocol.ToString());
                                 headerProtocol.Remove(0, headerProtocol.Length);
                                 if (strResponse != "")
@@ -582,7 +582,7 @@ namespace dordeTia
                                     errorMessage = "ERROR " + 4601.ToString() +
                                         ": Delivery success indication keyword ('" + respSuccess + "') was not found in HTTP response: "
                                         + strResponse;
-                                    result = 1;
+                                    result = (int)OzQueueItemResultCode.ProtocolError;
                                 }
                             }
                             else if (respFailed.Length > 0)
@@ -593,7 +593,7 @@ namespace dordeTia
                                     errorMessage = "ERROR " + 4601.ToString() +
                                         ": Delivery failure indication keyword ('" + respFailed + "')  was found in HTTP response: "
                                         + strResponse;
-                                    result = 1;
+                                    result = (int)OzQueueItemResultCode.ProtocolError;
                                 }
                             }
                         }
@@ -605,18 +605,18 @@ namespace dordeTia
                         headerProtocol.Remove(0, headerProtocol.Length);
                     }
                 }
-                catch (Exception clickEx)
+                catch (Exception ex)
                 {
-                    errorMessage = MyError.Report(4601, "MSG", clickEx.Message);
+                    errorMessage = MyError.Report(4601, "MSG", ex.Message);
                     errorCode = 4601;
-                    result = 1;
+                    result = (int)OzQueueItemResultCode.ProtocolError;
                 }
             }
 
             // Parsing HTTP response data ...
-            if (result == 0)
+            if (result == (int)OzQueueItemResultCode.OK)
             {
-                result = ProcessHttpClientResponse(env, zstrHTTPWebResp, strResponse, ref errorCode, ref errorMessage);
+                result = ProcessHttpClientResponse(env, response, strResponse, ref errorCode, ref errorMessage);
             }
 
             return result;
@@ -656,36 +656,36 @@ namespace dordeTia
             {
                 // Checks if any $md5( ... ) token exists
                 Regex rgx = new Regex(@"\$[Mm][Dd]5\((.*?)\)");
-                Match fct = rgx.Match(sb.ToString());
+                Match match = rgx.Match(sb.ToString());
 
                 // If no token found, no md5 conversion is neccessary
-                if (!fct.Success)
+                if (!match.Success)
                 {
                     return;
                 }
 
                 // Get token in $md5(xxx) format
-                string xToken = fct.Groups[0].ToString();
+                string token = match.Groups[0].ToString();
 
                 // Split each value into separate array field
-                string[] xWords = fct.Groups[1].ToString().Split(new char[] { ',' });
+                string[] arguments = match.Groups[1].ToString().Split(new char[] { ',' });
 
                 // Concatenate string for encryption
-                string xValue = string.Empty;
-                for (int i = 0; i < xWords.Length; i++)
+                string concatenated = string.Empty;
+                for (int i = 0; i < arguments.Length; i++)
                 {
-                    xWords[i] = xWords[i].Trim();
-                    xValue += xWords[i];
+                    arguments[i] = arguments[i].Trim();
+                    concatenated += arguments[i];
                 }
                 // Get MD5 encrypted token
-                string msg = CalculateMD5Hash(xValue);
+                string hash = CalculateMD5Hash(concatenated);
 
                 // Replace MD5 token in full string with encrypted token
-                sb.Replace(xToken, msg);
+                sb.Replace(token, hash);
             }
             catch (Exception ozExMD5)
             {
-                MyError.Report(4606, "MSG", ozExMD5.Message);
+                MyError.Report(OzError.ERROR_MD5HASHCOMPUTE, "MSG", ozExMD5.Message);
             }
         }
 
@@ -758,8 +758,7 @@ namespace dordeTia
 
             // Udl, Dcs, Pid and the first-delivery time go through ToHexString of their decimal
             // text, not of the number.
-            string udlhex = OzCommonStrings.ToHexString(env.Udl.ToString());
-            requestParams.Replace("$udl", UrlEnc(udlhex, EncodingSelected));
+            requestParams.Replace("$udl", UrlEnc(OzCommonStrings.ToHexString(env.Udl.ToString()), EncodingSelected));
 
             // DCS as HEX and DECIMAL value
             string strDcsHex = OzCommonStrings.ToHexString(env.Dcs.ToString());
@@ -770,8 +769,7 @@ namespace dordeTia
             requestParams.Replace("$dcsDEC", UrlEnc(strDcsDec, EncodingSelected));
 
             // Data Codeing Scheme
-            string dcshex = OzCommonStrings.ToHexString(env.Dcs.ToString());
-            requestParams.Replace("$dcs", UrlEnc(dcshex, EncodingSelected));
+            requestParams.Replace("$dcs", UrlEnc(OzCommonStrings.ToHexString(env.Dcs.ToString()), EncodingSelected));
 
             // --- PID HEX --- PID DEC ---
             string strPidHex = OzCommonStrings.ToHexString(env.Pid.ToString());
@@ -815,8 +813,7 @@ namespace dordeTia
             requestParams.Replace("$vprelDEC", UrlEnc(strVprelDec, EncodingSelected));
 
             // --- VPABS (Validity Period Absolute) ---
-            string strVpAbs = env.Validityperiodabs.ToString("yyyy-MM-dd HH:mm:ss");
-            requestParams.Replace("$vpabs", UrlEnc(strVpAbs, EncodingSelected));
+            requestParams.Replace("$vpabs", UrlEnc(env.Validityperiodabs.ToString("yyyy-MM-dd HH:mm:ss"), EncodingSelected));
 
             // --- FDT HEX --- FDT DEC ---
             string strFdtHex = OzCommonStrings.ToHexString(env.Firstdeliveryrel.ToString());
@@ -827,8 +824,7 @@ namespace dordeTia
             requestParams.Replace("$fdtrelDEC", UrlEnc(strFdtdec, EncodingSelected));
 
             // --- FDT ABS ---
-            string strFdtAbs = env.Firstdeliveryabs.ToString("yyyy-MM-dd HH:mm:ss");
-            requestParams.Replace("$fdtabs", UrlEnc(strFdtAbs, EncodingSelected));
+            requestParams.Replace("$fdtabs", UrlEnc(env.Firstdeliveryabs.ToString("yyyy-MM-dd HH:mm:ss"), EncodingSelected));
 
             // Other user identification strings...
             requestParams.Replace("$dbid", UrlEnc(env.Userstr, EncodingSelected));
