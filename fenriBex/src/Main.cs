@@ -20,8 +20,7 @@ namespace fenriBex
             configFileName = configDir + Path.DirectorySeparatorChar + "mssqlconfig.txt";
 
             // Load config file
-            var f = new FileInfo(configFileName);
-            if (f.Exists)
+            if (new FileInfo(configFileName).Exists)
             {
                 SmsServer.LoadForm(configForm, configFileName);
             }
@@ -45,7 +44,7 @@ namespace fenriBex
 
         public override void OnDisable()
         {
-            sender.Stoppnow = true;
+            sender.StopNow = true;
             sender.StopAndWait();
             enabled = false;
             base.OnDisable();
@@ -57,7 +56,7 @@ namespace fenriBex
             sender.UpdateAfterSelect = configForm.UpdateAfterSelect();
             sender.BatchSize = configForm.GetBatchSize();
             sender.StoreMessageReferences = configForm.StoreMessageReferences();
-            sender.Stoppnow = false;
+            sender.StopNow = false;
             sender.Start();
             sender.PostMessage(this, OzMyWinMessages.WM_SEND_SOME, null, null);
             enabled = true;

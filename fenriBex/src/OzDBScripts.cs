@@ -14,10 +14,9 @@ namespace fenriBex
         {
             List<string> ret = new List<string>();
             for (int i = 0;i<cnt;i++) {
-            string inserttest =
+            ret.Add(
                 "INSERT INTO ozekimessageout (sender,receiver,msg,stat) VALUES ('1111111','222222','Test message " +
-                Guid.NewGuid() + "','1')";
-            ret.Add(inserttest);
+                Guid.NewGuid() + "','1')");
             }
             return ret;
         }
@@ -31,8 +30,7 @@ namespace fenriBex
          public static List<String> ClearDB()
         {
            // Drop statements. Run this script if you want to delete all tables from the database.
-            List <String> del = new List<string>{Droptable("ozekimessagein"), Droptable("ozekimessageout"),Droptable("msgreferences")};
-            return del;        
+            return new List<string>{Droptable("ozekimessagein"), Droptable("ozekimessageout"),Droptable("msgreferences")};
         }
 
         public static List<String> DefineDB()

@@ -66,7 +66,7 @@ namespace fenriBex
       public List<OzApplicationSMS> ReadMessagesForSending(int count)
       {
           string commandString = "Select top " + count + " id,sender,receiver,msg,msgtype,stat from ozekimessageout where stat=1";
-          List <OzApplicationSMS> sms = new List<OzApplicationSMS>(); 
+          List <OzApplicationSMS> messages = new List<OzApplicationSMS>(); 
           try {
               SqlCommand cmd = new SqlCommand(commandString, sqlConn);
               SqlDataReader reader = cmd.ExecuteReader();
@@ -79,7 +79,7 @@ namespace fenriBex
                       String receiver = Convert.ToString(reader[2]);
                       String data = Convert.ToString(reader[3]);
                       String type = Convert.ToString(reader[4]);
-                      var sms1 = new OzApplicationSMS
+                      var sms = new OzApplicationSMS
                       {
                           Tag = id,
                           Sender = sender,
@@ -87,7 +87,7 @@ namespace fenriBex
                           MessageData = data,
                           MessageType = type
                       };
-                      sms.Add(sms1);
+                      messages.Add(sms);
                   }
               }
               reader.Close();
@@ -97,7 +97,7 @@ namespace fenriBex
               Log("Cannot read messages from database. Error message: " + x.Message);
               Connected = false;              
           }
-          return sms;
+          return messages;
       }
 
       private static string Quote(string value)
@@ -107,7 +107,7 @@ namespace fenriBex
 
       public List<String> UpdateMessageSubmitResult(List<OzApplicationSMS> submitted, List<OzApplicationSMS> rejected, bool writeReferences)
       {
-          List<String> commandString = new List<string>();
+          List<String> commands = new List<string>();
           StringBuilder upd = new StringBuilder();
           int cntr = 1;
           if (submitted.Count > 0)
@@ -123,20 +123,20 @@ namespace fenriBex
                   if (cntr++ > 1000)
                   {
                       upd.Append(")");
-                      commandString.Add(upd.ToString());
+                      commands.Add(upd.ToString());
                       upd.Length = 0;
                       upd.Append("update ozekimessageout set stat=3 where id in (");
                       cntr = 1;
                   }
                   if (writeReferences)
                   {
-                      commandString.Add("insert into msgreferences (id,reference,senttime,errormessage) values ('" + Quote(sms.Tag) + "','" + Quote(sms.CallbackId) + "','" + sms.SentTime.ToString("yyyy-MM-dd HH:mm:ss") + "','" + Quote(sms.ErrorMessage) + "')");
+                      commands.Add("insert into msgreferences (id,reference,senttime,errormessage) values ('" + Quote(sms.Tag) + "','" + Quote(sms.CallbackId) + "','" + sms.SentTime.ToString("yyyy-MM-dd HH:mm:ss") + "','" + Quote(sms.ErrorMessage) + "')");
                   }
 
                   
               }
               upd.Append(")");
-              if (cntr > 1) { commandString.Add(upd.ToString()); }
+              if (cntr > 1) { commands.Add(upd.ToString()); }
           }
 
           cntr = 1;
@@ -154,25 +154,25 @@ namespace fenriBex
                   if (cntr++ > 1000)
                   {
                       upd.Append(")");
-                      commandString.Add(upd.ToString());
+                      commands.Add(upd.ToString());
                       upd.Length = 0;
                       upd.Append("update ozekimessageout set stat=4 where id in (");
                       cntr = 1;
                   }
                   if (writeReferences)
                   {
-                      commandString.Add("insert into msgreferences (id,reference,senttime,errormessage) values ('" + Quote(sms.Tag) + "','" + Quote(sms.CallbackId) + "','" + sms.SentTime.ToString("yyyy-MM-dd HH:mm:ss") + "','" + Quote(sms.ErrorMessage) + "')");
+                      commands.Add("insert into msgreferences (id,reference,senttime,errormessage) values ('" + Quote(sms.Tag) + "','" + Quote(sms.CallbackId) + "','" + sms.SentTime.ToString("yyyy-MM-dd HH:mm:ss") + "','" + Quote(sms.ErrorMessage) + "')");
                   }
 
               }
               upd.Append(")");
-              if (cntr > 1) { commandString.Add(upd.ToString()); }
+              if (cntr > 1) { commands.Add(upd.ToString()); }
           }
-          return commandString;
+          return commands;
       }
       public List<string> UpdateMessageAccepted(List<OzApplicationSMS> msgs)
       {
-          List<String> commandString = new List<string>();
+          List<String> commands = new List<string>();
           StringBuilder upd = new StringBuilder();
           upd.Append("update ozekimessageout set stat=2 where id in (");
           bool first = true;
@@ -183,23 +183,22 @@ namespace fenriBex
               upd.Append(sms.Tag);
           }
           upd.Append(")");
-          commandString.Add(upd.ToString());
-          return commandString;
+          commands.Add(upd.ToString());
+          return commands;
       }
       public void StoreIncoming(List<OzApplicationSMS> msgs)
       {
-          List<String> commandString = new List<string>();
+          List<String> commands = new List<string>();
           foreach (OzApplicationSMS sms in msgs)
           {
-              string ins =
+              commands.Add(
                   "INSERT INTO ozekimessagein (sender,receiver,msg,senttime,receivedtime,msgtype) VALUES ('" +
                   Quote(sms.Sender) + "','" + Quote(sms.Receiver) + "','" + Quote(sms.MessageData) + "','"
                   + sms.SentTime.ToString("yyyy-MM-dd HH:mm:ss") + "','"
-                  + sms.ReceivedTime.ToString("yyyy-MM-dd HH:mm:ss") + "','" + Quote(sms.MessageType) +"')";
-              commandString.Add(ins);
+                  + sms.ReceivedTime.ToString("yyyy-MM-dd HH:mm:ss") + "','" + Quote(sms.MessageType) +"')");
           }
           msgs.Clear();
-          BatchUpdate(commandString);
+          BatchUpdate(commands);
       }
        
       public bool BatchUpdate(List <string> commands) 

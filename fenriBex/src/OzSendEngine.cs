@@ -15,7 +15,7 @@ namespace fenriBex
 
       public bool UpdateAfterSelect = true;
         private OzDb db;
-        public bool Stoppnow;
+        public bool StopNow;
         private bool allprocessed;
       public bool StoreMessageReferences = false;
       private readonly Dictionary<string, string> outStanding = new Dictionary<string, string>();
@@ -57,11 +57,11 @@ namespace fenriBex
         {
             Server.Log(message);
         }
-        private void Logt(string message)
+        private void LogTimed(string message)
         {
             Server.Log(timer.TimerMessageReset(0, message));
         }
-        private void Logt(int marker, string message)
+        private void LogTimed(int marker, string message)
         {
             Server.Log(timer.TimerMessageReset(marker, message));
         }
@@ -72,7 +72,7 @@ namespace fenriBex
             timer.ResetMarker();
             db.ConnectionString = ConnectionString;
             bool good = db.ConnectToDatabase();
-            Logt(good ? "Successfull database connection" : "Could not connect to the database");
+            LogTimed(good ? "Successfull database connection" : "Could not connect to the database");
         }
         private void DisconnectFromDatabase()
         {
@@ -98,10 +98,10 @@ namespace fenriBex
             reported.Clear();
             rejected.Clear();
             submitted.Clear();
-            int bcount = 1;
-            int roundcnt = 1;
+            int batchNumber = 1;
+            int roundNumber = 1;
             int overall = 0;
-            while (!Stoppnow) 
+            while (!StopNow) 
             {
                 if (sampletimer++ > samplesize)
                 {
@@ -112,15 +112,15 @@ namespace fenriBex
                 {
                     System.Threading.Thread.Sleep(50);
                 }
-                while (!Stoppnow && db.Connected)
+                while (!StopNow && db.Connected)
                 {
                     PeekMessages();
                     if (incoming.Count > 0)
                     {
-                        int s = incoming.Count;
+                        int incomingCount = incoming.Count;
                         timer.ResetMarker(1);
                         db.StoreIncoming(incoming);
-                        Logt(1, s + " incoming messages have been received and stored in the database");
+                        LogTimed(1, incomingCount + " incoming messages have been received and stored in the database");
                     }
                     timer.ResetMarker(1);
                     timer.ResetMarker(2);
@@ -129,30 +129,29 @@ namespace fenriBex
                     {
                         if (overall == 0) { timer.ResetMarker(3); }
                         overall += sms.Count;
-                        Log("--------------- Batch processing started " + roundcnt + "/" + bcount++ + " ------------------");
+                        Log("--------------- Batch processing started " + roundNumber + "/" + batchNumber++ + " ------------------");
                         
                         
-                        Logt(1, sms.Count + " messages are found in the database");
+                        LogTimed(1, sms.Count + " messages are found in the database");
                         allprocessed = false;
 
                         SendBatch(sms);
-                        Logt(1,"Messages are queued for delivery");
+                        LogTimed(1,"Messages are queued for delivery");
                         if (UpdateAfterSelect)
                         {
-                            List<string> updates = db.UpdateMessageAccepted(sms);
-                            db.BatchUpdate(updates);
-                            Logt(1, "Status changed to accepted in the database on " + sms.Count + " messages");
+                            db.BatchUpdate(db.UpdateMessageAccepted(sms));
+                            LogTimed(1, "Status changed to accepted in the database on " + sms.Count + " messages");
                         }   
                       int cnt = 0;
                         bool warningSent = false;
-                        int lastproc = 0;
+                        int lastReportedCount = 0;
                         while (!Stopped && !allprocessed)
                         {
                             PeekMessages();
                             if (cnt++ > 300)
                             {
                                 cnt = 0;
-                                if (reported.Keys.Count - lastproc == 0)
+                                if (reported.Keys.Count - lastReportedCount == 0)
                                 {
                                     if (!warningSent) Log("Warning: Message delivery speed is less then 5 MPM, this indicates a non-functional mobile network connection. Please check your connection's event log!");
                                     warningSent = true;
@@ -161,16 +160,16 @@ namespace fenriBex
                                         db.StoreIncoming(incoming);
                                     }
                                 }
-                                lastproc = reported.Keys.Count;
+                                lastReportedCount = reported.Keys.Count;
                             }
                             System.Threading.Thread.Sleep(50);
                         }
                         double seconds = timer.TimerValue(1);
-                    Logt(1, "Delivery attempt of " + sms.Count + " messages completed");
+                    LogTimed(1, "Delivery attempt of " + sms.Count + " messages completed");
                     Log( "Message delivery speed on mobile network connection is " + Math.Round(sms.Count / (seconds / 1000)) + " MPS");
                         List <String> dbSubmitResult = db.UpdateMessageSubmitResult(submitted,rejected,this.StoreMessageReferences);
                         bool ok = db.BatchUpdate(dbSubmitResult);
-                        while (!ok && !Stoppnow)
+                        while (!ok && !StopNow)
                         {
                             Log("ERROR. Could not execute status update on database. Cannot continue. Trying again with the following queries:");
                             foreach (string s in dbSubmitResult)
@@ -181,7 +180,7 @@ namespace fenriBex
                             ok = db.BatchUpdate(dbSubmitResult);
                         }
                        
-                        Logt(1, "Status changed to sent (" + submitted.Count + ")/failed (" + rejected.Count + ") on " +
+                        LogTimed(1, "Status changed to sent (" + submitted.Count + ")/failed (" + rejected.Count + ") on " +
                                 sms.Count + " messages in the database");
 
 
@@ -202,11 +201,11 @@ namespace fenriBex
                                 " messages were sent in " + (seconds/1000)+ " seconds)");
                             timer.ResetMarker(3);
                             overall = 0;
-                            bcount = 1;
-                            roundcnt++;
+                            batchNumber = 1;
+                            roundNumber++;
                         }
                         int i = 0;
-                        while (!Stoppnow && i++ < 20)
+                        while (!StopNow && i++ < 20)
                         {
                             System.Threading.Thread.Sleep(100);
                         }

@@ -77,7 +77,7 @@ namespace ixneRio
         /// </summary>
         private Hashtable GetConfigData()
         {
-            var res =
+            return
                 new Hashtable()
                     {
                         {"tbRecipient", recipient},
@@ -88,7 +88,6 @@ namespace ixneRio
                         {"cbProxyUse",Bool2String(useProxyServer)},
                         {"tbRefreshInterval", downloadInterval.ToString()},
                     };
-            return res;
         }
 
         #endregion
@@ -101,10 +100,9 @@ namespace ixneRio
             configDir = SmsServer.GetConfigDir();
             configFileName = configDir + Path.DirectorySeparatorChar + "rsstosms.txt";
             timestampfile = configDir + Path.DirectorySeparatorChar + "rssrefresh.txt";
-            var fi = new FileInfo(configFileName);
             Hashtable data = null;
             // Without a saved file, the field initializers stay in effect.
-            if (fi.Exists)
+            if (new FileInfo(configFileName).Exists)
             {
                 SmsServer.LoadForm(ConfigFormName, configFileName, out data);
                 SetConfigData(data);
@@ -302,9 +300,9 @@ namespace ixneRio
                     try
                     {
                         StreamReader sr = new StreamReader(timestampfile);
-                        string tmp = sr.ReadToEnd();
+                        string text = sr.ReadToEnd();
                         sr.Close();
-                        timestamp = DateTime.Parse(tmp);
+                        timestamp = DateTime.Parse(text);
                     }
                     catch (Exception)
                     {
@@ -349,28 +347,28 @@ namespace ixneRio
                 DateTime maxDate = new DateTime();
                 try
                 {
-                    XmlTextReader r;
+                    XmlTextReader reader;
                     if (useProxyServer)
                     {
 
                         WebProxy proxy = new WebProxy(proxyUrl);
                         proxy.Credentials = new NetworkCredential(proxyUsername, proxyPassword);
-                        WebClient c = new WebClient();
-                        c.Proxy = proxy;
+                        WebClient client = new WebClient();
+                        client.Proxy = proxy;
 
                         // Through the proxy the whole body is downloaded into memory first.
                         // Without the proxy, XmlTextReader fetches the URL itself.
-                        r = new XmlTextReader(new MemoryStream(c.DownloadData(feed)));
+                        reader = new XmlTextReader(new MemoryStream(client.DownloadData(feed)));
                     }
                     else
                     {
-                        r = new XmlTextReader(feed);
+                        reader = new XmlTextReader(feed);
                     }
                     // A DOCTYPE in the feed is skipped instead of being processed.
-                    r.DtdProcessing = DtdProcessing.Ignore;
+                    reader.DtdProcessing = DtdProcessing.Ignore;
 
                     responseXML = new XmlDocument();
-                    responseXML.Load(r);
+                    responseXML.Load(reader);
                 }
                 catch (Exception e)
                 {
@@ -380,24 +378,24 @@ namespace ixneRio
                     return false;
                 }
                 OzApplicationSMS lastNews = new OzApplicationSMS();
-                foreach (XmlNode itemsNode in responseXML.ChildNodes)
+                foreach (XmlNode rssNode in responseXML.ChildNodes)
                 {
-                    if (itemsNode.Name.Equals("rss"))
+                    if (rssNode.Name.Equals("rss"))
                     {
-                        foreach (XmlNode node in itemsNode.ChildNodes)
+                        foreach (XmlNode channelNode in rssNode.ChildNodes)
                         {
-                            if (node.Name.Equals("channel"))
+                            if (channelNode.Name.Equals("channel"))
                             {
-                                foreach (XmlNode node2 in node.ChildNodes)
+                                foreach (XmlNode itemNode in channelNode.ChildNodes)
                                 {
-                                    if (node2.Name.Equals("item"))
+                                    if (itemNode.Name.Equals("item"))
                                     {
                                         overall++;
 
                                         string strPubDate = "";
                                         try
                                         {
-                                            strPubDate = node2["pubDate"].InnerText;
+                                            strPubDate = itemNode["pubDate"].InnerText;
                                             // The comparison is strict, so an item dated exactly
                                             // at the stored time is not sent again.
                                             if (ParsePubDate(strPubDate) > from)
@@ -408,7 +406,7 @@ namespace ixneRio
                                                     {
                                                         maxDate = ParsePubDate(strPubDate);
                                                         lastNews.MessageData = ParsePubDate(strPubDate) + " - " +
-                                                                               node2["title"].InnerText;
+                                                                               itemNode["title"].InnerText;
                                                         lastNews.Receiver = recipient;
                                                     }
                                                 }
@@ -416,7 +414,7 @@ namespace ixneRio
                                                 {
                                                     var msg = new OzApplicationSMS();
                                                     msg.MessageData = ParsePubDate(strPubDate) + " - " +
-                                                                      node2["title"].InnerText;
+                                                                      itemNode["title"].InnerText;
                                                     msg.Receiver = recipient;
 
                                                     SmsServer.SendMessage(msg);

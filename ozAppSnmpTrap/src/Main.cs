@@ -266,28 +266,28 @@ namespace ozAppSnmpTrap
         	Log("listening");
 			try {
 				// The bind uses the configured port on all local interfaces.
-				IPEndPoint ipep = new IPEndPoint (IPAddress.Any, snmpAgentPort);
+				IPEndPoint localEndPoint = new IPEndPoint (IPAddress.Any, snmpAgentPort);
 				trapSocket = new Socket (AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
-				trapSocket.Bind(ipep);
+				trapSocket.Bind(localEndPoint);
 				
-				EndPoint Remote = new IPEndPoint(IPAddress.Any, 0);
+				EndPoint remote = new IPEndPoint(IPAddress.Any, 0);
 				while (true) {
 					// A 65535-byte buffer holds the largest possible UDP datagram, so no trap is
 					// truncated.
 					byte[] data = new byte[65535];
 					Log("Waiting for data.");
-					int recv = trapSocket.ReceiveFrom (data, ref Remote);
+					int recv = trapSocket.ReceiveFrom (data, ref remote);
 					Log("Trap received.");
 					// Only the received bytes are copied, so the parser sees the exact datagram
 					// length and not the zero-filled tail.
-					byte[] data2 = new byte[recv];
+					byte[] datagram = new byte[recv];
 					for (int i = 0; i < recv; i++) {
-						data2[i] = data[i];
+						datagram[i] = data[i];
 					}
 					// Trap parse
 					try {
 						Log("Parsing.");
-						ParseTrap(data2);
+						ParseTrap(datagram);
 					} catch (Exception ex) {
 						LogLow(string.Format("Exception @ listening(): {0}", ex.Message));
 					}
@@ -302,10 +302,10 @@ namespace ozAppSnmpTrap
 			}
         }//listening
         
-        private static string ToHex(IEnumerable<byte> pdata)
+        private static string ToHex(IEnumerable<byte> bytes)
 		{
         	StringBuilder sb = new StringBuilder();
-        	foreach (byte b in pdata) {
+        	foreach (byte b in bytes) {
 				// Each byte is written as two uppercase hex digits plus a space, e.g. {0x30, 0x82}
 				// gives "30 82 ".
 				sb.Append(string.Format("{0:X2} ", b));
@@ -313,35 +313,35 @@ namespace ozAppSnmpTrap
         	return sb.ToString();
 		}
         
-        private void ParseTrap(byte[] pdata)
+        private void ParseTrap(byte[] datagram)
 		{
         	try {
 				// Hex dump
-				LogLow(string.Format("Received: {0}", ToHex(pdata)));
+				LogLow(string.Format("Received: {0}", ToHex(datagram)));
 				// Trap decoding
-				SnmpTrap st = new SnmpTrap(pdata);
+				SnmpTrap trap = new SnmpTrap(datagram);
 				Log(string.Format("Version: {0}, Oid: {1}, Agent: {2}, Generic Trap Code: {3}, Specific Trap Code: {4}, Timestamp: {5}",
-				                  st.GetVersion(), st.GetOid(), st.GetAgentAddress(), st.GetGtc(), st.GetStc(), st.GetTimeStamp()));
-				LogLow(st.GetVarList());
+				                  trap.GetVersion(), trap.GetOid(), trap.GetAgentAddress(), trap.GetGtc(), trap.GetStc(), trap.GetTimeStamp()));
+				LogLow(trap.GetVarList());
 				// A trap is evaluated only when its OID equals the configured one exactly and it
 				// carries a variable named by key. Other traps are only logged.
-				if (oid.Equals(st.GetOid()) && st.ContainsKey(key)) {
+				if (oid.Equals(trap.GetOid()) && trap.ContainsKey(key)) {
 					Boolean match = true;
 					// agentHost
 					if (!agentHost.Equals("")) {
-						if (!agentHost.Equals(st.GetAgentAddress())) {
+						if (!agentHost.Equals(trap.GetAgentAddress())) {
 							match = false;
 						}
 					}
 					// gtc
 					if (!gtc.Equals("")) {
-						if (!gtc.Equals(st.GetGtc())) {
+						if (!gtc.Equals(trap.GetGtc())) {
 							match = false;
 						}
 					}
 					// stc
 					if (!stc.Equals("")) {
-						if (!stc.Equals(st.GetStc())) {
+						if (!stc.Equals(trap.GetStc())) {
 							match = false;
 						}
 					}
@@ -349,7 +349,7 @@ namespace ozAppSnmpTrap
 					if (match) {
 						// Both conditions below run against this one value, so a single trap can
 						// send up to two alerts.
-						String receivedTrapValue = st.GetValue(key);
+						String receivedTrapValue = trap.GetValue(key);
 						// Első beállitott feltétel vizsgálata.
 						if (sendSms1){
 							if (smsOption1.Equals("=")) {
@@ -392,8 +392,8 @@ namespace ozAppSnmpTrap
 									// A pattern that fails to compile is logged and sends no
 									// alert.
 									Regex regex = new Regex(sms1Value);
-									Match match2 = regex.Match(receivedTrapValue.ToLowerInvariant());
-									if (match2.Success) {
+									Match regexMatch = regex.Match(receivedTrapValue.ToLowerInvariant());
+									if (regexMatch.Success) {
 										Log(String.Format("Regular expression: \"{0}\" matching \"{1}\"", receivedTrapValue, sms1Value));
 										SendAlert();
 									}
@@ -407,8 +407,8 @@ namespace ozAppSnmpTrap
 									// The same lowercasing applies here. An invalid pattern throws
 									// before the match, so it never counts as "not matching".
 									Regex regex = new Regex(sms1Value);
-									Match match2 = regex.Match(receivedTrapValue.ToLowerInvariant());
-									if (!match2.Success) {
+									Match regexMatch = regex.Match(receivedTrapValue.ToLowerInvariant());
+									if (!regexMatch.Success) {
 										Log(String.Format("Regular expression matching: \"{0}\" not matching \"{1}\"", receivedTrapValue, sms1Value));
 										SendAlert();
 									}
@@ -471,14 +471,14 @@ namespace ozAppSnmpTrap
 			}
 		}
 		
-		private string GetFinalMessage(String p)
+		private string GetFinalMessage(String text)
 		{
 			// The placeholders are filled from the configured filter values, not from fields of
 			// the received trap.
-			p = p.Replace("$HOST", agentHost);
-			p = p.Replace("$GTC", gtc);
-			p = p.Replace("$STC", stc);
-			return p;
+			text = text.Replace("$HOST", agentHost);
+			text = text.Replace("$GTC", gtc);
+			text = text.Replace("$STC", stc);
+			return text;
 		}
 
         #region Naplózás

@@ -144,9 +144,7 @@ namespace ozRepSounds
         {
             try
             {
-                FileInfo fi = new FileInfo(fileName);
-
-                if (fi.Exists)
+                if (new FileInfo(fileName).Exists)
                 {
                     SoundPlayer player = new SoundPlayer();
 			        player.SoundLocation = fileName;

@@ -13,8 +13,8 @@ namespace ozAddressbookAPI.ImportExport
         {
             try
             {
-                string row;
-                // Row holds the raw group list cell of the current row; it is reset per row so a
+                string groupCell;
+                // groupCell holds the raw group list cell of the current row; it is reset per row so a
                 // row without a group column never inherits the previous row's groups.
                 using (XmlTextReader reader = new XmlTextReader(File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.Read)))
                 {
@@ -27,11 +27,11 @@ namespace ozAddressbookAPI.ImportExport
                     document.Load(reader);
                     // Every Row element in the document is taken, across all worksheets, and the
                     // first one is treated as the header row.
-                    XmlNodeList list = document.GetElementsByTagName("Row");
+                    XmlNodeList rows = document.GetElementsByTagName("Row");
 
-                    foreach (XmlNode node in list)
+                    foreach (XmlNode node in rows)
                     {
-                        row = "";
+                        groupCell = "";
                         // Column 0 is always the name; a row with no child nodes throws here and
                         // the whole import returns Failed.
                         ozContact contact = new ozContact(node.ChildNodes[0].InnerText);
@@ -42,7 +42,7 @@ namespace ozAddressbookAPI.ImportExport
                         {
                             // Header text is trimmed and upper-cased, so "mobile", " Mobile " and
                             // "MOBILE" all map to the same field.
-                            switch (list[0].ChildNodes[i].InnerText.Trim().ToUpperInvariant())
+                            switch (rows[0].ChildNodes[i].InnerText.Trim().ToUpperInvariant())
                             {
                                 case "TEL":
                                 case "MOBILE":
@@ -71,7 +71,7 @@ namespace ozAddressbookAPI.ImportExport
                                 case "GROUPS":
                                     // Only the last group column in a row is kept if a header
                                     // names more than one.
-                                    row = node.ChildNodes[i].InnerText;
+                                    groupCell = node.ChildNodes[i].InnerText;
                                     break;
                             }
                         }
@@ -85,20 +85,19 @@ namespace ozAddressbookAPI.ImportExport
                             phonebook.CreateContact(contact);
                             // Groups are comma separated; "A, B,," gives "A" and "B" after
                             // trimming, and empty entries are skipped.
-                            string[] groupIds = row.Split(new[] { ',' });
-                            foreach (var item in groupIds)
+                            foreach (var item in groupCell.Split(new[] { ',' }))
                             {
-                                string GroupName = item.Trim();
-                                if (GroupName.Length > 0)
+                                string groupName = item.Trim();
+                                if (groupName.Length > 0)
                                 {
                                     // Groups are matched by name; a missing group is created once
                                     // and later rows then find it.
-                                    ozContactGroup group = phonebook.FindGroup(GroupName, PropertyType.Name);
+                                    ozContactGroup group = phonebook.FindGroup(groupName, PropertyType.Name);
                                     if (group != null)
                                         phonebook.AddToGroup(group, contact);
                                     else
                                     {
-                                        group = new ozContactGroup(GroupName);
+                                        group = new ozContactGroup(groupName);
                                         phonebook.CreateGroup(group);
                                         phonebook.AddToGroup(group, contact);
                                     }
@@ -134,7 +133,7 @@ namespace ozAddressbookAPI.ImportExport
                 foreach (ozContact contact in list)
                 {
                     // The cell is typed DateTime with a fixed ".000" millisecond suffix.
-                    string s_time = contact.CreateTime.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+                    string createTime = contact.CreateTime.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                     // Values are XML-escaped. The cell order must match the header titles in
                     // GetHeader and the column mapping in Import.
                     string row = "<Row>" +
@@ -146,11 +145,11 @@ namespace ozAddressbookAPI.ImportExport
                         "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.ImStr) + "</Data></Cell>" +
                         "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.OtherStr) + "</Data></Cell>" +
                         "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.Comment) + "</Data></Cell>" +
-                        "\r\n    <Cell ss:StyleID=\"s21\"><Data ss:Type=\"DateTime\">" + s_time + ".000</Data></Cell>" +
+                        "\r\n    <Cell ss:StyleID=\"s21\"><Data ss:Type=\"DateTime\">" + createTime + ".000</Data></Cell>" +
                         "\r\n    <Cell><Data ss:Type=\"String\"></Data></Cell>" +
                         "\r\n</Row>";
-                    byte[] b_row = System.Text.Encoding.UTF8.GetBytes(row);
-                    ms.Write(b_row, 0, b_row.Length);
+                    byte[] rowBytes = System.Text.Encoding.UTF8.GetBytes(row);
+                    ms.Write(rowBytes, 0, rowBytes.Length);
                 }
 
                 // write footer
@@ -191,7 +190,7 @@ namespace ozAddressbookAPI.ImportExport
                         }
                     }
 
-                    string s_time = contact.CreateTime.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+                    string createTime = contact.CreateTime.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                     string row = "<Row>" +
                         "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.Name) + "</Data></Cell>" +
                         "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.MobileStr) + "</Data></Cell>" +
@@ -201,11 +200,11 @@ namespace ozAddressbookAPI.ImportExport
                         "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.ImStr) + "</Data></Cell>" +
                         "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.OtherStr) + "</Data></Cell>" +
                         "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(contact.Comment) + "</Data></Cell>" +
-                        "\r\n    <Cell ss:StyleID=\"s21\"><Data ss:Type=\"DateTime\">" + s_time + ".000</Data></Cell>" +
+                        "\r\n    <Cell ss:StyleID=\"s21\"><Data ss:Type=\"DateTime\">" + createTime + ".000</Data></Cell>" +
                         "\r\n    <Cell><Data ss:Type=\"String\">" + Escape(groups) + "</Data></Cell>" +
                         "\r\n</Row>";
-                    byte[] b_row = System.Text.Encoding.UTF8.GetBytes(row);
-                    ms.Write(b_row, 0, b_row.Length);
+                    byte[] rowBytes = System.Text.Encoding.UTF8.GetBytes(row);
+                    ms.Write(rowBytes, 0, rowBytes.Length);
                 }
 
                 // write footer
