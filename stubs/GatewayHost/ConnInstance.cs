@@ -115,7 +115,7 @@ namespace GatewayHost
 				SentTime = DateTime.Now,
 			};
 			string errorMessage;
-			return Submit(sms, null, out errorMessage) == 0 ? "sent id=" + sms.MessageId : "failed id=" + sms.MessageId + ": " + errorMessage;
+			return Submit(sms, null, out errorMessage) == (int)OzQueueItemResultCode.OK ? "sent id=" + sms.MessageId : "failed id=" + sms.MessageId + ": " + errorMessage;
 		}
 
 		/// <summary>
@@ -143,7 +143,7 @@ namespace GatewayHost
 				result = Plugin.OnSubmit(sms, ref errorCode, ref errorMessage);
 			if (appSms != null)
 				appSms.CallbackId = sms.CallbackId;
-			Host.Print(Name, "submit " + sms.MessageId + " to " + sms.Receiver + (sms.Encoded ? " (binary)" : "") + ": " + (result == 0 ? "accepted" : "failed (" + result + ", " + errorCode + ") " + errorMessage));
+			Host.Print(Name, "submit " + sms.MessageId + " to " + sms.Receiver + (sms.Encoded ? " (binary)" : "") + ": " + (result == (int)OzQueueItemResultCode.OK ? "accepted" : "failed (" + result + ", " + errorCode + ") " + errorMessage));
 			return result;
 		}
 
@@ -177,7 +177,7 @@ namespace GatewayHost
 
 		public string ExeDir
 		{
-			get { return System.IO.Path.GetDirectoryName(typeof(ConnInstance).Assembly.Location); }
+			get { return Path.GetDirectoryName(typeof(ConnInstance).Assembly.Location); }
 		}
 
 		public string ProductName
@@ -203,7 +203,7 @@ namespace GatewayHost
 		/// <summary>A submit that timed out counts as failed.</summary>
 		public int SubmitTimeoutAct
 		{
-			get { return 1; }
+			get { return (int)OzQueueItemResultCode.ProtocolError; }
 		}
 
 		public void RequestDisconnection()

@@ -14,7 +14,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using OzCommon;
@@ -338,9 +337,9 @@ namespace GatewayHost
 				ConnInstance conn = PickConnection(sms.OperatorNames);
 				Report(r => r.OnEnvelopeAcceptedForDelivery(ToReporting(sms)));
 				string errorMessage = "no connected connection";
-				int result = conn == null ? 1 : conn.Submit(ToConnection(sms), sms, out errorMessage);
-				Print(app.Name, "message " + sms.MessageId + (result == 0 ? " delivered to network via " + conn.Name : " failed: " + errorMessage));
-				if (result == 0)
+				int result = conn == null ? (int)OzQueueItemResultCode.ProtocolError : conn.Submit(ToConnection(sms), sms, out errorMessage);
+				Print(app.Name, "message " + sms.MessageId + (result == (int)OzQueueItemResultCode.OK ? " delivered to network via " + conn.Name : " failed: " + errorMessage));
+				if (result == (int)OzQueueItemResultCode.OK)
 				{
 					app.Plugin.OnMessageDeliveredToNetwork(sms);
 					Report(r => r.OnEnvelopeDeliveredToNetwork(ToReporting(sms)));

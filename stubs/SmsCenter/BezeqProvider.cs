@@ -33,9 +33,9 @@ namespace SmsCenter
 			}
 			Func<string, string> value = path => doc.SelectSingleNode("/Inforu/" + path)?.InnerText ?? "";
 			string user = value("User/Username"), password = value("User/Password"), phones = value("Recipients/PhoneNumber");
-			string known;
+			string accountPassword;
 			int status = user.Length == 0 ? -3 : password.Length == 0 ? -4
-				: !Accounts.TryGetValue(user, out known) || known != password ? -2
+				: !Accounts.TryGetValue(user, out accountPassword) || accountPassword != password ? -2
 				: phones.Length == 0 ? -6 : value("Content/Message").Length == 0 ? -9 : 1;
 			if (status != 1)
 			{

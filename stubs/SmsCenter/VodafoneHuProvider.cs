@@ -16,8 +16,8 @@ namespace SmsCenter
 		{
 			var form = InfoblastProvider.Form(body);
 			Func<string, string> value = key => form.ContainsKey(key) ? form[key] : "";
-			string known;
-			string code = !Accounts.TryGetValue(value("username"), out known) || known != value("password") ? "1073741927"
+			string accountPassword;
+			string code = !Accounts.TryGetValue(value("username"), out accountPassword) || accountPassword != value("password") ? "1073741927"
 				: value("type") != "SMSMessage" ? "1073741825"
 				: value("dst").Length == 0 ? "11" : "0";
 			string id = code == "0" ? NewId() : "";

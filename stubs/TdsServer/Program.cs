@@ -371,18 +371,18 @@ namespace TdsServer
 
 		private static void Error(BinaryWriter w, int number, byte severity, string text)
 		{
-			var e = new BinaryWriter(new MemoryStream(), Encoding.Unicode);
-			e.Write(number);
-			e.Write((byte)1);
-			e.Write(severity);
-			e.Write((ushort)text.Length);
-			e.Write(Encoding.Unicode.GetBytes(text));
-			e.Write(Chars("TdsServer"));
-			e.Write((byte)0);
-			e.Write(1);
+			var token = new BinaryWriter(new MemoryStream(), Encoding.Unicode);
+			token.Write(number);
+			token.Write((byte)1);
+			token.Write(severity);
+			token.Write((ushort)text.Length);
+			token.Write(Encoding.Unicode.GetBytes(text));
+			token.Write(Chars("TdsServer"));
+			token.Write((byte)0);
+			token.Write(1);
 			w.Write((byte)0xAA);
-			w.Write((ushort)e.BaseStream.Length);
-			w.Write(((MemoryStream)e.BaseStream).ToArray());
+			w.Write((ushort)token.BaseStream.Length);
+			w.Write(((MemoryStream)token.BaseStream).ToArray());
 		}
 
 		private static void Done(BinaryWriter w, int status, long count)

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -25,16 +24,6 @@ public class FenreLinNetCollection
 [Collection("FenreLin.Net")]
 public class FenreLinNetTests
 {
-	static void WaitFor(Func<bool> condition, [CallerLineNumber] int line = 0)
-	{
-		var end = DateTime.Now.AddSeconds(10);
-		while (!condition())
-		{
-			Assert.True(DateTime.Now < end, "timed out at line " + line);
-			Thread.Sleep(20);
-		}
-	}
-
 	static T Take<T>(BlockingCollection<T> queue)
 	{
 		T item;
@@ -88,7 +77,7 @@ public class FenreLinNetTests
 
 		Within(() => { client.DisconnectAndWait(); return true; });
 		Assert.Same(accepted, Take(closed).Account);
-		WaitFor(() => !serverMan.AccountConnected(accepted));
+		TestNet.WaitFor(() => !serverMan.AccountConnected(accepted));
 		server.DisconnectAndWait();
 	}
 
@@ -119,7 +108,7 @@ public class FenreLinNetTests
 		Assert.Contains(serverMan.GetAccounts(), a => a.Name.StartsWith("UDP client://127.0.0.1:"));
 		client.DisconnectAndWait();
 		server.DisconnectAndWait();
-		WaitFor(() => serverMan.GetAccounts().Count == 0);
+		TestNet.WaitFor(() => serverMan.GetAccounts().Count == 0);
 	}
 
 	[Fact]
@@ -143,20 +132,20 @@ public class FenreLinNetTests
 		var acc = new OzAccClient("TCP Client", "127.0.0.1", proxy.ListenPort);
 		clientMan.OnDataReceived += (s, e) => replies.Add(e.Data.ToString());
 		var client = new OzConnHostTCPClient(clientMan, acc);
-		WaitFor(() => client.ConnectAndWait());
+		TestNet.WaitFor(() => client.ConnectAndWait());
 		var pair = Take(pairs);
 		Assert.Equal("tcp client1://127.0.0.1:" + proxy.HostPort, pair.ConnServer.ConnectionName);
-		WaitFor(() => pair.ConnServer.IsConnected);
+		TestNet.WaitFor(() => pair.ConnServer.IsConnected);
 
 		clientMan.SendData(acc, new OzDataString("hello"));
 		// Each side's chunk is buffered with CRLF before it is passed on.
 		Assert.Equal("echo: hello\r\n\r\n", Take(replies));
-		WaitFor(() => proxy.LogMessages[pair].ToString() == "client: hello\r\n\r\nserver: echo: hello\r\n\r\n\r\n");
+		TestNet.WaitFor(() => proxy.LogMessages[pair].ToString() == "client: hello\r\n\r\nserver: echo: hello\r\n\r\n\r\n");
 
 		client.DisconnectAndWait();
 		Assert.Same(pair, Take(gone));
 		Assert.Empty(proxy.ConnPairs);
-		WaitFor(() => pair.ConnServer.IsDisconnected);
+		TestNet.WaitFor(() => pair.ConnServer.IsDisconnected);
 		proxy.StopListen();
 		server.DisconnectAndWait();
 	}
@@ -390,7 +379,7 @@ public class FenreLinNetTests
 		Assert.True(man.AccountConnected(server.Account));
 		BootLoader.StartExecution(true);
 		BootLoader.Stop();
-		WaitFor(() => server.IsDisconnected);
+		TestNet.WaitFor(() => server.IsDisconnected);
 		Assert.False(man.AccountConnected(server.Account));
 	}
 

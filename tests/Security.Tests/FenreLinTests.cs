@@ -4,7 +4,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -17,16 +16,6 @@ using Xunit;
 // One class: the BootLoader and the app log are process-wide, so these tests run one after another.
 public class FenreLinTests
 {
-	static void WaitFor(Func<bool> condition, [CallerLineNumber] int line = 0)
-	{
-		var end = DateTime.Now.AddSeconds(10);
-		while (!condition())
-		{
-			Assert.True(DateTime.Now < end, "timed out at line " + line);
-			Thread.Sleep(20);
-		}
-	}
-
 	static T Field<T>(object o, string name)
 	{
 		return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
@@ -45,12 +34,12 @@ public class FenreLinTests
 	public void BootLoader_StartStopRestartAndHalt_AsTheFrontEndsCallIt()
 	{
 		var events = new List<string>();
-		EventHandler<EventArgs> requested = (s, e) => { lock (events) events.Add("start requested"); };
+		EventHandler<EventArgs> startRequested = (s, e) => { lock (events) events.Add("start requested"); };
 		EventHandler<EventArgs> started = (s, e) => { lock (events) events.Add("started"); };
 		EventHandler<EventArgs> stopRequested = (s, e) => { lock (events) events.Add("stop requested"); };
 		EventHandler<EventArgs> stopped = (s, e) => { lock (events) events.Add("stopped"); };
 		EventHandler<EventArgs> halted = (s, e) => { lock (events) events.Add("halted"); };
-		BootLoader.OnStartRequested += requested;
+		BootLoader.OnStartRequested += startRequested;
 		BootLoader.OnStartCompleted += started;
 		BootLoader.OnStopRequested += stopRequested;
 		BootLoader.OnStopCompleted += stopped;
@@ -59,7 +48,7 @@ public class FenreLinTests
 		{
 			BootLoader.StartExecution(false);
 			Assert.NotEqual(BootLoader.BootLoaderState.Stopped, BootLoader.BootState);
-			WaitFor(() => { lock (events) return events.Count == 2; });
+			TestNet.WaitFor(() => { lock (events) return events.Count == 2; });
 			Assert.Equal(BootLoader.BootLoaderState.Running, BootLoader.BootState);
 			BootLoader.StartExecution(false);
 
@@ -67,7 +56,7 @@ public class FenreLinTests
 			BootLoader.Stop();
 			Assert.Equal(BootLoader.BootLoaderState.Stopped, BootLoader.BootState);
 			BootLoader.StartExecution(false);
-			WaitFor(() => { lock (events) return events.Count == 6; });
+			TestNet.WaitFor(() => { lock (events) return events.Count == 6; });
 
 			BootLoader.StopExecution();
 			Assert.Equal(BootLoader.BootLoaderState.Stopped, BootLoader.BootState);
@@ -75,7 +64,7 @@ public class FenreLinTests
 		}
 		finally
 		{
-			BootLoader.OnStartRequested -= requested;
+			BootLoader.OnStartRequested -= startRequested;
 			BootLoader.OnStartCompleted -= started;
 			BootLoader.OnStopRequested -= stopRequested;
 			BootLoader.OnStopCompleted -= stopped;
@@ -95,7 +84,7 @@ public class FenreLinTests
 		{
 			var thread = new Thread(StartConsole.OpenConsole);
 			thread.Start();
-			WaitFor(() => BootLoader.BootState == BootLoader.BootLoaderState.Running);
+			TestNet.WaitFor(() => BootLoader.BootState == BootLoader.BootLoaderState.Running);
 			BootLoader.StopExecution();
 			Assert.True(thread.Join(5000));
 		}
@@ -144,33 +133,33 @@ public class FenreLinTests
 		ui.Start();
 		try
 		{
-			WaitFor(() => { if (uiError != null) throw uiError; return form != null && form.IsHandleCreated; });
+			TestNet.WaitFor(() => { if (uiError != null) throw uiError; return form != null && form.IsHandleCreated; });
 			Func<Func<object>, object> onUi = f => form.Invoke(f);
 			Func<string, Button> button = name => Field<Button>(form, name);
 			Func<string> logText = () => (string)onUi(() => Field<TextBox>(form, "logMsgText").Text);
 
 			var notifyIcon = Field<NotifyIcon>(form, "notifyIcon1");
 			Assert.NotNull(notifyIcon.Icon);
-			WaitFor(() => logText().Contains("FenreLin started.") && (bool)onUi(() => button("bStop").Enabled));
+			TestNet.WaitFor(() => logText().Contains("FenreLin started.") && (bool)onUi(() => button("bStop").Enabled));
 			Assert.Equal(BootLoader.BootLoaderState.Running, BootLoader.BootState);
 
 			onUi(() => { button("bStop").PerformClick(); return null; });
 			Assert.Equal(BootLoader.BootLoaderState.Stopped, BootLoader.BootState);
-			WaitFor(() => (bool)onUi(() => button("bStart").Enabled));
+			TestNet.WaitFor(() => (bool)onUi(() => button("bStart").Enabled));
 			onUi(() => { button("bStart").PerformClick(); return null; });
-			WaitFor(() => (bool)onUi(() => button("bStop").Enabled));
+			TestNet.WaitFor(() => (bool)onUi(() => button("bStop").Enabled));
 
 			var tray = notifyIcon.ContextMenuStrip.Items.Cast<ToolStripItem>();
 			onUi(() => { tray.First(i => i.Text == "Restart service").PerformClick(); return null; });
-			WaitFor(() => Regex.IsMatch(logText(), @"Stop requested\.[\s\S]*stopped\.[\s\S]*Start requested\.[\s\S]*started\.[\s\S]*Stop requested\.[\s\S]*stopped\.[\s\S]*Start requested\.[\s\S]*started\."));
+			TestNet.WaitFor(() => Regex.IsMatch(logText(), @"Stop requested\.[\s\S]*stopped\.[\s\S]*Start requested\.[\s\S]*started\.[\s\S]*Stop requested\.[\s\S]*stopped\.[\s\S]*Start requested\.[\s\S]*started\."));
 
 			onUi(() => { button("button1").PerformClick(); return null; });
 			OzLogger.Log(OzBase.LogSource, LogLevel.INFO, "after clearing");
-			WaitFor(() => logText().Contains("after clearing"));
+			TestNet.WaitFor(() => logText().Contains("after clearing"));
 			Assert.DoesNotContain("Start requested", logText());
 
 			form.ShowMessage("shown message");
-			WaitFor(() => (string)onUi(() => Field<TextBox>(form, "textBoxDisplay").Text) == "shown message");
+			TestNet.WaitFor(() => (string)onUi(() => Field<TextBox>(form, "textBoxDisplay").Text) == "shown message");
 
 			onUi(() => { Field<ToolStripMenuItem>(form, "exitToolStripMenuItem").PerformClick(); return null; });
 			Assert.True(ui.Join(10000));
@@ -201,7 +190,7 @@ public class FenreLinTests
 		var line = "to the file " + Guid.NewGuid();
 		OzLogger.Log(OzBase.LogSource, LogLevel.WARNING, line);
 		Func<string> text = () => File.ReadAllText(Path.Combine(config.LogDirectory, config.LogFilename), Encoding.Unicode);
-		WaitFor(() => text().Contains(" WARNING Base: " + line));
+		TestNet.WaitFor(() => text().Contains(" WARNING Base: " + line));
 
 		OzAppLogger.CloseLogFile();
 		Assert.False(worker.Running);
@@ -328,7 +317,7 @@ public class FenreLinTests
 		module.PostMessage(this, OzThreadModule.WM_APP + 2);
 		module.PostPriorityMessage(this, OzThreadModule.WM_APP + 3, null, null);
 		module.StartAndWait();
-		WaitFor(() => { lock (seen) return seen.Count == 3; });
+		TestNet.WaitFor(() => { lock (seen) return seen.Count == 3; });
 		Assert.Equal(new[] { 1, 3, 2 }, seen);
 
 		module.StopAndWait();
@@ -336,7 +325,7 @@ public class FenreLinTests
 		module.Start();
 		var failing = module.PostMessage(this, OzThreadModule.WM_APP + 9);
 		module.PostMessage(this, OzThreadModule.WM_APP + 4);
-		WaitFor(() => { lock (seen) return seen.Count == 4; });
+		TestNet.WaitFor(() => { lock (seen) return seen.Count == 4; });
 		Assert.Contains("bad message", exceptionLine);
 		Assert.Contains("bad message", failing.ExecutionResult);
 		module.StopAndWait();

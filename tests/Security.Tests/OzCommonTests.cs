@@ -27,12 +27,12 @@ public class OzCommonTests : IDisposable
 		Assert.True(s.Save(file, out string err), err);
 		Assert.Contains("TARGETURL=http://127.0.0.1/send?a=b&c=d", File.ReadAllLines(file));
 
-		var l = new ozHashtable();
-		Assert.True(l.Load(file, out err), err);
-		Assert.Equal("http://127.0.0.1/send?a=b&c=d", l["targeturl"]);
-		Assert.Equal("line one\r\nline \\two\nthree", l["TEMPLATE"]);
-		Assert.Equal("", l["Empty"]);
-		Assert.False(l.Load(Path.Combine(dir, "missing.txt"), out err));
+		var loaded = new ozHashtable();
+		Assert.True(loaded.Load(file, out err), err);
+		Assert.Equal("http://127.0.0.1/send?a=b&c=d", loaded["targeturl"]);
+		Assert.Equal("line one\r\nline \\two\nthree", loaded["TEMPLATE"]);
+		Assert.Equal("", loaded["Empty"]);
+		Assert.False(loaded.Load(Path.Combine(dir, "missing.txt"), out err));
 		Assert.NotEmpty(err);
 	}
 
@@ -174,10 +174,10 @@ public class OzCommonTests : IDisposable
 		log.OnLogWrite = l => { lock (lines) lines.Add(l); };
 		log.Init(new ozHashtable { { "LogDirectory", dir } });
 		log.Start();
-		var e = new quareZo.MMSError(log);
-		Assert.Equal("Cannot open WSP connection to WAP gateway. timed out", e.Report(quareZo.MMSError.ERROR_WSP_CANNOTCONNECT, "MSG", "timed out"));
-		Assert.Equal("WSP information: hi", e.Report(quareZo.MMSError.INFO_WSP_GENERALINFO, "MSG", "hi"));
-		Assert.Equal("Message 4399 (MSG=a%20b)", e.GetMessage(4399, "MSG", "a b"));
+		var mmsError = new quareZo.MMSError(log);
+		Assert.Equal("Cannot open WSP connection to WAP gateway. timed out", mmsError.Report(quareZo.MMSError.ERROR_WSP_CANNOTCONNECT, "MSG", "timed out"));
+		Assert.Equal("WSP information: hi", mmsError.Report(quareZo.MMSError.INFO_WSP_GENERALINFO, "MSG", "hi"));
+		Assert.Equal("Message 4399 (MSG=a%20b)", mmsError.GetMessage(4399, "MSG", "a b"));
 		log.StopAndWait();
 		Assert.Contains(lines, l => l.EndsWith(" - Error 4301: Cannot open WSP connection to WAP gateway. timed out"));
 		Assert.Contains(lines, l => l.EndsWith(" - Info 4381: WSP information: hi"));

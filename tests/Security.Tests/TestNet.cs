@@ -2,11 +2,13 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using GatewayHost;
 using SmsCenter;
+using Xunit;
 
-// What the tests that talk over 127.0.0.1 share.
+// What the tests that talk over 127.0.0.1 share, and the wait for a condition the FenreLin tests use.
 static class TestNet
 {
 	/// <summary>A TCP port on 127.0.0.1 that nothing listened on a moment ago.</summary>
@@ -28,6 +30,17 @@ static class TestNet
 		listener.Start();
 		new Thread(() => SmsCenter.Program.Serve(listener, provider)) { IsBackground = true }.Start();
 		return listener;
+	}
+
+	/// <summary>Waits up to 10 s until the condition holds, else fails with the caller's line.</summary>
+	public static void WaitFor(Func<bool> condition, [CallerLineNumber] int line = 0)
+	{
+		var end = DateTime.Now.AddSeconds(10);
+		while (!condition())
+		{
+			Assert.True(DateTime.Now < end, "timed out at line " + line);
+			Thread.Sleep(20);
+		}
 	}
 }
 

@@ -27,10 +27,10 @@ namespace Security.Tests
 				if (sms.Receiver == "refused")
 				{
 					errorMessage = "receiver refused";
-					return 1;
+					return (int)OzQueueItemResultCode.ProtocolError;
 				}
 				sms.CallbackId = "ref" + sms.MessageId;
-				return 0;
+				return (int)OzQueueItemResultCode.OK;
 			}
 		}
 
@@ -105,7 +105,7 @@ namespace Security.Tests
 			return false;
 		}
 
-		bool Prompt(string command)
+		bool ReturnsPromptly(string command)
 		{
 			return Task.Run(() => host.Execute(command)).Wait(5000);
 		}
@@ -157,12 +157,12 @@ namespace Security.Tests
 		{
 			Post(connectionString);
 			host.Execute("enable sql");
-			Assert.True(Prompt("disable sql"));
+			Assert.True(ReturnsPromptly("disable sql"));
 			Insert("2001");
 			driver.Hold.Reset();
 			host.Execute("enable sql");
 			Assert.True(WaitUntil(() => Sql("select stat from " + outTable)[0] == "2"));
-			Assert.True(Prompt("disable sql"));
+			Assert.True(ReturnsPromptly("disable sql"));
 		}
 
 		[Theory]
@@ -174,7 +174,7 @@ namespace Security.Tests
 			Post("Server=127.0.0.1," + port + ";User ID=smsuser;password=wrong;Database=smsgateway;Connect Timeout=2");
 			host.Execute("enable sql");
 			Assert.True(host.WaitFor(logged));
-			Assert.True(Prompt("disable sql"));
+			Assert.True(ReturnsPromptly("disable sql"));
 		}
 
 		[Fact]
@@ -185,7 +185,7 @@ namespace Security.Tests
 			Post(connectionString);
 			host.Execute("enable sql");
 			Assert.True(host.WaitFor("Could not execute status update on database"));
-			Assert.True(Prompt("disable sql"));
+			Assert.True(ReturnsPromptly("disable sql"));
 			Assert.Equal("2", Sql("select stat from " + outTable)[0]);
 		}
 	}

@@ -91,7 +91,7 @@ public class garviNiaTests : IDisposable
 		var conn = Driver("VodafoneHu", "tSendUrl=" + url + "/send&tHttpUsername=vfuser&PasswordHTTP=vfpass");
 		var sms = new OzConnectionSMS { MessageId = host.NewMessageId(), MessageType = "SMS:TEXT", Receiver = "+3612345", MessageData = "hello", Deliveryreportrequest = true };
 		string error;
-		Assert.Equal(0, conn.Submit(sms, null, out error));
+		Assert.Equal((int)OzQueueItemResultCode.OK, conn.Submit(sms, null, out error));
 		Assert.True(host.WaitFor("delivery report " + sms.CallbackId + ": " + DeliveryStatus.Delivered + " "));
 
 		center.Mo("+36701", "+3612345", "a&b=c 100%");

@@ -14,7 +14,7 @@ using Xunit;
 // news sent through the HTTP client driver to the SmsCenter stand-in.
 public class ixneRioTests : IDisposable
 {
-	readonly AppHost h = new AppHost();
+	readonly AppHost app = new AppHost();
 	readonly HttpListener server = new HttpListener();
 	readonly Dictionary<string, string> feeds = new Dictionary<string, string>();
 	readonly string url;
@@ -32,7 +32,7 @@ public class ixneRioTests : IDisposable
 
 	public void Dispose()
 	{
-		h.Dispose();
+		app.Dispose();
 		server.Close();
 	}
 
@@ -62,31 +62,31 @@ public class ixneRioTests : IDisposable
 	/// <summary>Starts with saved settings that read nothing (no refresh interval).</summary>
 	void Load()
 	{
-		File.WriteAllText(Path.Combine(h.Dir("rss"), "rsstosms.txt"), "TBFEEDURL=\nTBRECIPIENT=+3612345678\nTBREFRESHINTERVAL=0\n");
-		Assert.StartsWith("loaded", h.Run("load app rss " + typeof(ixneRio.Main).Assembly.Location));
+		File.WriteAllText(Path.Combine(app.Dir("rss"), "rsstosms.txt"), "TBFEEDURL=\nTBRECIPIENT=+3612345678\nTBREFRESHINTERVAL=0\n");
+		Assert.StartsWith("loaded", app.Run("load app rss " + typeof(ixneRio.Main).Assembly.Location));
 	}
 
 	string Post(string feed, int interval, string proxy = "cbProxyUse=off")
 	{
-		return h.Run("post rss RSS to SMS settings tbRecipient=+3612345678&tbFeedUrl=" + feed + "&tbRefreshInterval=" + interval + "&" + proxy);
+		return app.Run("post rss RSS to SMS settings tbRecipient=+3612345678&tbFeedUrl=" + feed + "&tbRefreshInterval=" + interval + "&" + proxy);
 	}
 
 	string[] Sent(int count)
 	{
-		Assert.True(h.WaitFor("message " + count + " delivered to network via dt"));
-		return h.Center.Stored.Select(m => m["msg"].Substring(m["msg"].IndexOf(" - ") + 3)).ToArray();
+		Assert.True(app.WaitFor("message " + count + " delivered to network via dt"));
+		return app.Center.Stored.Select(m => m["msg"].Substring(m["msg"].IndexOf(" - ") + 3)).ToArray();
 	}
 
 	DateTime Stored()
 	{
-		return DateTime.Parse(File.ReadAllText(Path.Combine(h.Host.DataDir, "rss", "rssrefresh.txt")));
+		return DateTime.Parse(File.ReadAllText(Path.Combine(app.Host.DataDir, "rss", "rssrefresh.txt")));
 	}
 
 	[Fact]
 	public void PostSendsTheNewestItemThenATickOnlyNewerOnesAndShutdownStopsTheTimer()
 	{
 		Load();
-		Assert.Contains("OZFORM_tbFeedUrl", h.Run("menu rss RSS to SMS settings"));
+		Assert.Contains("OZFORM_tbFeedUrl", app.Run("menu rss RSS to SMS settings"));
 		Feed("/news.xml", Rss("Item 1|Mon, 06 Jan 2025 08:00:00 GMT", "Item 3|Mon, 06 Jan 2025 10:00:00 GMT", "Item 2|Mon, 06 Jan 2025 09:00:00 GMT"));
 		Assert.Contains("value=\"" + url + "news.xml\"", Post(url + "news.xml", 30));
 		Assert.Equal(new[] { "Item 3" }, Sent(1));
@@ -95,9 +95,9 @@ public class ixneRioTests : IDisposable
 		Post(url + "news.xml", 30);
 		Assert.Equal(new[] { "Item 3", "Item 4" }, Sent(2));
 		Assert.Equal(DateTime.Parse("Mon, 06 Jan 2025 11:00:00 GMT"), Stored());
-		System.Timers.Timer timer = (System.Timers.Timer)typeof(ixneRio.Main).GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(h.Host.Get<AppInstance>("rss").Plugin);
+		System.Timers.Timer timer = (System.Timers.Timer)typeof(ixneRio.Main).GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(app.Host.Get<AppInstance>("rss").Plugin);
 		Assert.True(timer.Enabled);
-		h.Run("shutdown rss");
+		app.Run("shutdown rss");
 		Assert.False(timer.Enabled);
 	}
 
@@ -109,7 +109,7 @@ public class ixneRioTests : IDisposable
 		Post(url + "a.xml", 0);
 		Assert.Equal(new[] { "A" }, Sent(1));
 		Post(url + "b.xml", 0);
-		Assert.True(h.WaitFor("Error while downloading RSS feed " + url + "b.xml"));
+		Assert.True(app.WaitFor("Error while downloading RSS feed " + url + "b.xml"));
 		Assert.Equal(DateTime.Parse("Mon, 06 Jan 2025 10:00:00 GMT"), Stored());
 		// the next tick: only items after the stored time, one at that time is not sent again
 		Feed("/b.xml", Rss("C|Mon, 06 Jan 2025 10:00:00 GMT", "D|Mon, 06 Jan 2025 11:00:00 +0000", "E|Mon, 06 Jan 2025 08:00:00 GMT"));
@@ -117,8 +117,8 @@ public class ixneRioTests : IDisposable
 		Assert.Equal(new[] { "A", "D" }, Sent(2));
 		Feed("/b.xml", Rss("F|yesterday"));
 		Post(url + "b.xml", 30);
-		Assert.True(h.WaitFor("Invalid Time format: yesterday"));
-		Assert.True(h.WaitFor("Timer error."));
+		Assert.True(app.WaitFor("Invalid Time format: yesterday"));
+		Assert.True(app.WaitFor("Timer error."));
 	}
 
 	[Fact]

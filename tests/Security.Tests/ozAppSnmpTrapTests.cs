@@ -13,20 +13,20 @@ using Xunit;
 // (package snmp) to a free port, alerts sent through the HTTP client driver to the SmsCenter stand-in.
 public class ozAppSnmpTrapTests : IDisposable
 {
-	const string E = "1.3.6.1.4.1.8072.2.3", K = E + ".2.1";
-	readonly AppHost h = new AppHost();
+	const string TrapOid = "1.3.6.1.4.1.8072.2.3", KeyOid = TrapOid + ".2.1";
+	readonly AppHost app = new AppHost();
 	readonly int port = AppHost.FreePort(SocketType.Dgram, ProtocolType.Udp);
 	int waits;
 
 	public void Dispose()
 	{
-		h.Dispose();
+		app.Dispose();
 	}
 
 	/// <summary>Starts the application with a saved settings file (its port: a free one).</summary>
 	void Load(string settings)
 	{
-		File.WriteAllText(Path.Combine(h.Dir("snmp"), "snmptrap.txt"), "TBSNMPAGENTPORT=" + port + "\n" + settings.Replace("&", "\n"));
+		File.WriteAllText(Path.Combine(app.Dir("snmp"), "snmptrap.txt"), "TBSNMPAGENTPORT=" + port + "\n" + settings.Replace("&", "\n"));
 		Start();
 	}
 
@@ -34,9 +34,9 @@ public class ozAppSnmpTrapTests : IDisposable
 	void Start(int traps = 0)
 	{
 		if (traps == 0)
-			Assert.StartsWith("loaded", h.Run("load app snmp " + typeof(ozAppSnmpTrap.Main).Assembly.Location));
+			Assert.StartsWith("loaded", app.Run("load app snmp " + typeof(ozAppSnmpTrap.Main).Assembly.Location));
 		waits += traps == 0 ? 1 : traps;
-		Assert.True(h.WaitFor("Waiting for data.", waits));
+		Assert.True(app.WaitFor("Waiting for data.", waits));
 	}
 
 	/// <summary>Sends traps with snmptrap; waits until the application has logged the last one.</summary>
@@ -55,40 +55,40 @@ public class ozAppSnmpTrapTests : IDisposable
 	public void PostedSettingsComeBackAtTheNextStartAndOnlyMatchingTrapsReachTheOutbox()
 	{
 		Load("");
-		Assert.Contains("OZFORM_cbSmsOption2", h.Run("menu snmp SNMP Trap settings"));
-		h.Run("post snmp SNMP Trap settings tbSnmpAgentPort=" + port + "&tbAgentHost=127.0.0.1&tbGtc=&tbStc=&tbOid=" + E + "&tbSmsAlertText=Trap alert"
-			+ "&tbTelephoneNumbers=+3612345678, +3612345679&chbSendSms1=on&cbSmsOption1=%3E%3D&tbSms1Value=90&chbSendSms2=on&cbSmsOption2=between&tbSms2Value1=20&tbSms2Value2=40&tbKey=" + K);
-		h.Run("shutdown snmp");
+		Assert.Contains("OZFORM_cbSmsOption2", app.Run("menu snmp SNMP Trap settings"));
+		app.Run("post snmp SNMP Trap settings tbSnmpAgentPort=" + port + "&tbAgentHost=127.0.0.1&tbGtc=&tbStc=&tbOid=" + TrapOid + "&tbSmsAlertText=Trap alert"
+			+ "&tbTelephoneNumbers=+3612345678, +3612345679&chbSendSms1=on&cbSmsOption1=%3E%3D&tbSms1Value=90&chbSendSms2=on&cbSmsOption2=between&tbSms2Value1=20&tbSms2Value2=40&tbKey=" + KeyOid);
+		app.Run("shutdown snmp");
 		Start();
-		Assert.Contains("value=\"Trap alert\"", h.Run("menu snmp SNMP Trap settings"));
-		Traps("-v 1 -c public 127.0.0.1:PORT " + E + " 127.0.0.1 6 1 '' " + K + " i 95",
-			"-v 2c -c public 127.0.0.1:PORT '' " + E + " " + K + " s 30 1.3.6.1.6.3.18.1.3.0 a 127.0.0.1",
-			"-v 1 -c public 127.0.0.1:PORT " + E + " 127.0.0.1 6 1 '' " + K + " i 50",
-			"-v 2c -c public 127.0.0.1:PORT '' " + E + ".9 " + K + " i 95 1.3.6.1.6.3.18.1.3.0 a 127.0.0.1");
-		Assert.True(h.WaitFor("message 4 delivered to network via dt"));
-		Assert.Equal(2, h.Count("Message sent: Trap alert, to: +3612345678, +3612345679"));
-		Assert.Equal(new[] { "Trap alert", "Trap alert", "Trap alert", "Trap alert" }, h.Center.Stored.Select(m => m["msg"]));
-		Assert.Equal(new[] { "+3612345678", "+3612345679", "+3612345678", "+3612345679" }, h.Center.Stored.Select(m => m["receiver"]));
-		h.Run("shutdown snmp");
+		Assert.Contains("value=\"Trap alert\"", app.Run("menu snmp SNMP Trap settings"));
+		Traps("-v 1 -c public 127.0.0.1:PORT " + TrapOid + " 127.0.0.1 6 1 '' " + KeyOid + " i 95",
+			"-v 2c -c public 127.0.0.1:PORT '' " + TrapOid + " " + KeyOid + " s 30 1.3.6.1.6.3.18.1.3.0 a 127.0.0.1",
+			"-v 1 -c public 127.0.0.1:PORT " + TrapOid + " 127.0.0.1 6 1 '' " + KeyOid + " i 50",
+			"-v 2c -c public 127.0.0.1:PORT '' " + TrapOid + ".9 " + KeyOid + " i 95 1.3.6.1.6.3.18.1.3.0 a 127.0.0.1");
+		Assert.True(app.WaitFor("message 4 delivered to network via dt"));
+		Assert.Equal(2, app.Count("Message sent: Trap alert, to: +3612345678, +3612345679"));
+		Assert.Equal(new[] { "Trap alert", "Trap alert", "Trap alert", "Trap alert" }, app.Center.Stored.Select(m => m["msg"]));
+		Assert.Equal(new[] { "+3612345678", "+3612345679", "+3612345678", "+3612345679" }, app.Center.Stored.Select(m => m["receiver"]));
+		app.Run("shutdown snmp");
 		new UdpClient(new IPEndPoint(IPAddress.Any, port)).Close();
 	}
 
 	[Fact]
 	public void EveryFilterMustMatchAndEachOperatorComparesTheValueAsText()
 	{
-		Load("TBAGENTHOST=127.0.0.1&TBGTC=6&TBSTC=1&TBOID=" + E + "&TBKEY=" + K + "&TBSMSALERTTEXT=alert&TBTELEPHONENUMBERS=+3612345678"
+		Load("TBAGENTHOST=127.0.0.1&TBGTC=6&TBSTC=1&TBOID=" + TrapOid + "&TBKEY=" + KeyOid + "&TBSMSALERTTEXT=alert&TBTELEPHONENUMBERS=+3612345678"
 			+ "&CHBSENDSMS1=on&CBSMSOPTION1=matching&TBSMS1VALUE=^disk&CHBSENDSMS2=on&CBSMSOPTION2=not between&TBSMS2VALUE1=20&TBSMS2VALUE2=40");
-		Traps("-v 1 -c public 127.0.0.1:PORT " + E + " 127.0.0.2 6 1 '' " + K + " s 9",
-			"-v 1 -c public 127.0.0.1:PORT " + E + " 127.0.0.1 0 1 '' " + K + " s 9",
-			"-v 1 -c public 127.0.0.1:PORT " + E + " 127.0.0.1 6 2 '' " + K + " s 9",
-			"-v 1 -c public 127.0.0.1:PORT " + E + " 127.0.0.1 6 1 '' " + K + " s 30",
-			"-v 1 -c public 127.0.0.1:PORT " + E + " 127.0.0.1 6 1 '' " + K + " s DISK",
-			"-v 1 -c public 127.0.0.1:PORT " + E + " 127.0.0.1 6 1 '' " + K + " s 100");
-		Assert.Equal(0, h.Count("Matching: 9"));
-		Assert.Equal(1, h.Count("Regular expression: \"DISK\" matching \"^disk\""));
-		Assert.Equal(1, h.Count("Matching: DISK is not between 20 and 40"));
-		Assert.Equal(1, h.Count("Matching: 100 is not between 20 and 40"));
-		Assert.Equal(3, h.Count("Message sent: alert"));
+		Traps("-v 1 -c public 127.0.0.1:PORT " + TrapOid + " 127.0.0.2 6 1 '' " + KeyOid + " s 9",
+			"-v 1 -c public 127.0.0.1:PORT " + TrapOid + " 127.0.0.1 0 1 '' " + KeyOid + " s 9",
+			"-v 1 -c public 127.0.0.1:PORT " + TrapOid + " 127.0.0.1 6 2 '' " + KeyOid + " s 9",
+			"-v 1 -c public 127.0.0.1:PORT " + TrapOid + " 127.0.0.1 6 1 '' " + KeyOid + " s 30",
+			"-v 1 -c public 127.0.0.1:PORT " + TrapOid + " 127.0.0.1 6 1 '' " + KeyOid + " s DISK",
+			"-v 1 -c public 127.0.0.1:PORT " + TrapOid + " 127.0.0.1 6 1 '' " + KeyOid + " s 100");
+		Assert.Equal(0, app.Count("Matching: 9"));
+		Assert.Equal(1, app.Count("Regular expression: \"DISK\" matching \"^disk\""));
+		Assert.Equal(1, app.Count("Matching: DISK is not between 20 and 40"));
+		Assert.Equal(1, app.Count("Matching: 100 is not between 20 and 40"));
+		Assert.Equal(3, app.Count("Message sent: alert"));
 	}
 }
 

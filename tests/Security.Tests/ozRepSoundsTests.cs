@@ -25,15 +25,15 @@ public class ozRepSoundsTests : IDisposable
 	readonly VodafoneHuProvider center = new VodafoneHuProvider();
 	readonly string dir = Path.Combine(Path.GetTempPath(), "ozRepSoundsTests" + Guid.NewGuid().ToString("N"));
 	readonly string wav;
-	static readonly string played = Path.Combine(Path.GetDirectoryName(typeof(ozRepSoundsTests).Assembly.Location), "ozRepSoundsTests.raw");
+	static readonly string playedFile = Path.Combine(Path.GetDirectoryName(typeof(ozRepSoundsTests).Assembly.Location), "ozRepSoundsTests.raw");
 	readonly long before;
 	const long Held = 8000;
 
 	static ozRepSoundsTests()
 	{
-		File.Delete(played);
-		File.WriteAllText(played + ".conf", "</usr/share/alsa/alsa.conf>\npcm.!default { type file; slave.pcm \"null\"; file \"|cat >>" + played + "\"; format \"raw\" }\n");
-		Environment.SetEnvironmentVariable("ALSA_CONFIG_PATH", played + ".conf");
+		File.Delete(playedFile);
+		File.WriteAllText(playedFile + ".conf", "</usr/share/alsa/alsa.conf>\npcm.!default { type file; slave.pcm \"null\"; file \"|cat >>" + playedFile + "\"; format \"raw\" }\n");
+		Environment.SetEnvironmentVariable("ALSA_CONFIG_PATH", playedFile + ".conf");
 	}
 
 	public ozRepSoundsTests()
@@ -107,7 +107,7 @@ public class ozRepSoundsTests : IDisposable
 
 	static long Size()
 	{
-		return File.Exists(played) ? new FileInfo(played).Length : 0;
+		return File.Exists(playedFile) ? new FileInfo(playedFile).Length : 0;
 	}
 
 	[Fact]

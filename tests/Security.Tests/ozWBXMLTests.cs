@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Xunit;
-using W = ozWBXML.ozWBXML;
+using Wbxml = ozWBXML.ozWBXML;
 
 public class ozWBXMLTests
 {
@@ -36,15 +36,15 @@ public class ozWBXMLTests
     {
         string xml = Data(file);
         string[] errors = null;
-        string wbxml = W.XML2WBXML(xml, ref errors);
+        string wbxml = Wbxml.XML2WBXML(xml, ref errors);
         Assert.Null(errors);
         string hex = Hex(wbxml);
         Assert.StartsWith(start, hex);
         foreach (string part in parts) Assert.Contains(part, hex);
 
-        string decoded = W.WBXML2XML(wbxml, "\n", ref errors);
+        string decoded = Wbxml.WBXML2XML(wbxml, "\n", ref errors);
         Assert.Null(errors);
-        Assert.Equal(W.XML2XML(xml, "\n", ref errors), decoded);
+        Assert.Equal(Wbxml.XML2XML(xml, "\n", ref errors), decoded);
         Assert.Null(errors);
     }
 
@@ -58,9 +58,9 @@ public class ozWBXMLTests
     public void ValueWithAnAmpersand_IsWrittenBackEscaped(string file, string value, string escaped)
     {
         string[] errors = null;
-        string wbxml = W.XML2WBXML(Data(file).Replace(value, escaped), ref errors);
+        string wbxml = Wbxml.XML2WBXML(Data(file).Replace(value, escaped), ref errors);
         Assert.Null(errors);
-        Assert.Contains(escaped, W.WBXML2XML(wbxml, "\n", ref errors));
+        Assert.Contains(escaped, Wbxml.WBXML2XML(wbxml, "\n", ref errors));
         Assert.Null(errors);
     }
 
@@ -68,18 +68,18 @@ public class ozWBXMLTests
     public void ErrorsInSemanticsOrAgainstTheDtd_AreReportedAndNothingIsEncoded()
     {
         string[] errors = null;
-        Assert.Equal("", W.XML2WBXML(Data("ota-semantic-error.xml"), ref errors));
+        Assert.Equal("", Wbxml.XML2WBXML(Data("ota-semantic-error.xml"), ref errors));
         Assert.Contains("mandatory PARM (CSD_DIALSTRING)", Assert.Single(errors));
 
         string prov = Data("oma-provisioning.xml").Replace("type=\"NAPAUTHINFO\"", "type=\"NAPAUTH\"");
-        Assert.Equal("", W.XML2WBXML(prov, ref errors));
+        Assert.Equal("", Wbxml.XML2WBXML(prov, ref errors));
         Assert.Contains("unsupported attribute value: NAPAUTH", errors[0]);
 
         string wv = Data("wv-message.xml").Replace("<ContentData>Hello Bob</ContentData>", "");
-        Assert.Equal("", W.XML2WBXML(wv, ref errors));
+        Assert.Equal("", Wbxml.XML2WBXML(wv, ref errors));
         Assert.Contains("'SendMessage-Request' has incomplete content", errors[0]);
 
-        Assert.Equal("", W.XML2WBXML("<si><indication/></si>", ref errors));
+        Assert.Equal("", Wbxml.XML2WBXML("<si><indication/></si>", ref errors));
         Assert.Contains("Root element (si) is not supported!", errors[0]);
     }
 
@@ -89,11 +89,11 @@ public class ozWBXMLTests
         // string table "1.1\0" referenced by version (45 83 00); value "Café" as UTF-8 inline string
         string wbxml = Chars("03 0B 6A 04 31 2E 31 00 C5 45 83 00 01 C6 55 01 87 07 06 03 43 61 66 C3 A9 00 01 01 01");
         string[] errors = null;
-        string xml = W.WBXML2XML(wbxml, "", ref errors);
+        string xml = Wbxml.WBXML2XML(wbxml, "", ref errors);
         Assert.Null(errors);
         Assert.Contains("<wap-provisioningdoc version=\"1.1\"><characteristic type=\"NAPDEF\"><parm name=\"NAME\" value=\"Café\"/></characteristic>", xml);
 
-        string again = W.XML2WBXML(xml, ref errors);
+        string again = Wbxml.XML2WBXML(xml, ref errors);
         Assert.Null(errors);
         Assert.Equal("03 0B 6A 00 C5 45 03 31 2E 31 00 01 C6 55 01 87 07 06 03 43 61 66 C3 A9 00 01 01 01", Hex(again));
     }
@@ -103,10 +103,10 @@ public class ozWBXMLTests
     {
         // 0x55 is type=NAPDEF on page 0 but type=APPLICATION on page 1; 0x5A exists on page 0 only
         string[] errors = null;
-        string xml = W.WBXML2XML(Chars("03 0B 6A 00 C5 46 01 C6 00 01 55 01 01 01"), "", ref errors);
+        string xml = Wbxml.WBXML2XML(Chars("03 0B 6A 00 C5 46 01 C6 00 01 55 01 01 01"), "", ref errors);
         Assert.Null(errors);
         Assert.Contains("type=\"APPLICATION\"", xml);
-        W.WBXML2XML(Chars("03 0B 6A 00 C5 46 01 C6 00 01 5A 01 01 01"), "", ref errors);
+        Wbxml.WBXML2XML(Chars("03 0B 6A 00 C5 46 01 C6 00 01 5A 01 01 01"), "", ref errors);
         Assert.Contains("unsupported name of attribute type (5A)", errors[0]);
     }
 }
