@@ -21,19 +21,14 @@ namespace telviVan
     public class ImplSmsService : SendSmsService.SendSmsService
     {
         public Main MainInstance { get; set; }
-
-        private static readonly System.Net.Security.RemoteCertificateValidationCallback CertificateValidation = (sender, certificate, chain, errors) =>
-        {
-            return errors == System.Net.Security.SslPolicyErrors.None;
-        };
         
         protected override WebRequest GetWebRequest(Uri uri)
         {
             WebRequest wr = base.GetWebRequest(uri);
             if (uri.OriginalString.StartsWith("https"))
             {
-                System.Net.ServicePointManager.ServerCertificateValidationCallback -= CertificateValidation;
-                System.Net.ServicePointManager.ServerCertificateValidationCallback += CertificateValidation;
+                System.Net.ServicePointManager.ServerCertificateValidationCallback -= ImplStartNotificationService.ValidateServerCertificate;
+                System.Net.ServicePointManager.ServerCertificateValidationCallback += ImplStartNotificationService.ValidateServerCertificate;
             }
             return wr;
         }
