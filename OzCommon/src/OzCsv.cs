@@ -77,7 +77,7 @@ namespace OzCommon
             string[] strArr = new string[tmp.Count];
             for (int i = 0; i < tmp.Count; i++)
             {
-                strArr[i] = ((string)tmp[i]).Replace("__OZ_DOUBLE_PRAN__", "\"");
+                strArr[i] = (string)tmp[i];
             }
 
             return strArr;
