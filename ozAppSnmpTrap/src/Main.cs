@@ -51,8 +51,8 @@ namespace ozAppSnmpTrap
             // Lookups use upper-cased field names, so the table passed in must hold its keys in
             // upper case. A missing or non-numeric port falls back to 162.
             snmpAgentPort = String2Int(GetString(configData["tbSnmpAgentPort".ToUpper()]), 162);
-            // A missing field becomes "", and "" in the host, gtc or stc setting means that
-            // criterion accepts any trap.
+            // A missing field becomes "", and "" in the community, host, gtc or stc setting means
+            // that criterion accepts any trap.
             agentHost = GetString(configData["tbAgentHost".ToUpper()]);
             gtc = GetString(configData["tbGtc".ToUpper()]);
 			stc = GetString(configData["tbStc".ToUpper()]);
@@ -327,6 +327,12 @@ namespace ozAppSnmpTrap
 				// carries a variable named by key. Other traps are only logged.
 				if (oid.Equals(trap.GetOid()) && trap.ContainsKey(key)) {
 					Boolean match = true;
+					// communityName
+					if (!communityName.Equals("")) {
+						if (!communityName.Equals(trap.GetCommunity())) {
+							match = false;
+						}
+					}
 					// agentHost
 					if (!agentHost.Equals("")) {
 						if (!agentHost.Equals(trap.GetAgentAddress())) {
@@ -353,35 +359,34 @@ namespace ozAppSnmpTrap
 						// Első beállitott feltétel vizsgálata.
 						if (sendSms1){
 							if (smsOption1.Equals("=")) {
-								// All comparisons are case-insensitive, culture-aware text
-								// comparisons and not numeric ones. For example, "9" compares
-								// greater than "10", and "abc" equals "ABC".
-								if (String.Compare(receivedTrapValue, sms1Value, true, new System.Globalization.CultureInfo("")) == 0) {
+								// Two numbers compare by value, so "9" is below "10"; other
+								// values compare as text ignoring case, so "abc" equals "ABC".
+								if (CompareValues(receivedTrapValue, sms1Value) == 0) {
 									Log(String.Format("Matching: {0} = {1}", receivedTrapValue, sms1Value));
 									SendAlert();
 								}
 							} else if (smsOption1.Equals("<")) {
-								if (String.Compare(receivedTrapValue, sms1Value, true, new System.Globalization.CultureInfo("")) < 0) {
+								if (CompareValues(receivedTrapValue, sms1Value) < 0) {
 									Log(String.Format("Matching: {0} < {1}", receivedTrapValue, sms1Value));
 									SendAlert();
 								}
 							} else if (smsOption1.Equals(">")) {
-								if (String.Compare(receivedTrapValue, sms1Value, true, new System.Globalization.CultureInfo("")) > 0) {
+								if (CompareValues(receivedTrapValue, sms1Value) > 0) {
 									Log(String.Format("Matching: {0} > {1}", receivedTrapValue, sms1Value));
 									SendAlert();
 								}
 							} else if (smsOption1.Equals("<=")) {
-								if (String.Compare(receivedTrapValue, sms1Value, true, new System.Globalization.CultureInfo("")) <= 0) {
+								if (CompareValues(receivedTrapValue, sms1Value) <= 0) {
 									Log(String.Format("Matching: {0} <= {1}", receivedTrapValue, sms1Value));
 									SendAlert();
 								}
 							} else if (smsOption1.Equals(">=")) {
-								if (String.Compare(receivedTrapValue, sms1Value, true, new System.Globalization.CultureInfo("")) >= 0) {
+								if (CompareValues(receivedTrapValue, sms1Value) >= 0) {
 									Log(String.Format("Matching: {0} >= {1}", receivedTrapValue, sms1Value));
 									SendAlert();
 								}
 							} else if (smsOption1.Equals("<>")) {
-								if (String.Compare(receivedTrapValue, sms1Value, true, new System.Globalization.CultureInfo("")) != 0) {
+								if (CompareValues(receivedTrapValue, sms1Value) != 0) {
 									Log(String.Format("Matching: {0} <> {1}", receivedTrapValue, sms1Value));
 									SendAlert();
 								}
@@ -424,19 +429,18 @@ namespace ozAppSnmpTrap
 						// Második beállitott feltétel vizsgálata.
 						if (sendSms2){
 							if (smsOption2.Equals("between")) {
-								// Both bounds are inclusive and use text ordering. For example,
-								// with bounds "10" and "20", the value "15" is inside but "9" is
-								// outside.
-								if (String.Compare(receivedTrapValue, sms2Value1, true, new System.Globalization.CultureInfo("")) >= 0
-								    && String.Compare(receivedTrapValue, sms2Value2, true, new System.Globalization.CultureInfo("")) <= 0) {
+								// Both bounds are inclusive. For example, with bounds "10" and
+								// "20", the value "15" is inside but "9" is outside.
+								if (CompareValues(receivedTrapValue, sms2Value1) >= 0
+								    && CompareValues(receivedTrapValue, sms2Value2) <= 0) {
 									Log(String.Format("Matching: {0} is between {1} and {2}", receivedTrapValue, sms2Value1, sms2Value2));
 									SendAlert();
 								}
 							} else if (smsOption2.Equals("not between")) {
 								// This is the exact complement of "between": the value is either
 								// below the lower bound or above the upper one.
-								if (String.Compare(receivedTrapValue, sms2Value1, true, new System.Globalization.CultureInfo("")) < 0
-								    || String.Compare(receivedTrapValue, sms2Value2, true, new System.Globalization.CultureInfo("")) > 0) {
+								if (CompareValues(receivedTrapValue, sms2Value1) < 0
+								    || CompareValues(receivedTrapValue, sms2Value2) > 0) {
 									Log(String.Format("Matching: {0} is not between {1} and {2}", receivedTrapValue, sms2Value1, sms2Value2));
 									SendAlert();
 								}
@@ -451,6 +455,16 @@ namespace ozAppSnmpTrap
 				LogLow(string.Format("StackTrace @ listening(): {0}", ex.StackTrace));
 			}
 			return;
+		}
+        
+        private static int CompareValues(string value, string limit)
+		{
+			double number, limitNumber;
+			if (double.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number)
+			    && double.TryParse(limit, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out limitNumber)) {
+				return number.CompareTo(limitNumber);
+			}
+			return String.Compare(value, limit, true, new System.Globalization.CultureInfo(""));
 		}
         
         private void SendAlert()

@@ -74,21 +74,25 @@ public class ozAppSnmpTrapTests : IDisposable
 	}
 
 	[Fact]
-	public void EveryFilterMustMatchAndEachOperatorComparesTheValueAsText()
+	public void EveryFilterAndTheCommunityMustMatchAndNumbersCompareAsNumbers()
 	{
-		Load("TBAGENTHOST=127.0.0.1&TBGTC=6&TBSTC=1&TBOID=" + TrapOid + "&TBKEY=" + KeyOid + "&TBSMSALERTTEXT=alert&TBTELEPHONENUMBERS=+3612345678"
+		Load("TBCOMMUNITYNAME=public&TBAGENTHOST=127.0.0.1&TBGTC=6&TBSTC=1&TBOID=" + TrapOid + "&TBKEY=" + KeyOid + "&TBSMSALERTTEXT=alert&TBTELEPHONENUMBERS=+3612345678"
 			+ "&CHBSENDSMS1=on&CBSMSOPTION1=matching&TBSMS1VALUE=^disk&CHBSENDSMS2=on&CBSMSOPTION2=not between&TBSMS2VALUE1=20&TBSMS2VALUE2=40");
 		Traps("-v 1 -c public 127.0.0.1:PORT " + TrapOid + " 127.0.0.2 6 1 '' " + KeyOid + " s 9",
 			"-v 1 -c public 127.0.0.1:PORT " + TrapOid + " 127.0.0.1 0 1 '' " + KeyOid + " s 9",
 			"-v 1 -c public 127.0.0.1:PORT " + TrapOid + " 127.0.0.1 6 2 '' " + KeyOid + " s 9",
 			"-v 1 -c public 127.0.0.1:PORT " + TrapOid + " 127.0.0.1 6 1 '' " + KeyOid + " s 30",
 			"-v 1 -c public 127.0.0.1:PORT " + TrapOid + " 127.0.0.1 6 1 '' " + KeyOid + " s DISK",
-			"-v 1 -c public 127.0.0.1:PORT " + TrapOid + " 127.0.0.1 6 1 '' " + KeyOid + " s 100");
+			"-v 1 -c public 127.0.0.1:PORT " + TrapOid + " 127.0.0.1 6 1 '' " + KeyOid + " s 100",
+			"-v 1 -c private 127.0.0.1:PORT " + TrapOid + " 127.0.0.1 6 1 '' " + KeyOid + " s 500",
+			"-v 1 -c public 127.0.0.1:PORT " + TrapOid + " 127.0.0.1 6 1 '' " + KeyOid + " s 3");
 		Assert.Equal(0, app.Count("Matching: 9"));
 		Assert.Equal(1, app.Count("Regular expression: \"DISK\" matching \"^disk\""));
 		Assert.Equal(1, app.Count("Matching: DISK is not between 20 and 40"));
 		Assert.Equal(1, app.Count("Matching: 100 is not between 20 and 40"));
-		Assert.Equal(3, app.Count("Message sent: alert"));
+		Assert.Equal(0, app.Count("Matching: 500"));
+		Assert.Equal(1, app.Count("Matching: 3 is not between 20 and 40"));
+		Assert.Equal(4, app.Count("Message sent: alert"));
 	}
 }
 
