@@ -197,8 +197,10 @@ namespace fenriBex
                   + sms.SentTime.ToString("yyyy-MM-dd HH:mm:ss") + "','"
                   + sms.ReceivedTime.ToString("yyyy-MM-dd HH:mm:ss") + "','" + Quote(sms.MessageType) +"')");
           }
-          msgs.Clear();
-          BatchUpdate(commands);
+          if (BatchUpdate(commands))
+          {
+              msgs.Clear();
+          }
       }
        
       public bool BatchUpdate(List <string> commands) 

@@ -141,12 +141,15 @@ namespace Security.Tests
 		}
 
 		[Fact]
-		public void IncomingSmsIsStoredInTheIncomingTable()
+		public void IncomingSmsIsStoredInTheIncomingTable_AlsoAfterAFailedWrite()
 		{
+			Sql("ALTER TABLE " + inTable + " RENAME TO gone");
 			Post(connectionString);
 			host.Execute("enable sql");
 			Assert.True(host.WaitFor("Successfull database connection"));
 			driver.SmsServer.MessageReceived(new OzConnectionSMS { Sender = "+3611", Receiver = "+3622", MessageData = "it's \\here\"", MessageType = "SMS:TEXT", SentTime = DateTime.Now });
+			Assert.True(host.WaitFor("Cannot execute SQL commands"));
+			Sql("ALTER TABLE gone RENAME TO " + inTable);
 			Assert.True(WaitUntil(() => Sql("select count(*) from " + inTable)[0] == "1"));
 			Assert.Equal("it's \\here\"", Sql("select msg from " + inTable)[0]);
 			Assert.Equal("+3611", Sql("select sender from " + inTable)[0]);
