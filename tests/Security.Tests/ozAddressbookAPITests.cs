@@ -73,13 +73,17 @@ public class ozAddressbookAPITests : IDisposable
 	}
 
 	[Fact]
-	public void ImportMapsHeadersByTrimmedUpperCaseNameAndSkipsOthers()
+	public void ImportMapsCellsByColumnAndHeadersByTrimmedUpperCaseNameAndSkipsOthers()
 	{
 		OzAddressbookEventsImpl book = new OzAddressbookEventsImpl();
 		string file = Workbook(new[] { "name", " tel ", "Telephone", "FAX", "Skype", "other", "Comment", "group" },
-			new[] { "Dora", "+451", "+452", "+453", "dora.s", "x", "not imported", "A,,B" });
+			new[] { "Dora", "+451", "+452", "+453", "dora.s", "x", "not imported", "A,,B" },
+			new[] { "Eve", "+464" });
+		// The spreadsheet leaves out empty cells and numbers the next cell's column.
+		File.WriteAllText(file, File.ReadAllText(file).Replace("<Cell><Data ss:Type=\"String\">+464", "<Cell ss:Index=\"4\"><Data ss:Type=\"String\">+464"));
 		Assert.Equal(ContactResult.Successful, book.Import(file, FormatType.Excel));
-		ozContact dora = book.Contacts.Single();
+		ozContact dora = book.Contacts.First();
+		Assert.Equal(new[] { "", "+464" }, new[] { book.Contacts[1].MobileStr, book.Contacts[1].FaxStr });
 		Assert.Equal(new[] { "Dora", "+451", "+452", "+453", "dora.s", "x", "" }, new[] { dora.Name, dora.MobileStr, dora.TelephoneStr, dora.FaxStr, dora.ImStr, dora.OtherStr, dora.Comment });
 		Assert.Equal(new[] { "A", "B" }, book.Groups.Select(g => g.Name));
 	}

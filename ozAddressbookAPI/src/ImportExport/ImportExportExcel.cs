@@ -35,14 +35,18 @@ namespace ozAddressbookAPI.ImportExport
                         // Column 0 is always the name; a row with no child nodes throws here and
                         // the whole import returns Failed.
                         ozContact contact = new ozContact(node.ChildNodes[0].InnerText);
-                        // Cells are mapped by position to the header row, so a data row with more
-                        // cells than the header row throws on the header lookup and fails the
-                        // import. Unknown headers, such as Comment or Create date, are skipped.
-                        for (int i = 1; i < node.ChildNodes.Count; i++)
+                        // Cells are mapped by column to the header row; a cell after left-out
+                        // empty cells gives its 1-based column in ss:Index. A data row reaching
+                        // past the header row throws on the header lookup and fails the import.
+                        // Unknown headers, such as Comment or Create date, are skipped.
+                        for (int i = 1, column = 1; i < node.ChildNodes.Count; i++, column++)
                         {
+                            XmlAttribute index = node.ChildNodes[i].Attributes["Index", "urn:schemas-microsoft-com:office:spreadsheet"];
+                            if (index != null)
+                                column = int.Parse(index.Value) - 1;
                             // Header text is trimmed and upper-cased, so "mobile", " Mobile " and
                             // "MOBILE" all map to the same field.
-                            switch (rows[0].ChildNodes[i].InnerText.Trim().ToUpperInvariant())
+                            switch (rows[0].ChildNodes[column].InnerText.Trim().ToUpperInvariant())
                             {
                                 case "TEL":
                                 case "MOBILE":
