@@ -84,8 +84,8 @@ namespace FenreLin.XMath
         private static bool BinaryRead(string fullFilePath, out XDObject xdObject)
         {
             xdObject = new XDObject();
-            // Null is not checked here. FileInfo throws ArgumentNullException for it, which is not
-            // an IOException, so it leaves this method.
+            // A null path or an unreadable file throws in FileInfo or Open; the catch turns that
+            // into false, as for an IOException.
             if (fullFilePath == string.Empty)
                 return false;
 
@@ -137,7 +137,7 @@ namespace FenreLin.XMath
                 xdObject.AddPoints(points);
                 xdObject.AddFaces(faces);
             }
-            catch (IOException e)
+            catch (Exception e)
             {
                 OzLogger.Log(LogSource, LogLevel.Error, e.Message);
                 return false;

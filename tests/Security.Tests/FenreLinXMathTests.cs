@@ -28,6 +28,21 @@ public class FenreLinXMathTests
         return o.Faces.Select(f => key(o.Points[f.A]) + ", " + key(o.Points[f.B]) + ", " + key(o.Points[f.C])).OrderBy(k => k).ToArray();
     }
 
+    // The asynchronous parse reports its result, an empty object when the path can't be opened
+    [Theory]
+    [InlineData("cube.stl", 12)]
+    [InlineData(null, 0)]
+    public void TryParseAsync_RaisesFileParsed(string file, int faces)
+    {
+        var parser = new StlParser();
+        var parsed = new System.Collections.Concurrent.BlockingCollection<XDObject>();
+        parser.FileParsed += (sender, e) => parsed.Add(e.ResultObject);
+        parser.TryParseAsync(file == null ? null : Data(file));
+        XDObject obj;
+        Assert.True(parsed.TryTake(out obj, 10000));
+        Assert.Equal(faces, obj.Faces.Count);
+    }
+
     // Text and binary STL read, transformed, written both ways and read back unchanged
     [Theory]
     [InlineData("cube.stl", 8, 12)]
