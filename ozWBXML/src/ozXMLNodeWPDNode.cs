@@ -284,9 +284,8 @@ namespace ozWBXML
                     }
                     break;
                 case "value":
-                    // The lookup assumes name comes before value. If value comes first,
-                    // attributes["name"] is null and ToString throws.
-                    if (!ParmAttrsCheck(attributes["name"].ToString(), Value, errorList))
+                    // If value comes before name, the name is not known yet and null is passed.
+                    if (!ParmAttrsCheck((string)attributes["name"], Value, errorList))
                     {
                         return false;
                     }
@@ -988,7 +987,8 @@ namespace ozWBXML
                             int val = -1;
                             try
                             {
-                                // Longer values are sent to the catch and written as an inline
+                                // Longer values, and bytes that equal a global token (such as END
+                                // or STR_I), are sent to the catch and written as an inline
                                 // string. Only one or two hex digits fit in one byte. Example:
                                 // "1F" gives byte 0x1F.
                                 if (pval.Length > 2)
@@ -996,6 +996,10 @@ namespace ozWBXML
                                     throw new Exception();
                                 }
                                 val = int.Parse(pval, System.Globalization.NumberStyles.HexNumber);
+                                if ((val & 0x3F) <= 0x04)
+                                {
+                                    throw new Exception();
+                                }
                                 sb.Append((char)val);
                             }
                             catch (Exception)

@@ -64,6 +64,17 @@ public class ozWBXMLTests
         Assert.Null(errors);
     }
 
+    // XML attributes come in any order: a parm's value before its name encodes the same
+    [Fact]
+    public void ParmWithItsValueBeforeItsName_EncodesTheSame()
+    {
+        string[] errors = null, swappedErrors = null;
+        string xml = Data("oma-provisioning.xml");
+        string wbxml = Wbxml.XML2WBXML(xml, ref errors);
+        Assert.Equal(wbxml, Wbxml.XML2WBXML(xml.Replace("name=\"NAME\" value=\"Browser\"", "value=\"Browser\" name=\"NAME\""), ref swappedErrors));
+        Assert.Null(swappedErrors);
+    }
+
     [Fact]
     public void ErrorsInSemanticsOrAgainstTheDtd_AreReportedAndNothingIsEncoded()
     {
