@@ -78,7 +78,9 @@ namespace FenreLin.Net
 
 		void layerBellow_onDisconnected (object sender, OzConnEventArgs e)
 		{
-			CallOnDisconnected ();
+			// A layer that has disconnected has raised its own Disconnected already.
+			if (ConnectionState != ConnectionStateType.Disconnected)
+				CallOnDisconnected ();
 		}
 
 		void layerBellow_onDisconnecting (object sender, OzConnEventArgs e)
@@ -331,9 +333,8 @@ namespace FenreLin.Net
 				PerformDisconnect ();
 			}catch(Exception ex){
 				OzLogger.Log (LogSource, LogLevel.Warning, "Error occured during Disconnect for " + ConnectionName + ". " + ex.Message);
-				// The state stays as it was, OnDisconnected is not raised, and waiters are not
-				// released.
-				return;
+				// The disconnect still goes on, so the state, the events and the waiters end as
+				// after a clean one.
 			}
 			// Set before neighbours are disconnected. Their own MyDisconnect then sees this layer
 			// as not Connected and does not call back into it.
@@ -514,7 +515,7 @@ namespace FenreLin.Net
 				MyConnectionEventWithArgs((EventHandler<OzConnEventArgs>)e.ThreadMessage.MessageParam1, (OzConnEventArgs)e.ThreadMessage.MessageParam2);
 				// Waiters are released and the thread stopped here when OnDisconnected had
 				// subscribers; MyDisconnect releases them when it had none.
-				if (((EventHandler<OzConnEventArgs>)e.ThreadMessage.MessageParam1) == OnDisconnected) {
+				if (((OzConnEventArgs)e.ThreadMessage.MessageParam2).EventName == "Disconnected") {
 					waitForConnect.Set ();
 					waitForDisConnect.Set ();
 					_isThreadRunning = false;

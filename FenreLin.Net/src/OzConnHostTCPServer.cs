@@ -67,12 +67,15 @@ namespace FenreLin.Net
         {
             try 
             {
-                foreach(OzConnHostTCPClient cl in connectedClients.ToArray()) 
+                lock (connectedClients)
                 {
-                    cl.Disconnect();
-                }
+                    foreach(OzConnHostTCPClient cl in connectedClients.ToArray()) 
+                    {
+                        cl.Disconnect();
+                    }
 
-                connectedClients.Clear();
+                    connectedClients.Clear();
+                }
 
                 // Stop makes the blocked AcceptTcpClient throw, and the loop then ends (an Abort
                 // here can crash Mono's runtime). Any error here is ignored.
@@ -113,7 +116,8 @@ namespace FenreLin.Net
 					// With a supplied socket PerformConnect only starts the read loop and reports
 					// Connected.
 					tcpClient.ConnectAndWait();
-                    connectedClients.Add(tcpClient);
+                    lock (connectedClients)
+                        connectedClients.Add(tcpClient);
                 }
                 catch
                 {
@@ -131,9 +135,12 @@ namespace FenreLin.Net
         /// <param name="e">event Arg</param>
         void tcpClient_onDisconnected(object sender, OzConnEventArgs e)
         {
-            if (connectedClients.Contains(sender)) 
+            lock (connectedClients)
             {
-                this.connectedClients.Remove((OzConnHostTCPClient)sender);
+                if (connectedClients.Contains(sender)) 
+                {
+                    this.connectedClients.Remove((OzConnHostTCPClient)sender);
+                }
             }
         }
 

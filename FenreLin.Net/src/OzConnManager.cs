@@ -62,9 +62,9 @@ namespace FenreLin.Net
             // before this one is added, so the list holds only this connection afterwards.
             if (connectionPolicy == ConnectionPolicy.singleConnectionPerAccount) {
                 CloseAllConnections();
-                lock (connections) {
-                    connections.Add(conn);
-                }
+            }
+            lock (connections) {
+                connections.Add(conn);
             }
         }
 

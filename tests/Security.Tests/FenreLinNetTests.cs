@@ -416,6 +416,47 @@ public class FenreLinNetTests
 		Within(() => { server.DisconnectAndWait(); return true; });
 	}
 
+	class FailingDisconnect : OzConnHandler
+	{
+		public FailingDisconnect(OzAcc acc) : base(acc) { }
+
+		protected override void PerformDisconnect()
+		{
+			throw new IOException("already gone");
+		}
+	}
+
+	[Fact]
+	public void Disconnect_RaisesDisconnectedOnce_AlsoWhenTheLayerBelowFails_OrOneHandlerHearsBothEvents()
+	{
+		var events = new List<string>();
+		EventHandler<OzConnEventArgs> both = (s, e) => { lock (events) events.Add(((OzConnHandler)s).Account.Name + " " + e.EventName); };
+		var lower = new FailingDisconnect(new OzAcc("lower")) { UseThread = false };
+		var upper = lower.AddLayerAbove(new OzConnHandler(new OzAcc("upper")) { UseThread = false });
+		upper.OnDisconnected += both;
+		Assert.True(upper.ConnectAndWait());
+		upper.DisconnectAndWait();
+		Assert.True(lower.IsDisconnected);
+		var single = new OzConnHandler(new OzAcc("single"));
+		single.OnConnected += both;
+		single.OnDisconnected += both;
+		Assert.True(Within(single.ConnectAndWait));
+		Within(() => { single.DisconnectAndWait(); return true; });
+		Assert.Equal(new[] { "upper Disconnected", "single Connected", "single Disconnected" }, events);
+	}
+
+	[Fact]
+	public void ConnManager_KeepsEachConnectionUnderTheMultiPolicy_AndOnlyTheLastUnderTheSingle()
+	{
+		var multi = new OzConnManager { connectionPolicy = OzConnManager.ConnectionPolicy.multiConnectionsPerAccount };
+		var single = new OzConnManager();
+		foreach (var manager in new[] { multi, single })
+			for (int i = 0; i < 2; i++)
+				manager.AddConnection(new OzConnHandler(new OzAcc("c" + i)) { UseThread = false });
+		Assert.Equal(2, multi.ConnectionCount());
+		Assert.Equal(1, single.ConnectionCount());
+	}
+
 	[Fact]
 	public void RefusedConnect_ReturnsFalse_AndTheWaitsDoNotHang()
 	{
